@@ -2,21 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 
-/// <summary>
-/// Values start at 10000; new types go before SITE_MAX to stay within 11999.
-/// </summary>
-public enum eEventType {
-	ZENDEVEX_USER_UPDATED = 10000,
-	ZENDEVEX_TOP_USERS,
-	ZENDEVEX_TOP_USERS_PROFILE,
-	ZENDEVEX_USER_ACHIEVEMENTS,
-	
-	WAVE_START,
-	DIALOG_END,
-	
-	SITE_MAX = 11999
-}
-
 public class GameEventArgs : EventArgs {
 	// event type
 	public eEventType nType = 0;

@@ -18,6 +18,7 @@ public class ItemsDataBase : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+		LoadItems();
 	}
 
     public void SaveItems()

@@ -1,0 +1,80 @@
+// The host's commands: each one drives the player as a person would and echoes what it did.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public class Commands {
+	readonly TextWriter m_out;
+
+	public Commands(TextWriter output) { m_out = output; }
+
+	static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	public void Run(string line) {
+		line = line.Trim();
+		m_out.WriteLine("> " + line);
+		int space = line.IndexOf(' ');
+		string verb = space < 0 ? line : line.Substring(0, space);
+		string rest = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
+		string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		try {
+			switch (verb) {
+				case "wait":
+					Engine.Run(Num(rest));
+					m_out.WriteLine("time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s, frame " + Time.frameCount);
+					break;
+				case "gui":
+					if (!IMGUIHost.Click(rest)) { m_out.WriteLine("no IMGUI control '" + rest + "'"); break; }
+					Engine.Step();
+					m_out.WriteLine("clicked '" + rest + "'");
+					break;
+				case "type":
+					foreach (char c in rest) IMGUIHost.QueueKey(KeyCode.None, c);
+					Engine.Step();
+					m_out.WriteLine("typed '" + rest + "'");
+					break;
+				case "key":
+					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), rest, true);
+					Input.PressKey(key);
+					IMGUIHost.QueueKey(key, '\0');
+					Engine.Step();
+					Input.ReleaseKey(key);
+					Engine.Step();
+					m_out.WriteLine("pressed " + key);
+					break;
+				case "mouse":
+					Input.SetMousePosition(new Vector3(Num(parts[0]), Num(parts[1]), 0));
+					Input.SetMouseButton(0, true);
+					IMGUIHost.QueueMouse(Num(parts[0]), Screen.height - Num(parts[1]));
+					Engine.Step();
+					Input.SetMouseButton(0, false);
+					Engine.Step();
+					m_out.WriteLine("clicked the mouse at " + parts[0] + " " + parts[1]);
+					break;
+				case "show":
+					Show();
+					break;
+				case "prefs":
+					foreach (var kv in PlayerPrefs.All())
+						m_out.WriteLine(kv.Key + " = " + Convert.ToString(kv.Value, CultureInfo.InvariantCulture));
+					break;
+				case "load":
+					if (Engine.LoadSceneNow(rest)) m_out.WriteLine("loaded " + rest);
+					break;
+				default:
+					m_out.WriteLine("unknown command '" + verb + "'");
+					break;
+			}
+		} catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) {
+			m_out.WriteLine("bad arguments: " + e.Message);
+		}
+	}
+
+	void Show() {
+		m_out.WriteLine("scene " + Engine.LoadedScene);
+		foreach (IMGUIHost.Control c in IMGUIHost.Controls)
+			m_out.WriteLine("  gui " + c.kind + " '" + c.text + "'" + (c.enabled ? string.Empty : " (disabled)"));
+	}
+}

@@ -1,0 +1,29 @@
+// The host: starts the player on a scene, then reads one command a line from standard input until EOF.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program {
+	public static int Main(string[] args) {
+		string scene = "MainMenu";
+		for (int i = 0; i < args.Length; i++) {
+			if (args[i] == "--data" && i + 1 < args.Length) Engine.PersistentDataPath = args[++i];
+			else scene = args[i];
+		}
+		if (!args.Contains("--data"))
+			Engine.PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "td-host");
+		Scenes.RegisterAll();
+		Console.WriteLine("> start " + scene);
+		if (!Engine.LoadSceneNow(scene)) Console.WriteLine("scene " + scene + " is not registered");
+		Commands commands = new Commands(Console.Out);
+		for (string line; (line = Console.In.ReadLine()) != null; ) {
+			if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
+			commands.Run(line);
+			if (Engine.QuitRequested) break;
+		}
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	static bool Contains(this string[] args, string value) { return Array.IndexOf(args, value) >= 0; }
+}

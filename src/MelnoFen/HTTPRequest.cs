@@ -1,0 +1,9 @@
+namespace MelnoFen
+{
+    /// <summary>
+    /// The request that the callbacks in MelnoFen.cs are handed.
+    /// </summary>
+    public class HTTPRequest
+    {
+    }
+}
