@@ -53,6 +53,23 @@ public class Commands {
 					Engine.Step();
 					m_out.WriteLine("clicked the mouse at " + parts[0] + " " + parts[1]);
 					break;
+				case "click":
+					string clicked = NGUIHost.Click(rest);
+					Engine.Step();
+					m_out.WriteLine(clicked);
+					break;
+				case "slide":
+					float value = Num(parts[parts.Length - 1]);
+					string slid = NGUIHost.Slide(string.Join(" ", parts.Take(parts.Length - 1)), value);
+					Engine.Step();
+					m_out.WriteLine(slid);
+					break;
+				case "drag":
+					Vector3 to = new Vector3(Num(parts[parts.Length - 3]), Num(parts[parts.Length - 2]), Num(parts[parts.Length - 1]));
+					string dragged = NGUIHost.Drag(string.Join(" ", parts.Take(parts.Length - 3)), to);
+					Engine.Step();
+					m_out.WriteLine(dragged);
+					break;
 				case "show":
 					Show();
 					break;
@@ -74,6 +91,8 @@ public class Commands {
 
 	void Show() {
 		m_out.WriteLine("scene " + Engine.LoadedScene);
+		foreach (string line in NGUIHost.Describe())
+			m_out.WriteLine("  ngui " + line);
 		foreach (IMGUIHost.Control c in IMGUIHost.Controls)
 			m_out.WriteLine("  gui " + c.kind + " '" + c.text + "'" + (c.enabled ? string.Empty : " (disabled)"));
 	}

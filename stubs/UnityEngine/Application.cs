@@ -2,6 +2,8 @@
 namespace UnityEngine {
 	public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, WebGLPlayer, Android, IPhonePlayer }
 
+	public class AsyncOperation : YieldInstruction { }
+
 	public static class Application {
 		public static string dataPath { get { return Engine.DataPath; } }
 		public static string persistentDataPath { get { return Engine.PersistentDataPath; } }
@@ -12,6 +14,12 @@ namespace UnityEngine {
 		public static void OpenURL(string url) {
 			Engine.LastOpenedURL = url;
 			Debug.Log("OpenURL: " + url);
+		}
+
+		// Loads at the end of the frame, through the host's registered scenes.
+		public static AsyncOperation LoadLevelAsync(string levelName) {
+			Engine.LoadScene(levelName);
+			return new AsyncOperation();
 		}
 
 		public static void Quit() {

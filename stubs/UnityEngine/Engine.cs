@@ -236,6 +236,7 @@ namespace UnityEngine {
 				DestroyNow(o);
 			}
 			Input.EndFrame();
+			PlayerPrefs.Flush();
 			if (s_pendingScene != null) {
 				string scene = s_pendingScene;
 				s_pendingScene = null;

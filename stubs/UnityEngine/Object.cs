@@ -110,7 +110,7 @@ namespace UnityEngine {
 		}
 
 		static IEnumerable<FieldInfo> SerializedFields(Type type) {
-			for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+			for (Type t = type; t != null && t.Namespace != "UnityEngine"; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
 						yield return f;

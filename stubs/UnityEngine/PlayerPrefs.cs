@@ -8,6 +8,7 @@ using System.Linq;
 namespace UnityEngine {
 	public static class PlayerPrefs {
 		static Dictionary<string, object> s_values;
+		static bool s_dirty;
 
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
@@ -27,10 +28,13 @@ namespace UnityEngine {
 			}
 		}
 
-		// Forgets the values in memory; the next read loads the file again.
-		internal static void Reload() { s_values = null; }
+		// Writes what changed, then forgets the values in memory; the next read loads the file again.
+		internal static void Reload() { Flush(); s_values = null; }
 
-		static void Set(string key, object value) { Values[key] = value; Save(); }
+		// Changes are written at the end of the frame, as well as on Save.
+		internal static void Flush() { if (s_dirty) Save(); }
+
+		static void Set(string key, object value) { Values[key] = value; s_dirty = true; }
 		static T Get<T>(string key, T fallback) { return Values.TryGetValue(key, out object v) && v is T t ? t : fallback; }
 
 		public static int GetInt(string key) { return Get(key, 0); }
@@ -43,10 +47,12 @@ namespace UnityEngine {
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
+		public static void DeleteKey(string key) { Values.Remove(key); s_dirty = true; }
+		public static void DeleteAll() { Values.Clear(); s_dirty = true; }
 
 		public static void Save() {
+			s_dirty = false;
+			if (s_values == null) return;
 			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllLines(FilePath, Values.Select(kv => (kv.Value is int ? "int" : kv.Value is float ? "float" : "string") + "\t"
 				+ Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));

@@ -14,6 +14,17 @@ public abstract class Player : IDisposable {
 		Scenes.RegisterAll();
 	}
 
+	// Starts the game the way the host does: the main menu scene, then a second of frames.
+	protected void StartMenu() {
+		Engine.LoadSceneNow("MainMenu");
+		Engine.Run(1);
+	}
+
+	protected static bool Shown(string path) {
+		GameObject go = GameObject.Find(path);
+		return go != null && go.activeInHierarchy;
+	}
+
 	// Runs host commands and returns what they printed.
 	protected string Run(params string[] lines) {
 		StringWriter output = new StringWriter();

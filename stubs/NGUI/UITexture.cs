@@ -1,0 +1,8 @@
+// Stand-in for NGUI's UITexture: holds the texture, colour, depth and size that callers set.
+using UnityEngine;
+
+public class UITexture : UIWidget {
+	[SerializeField] Texture mTexture;
+
+	public Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
+}
