@@ -36,9 +36,11 @@ public class Commands {
 					m_out.WriteLine("typed '" + rest + "'");
 					break;
 				case "key":
-					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), rest, true);
+					string[] chord = rest.ToLowerInvariant().Split('+');
+					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), chord[chord.Length - 1], true);
 					Input.PressKey(key);
-					IMGUIHost.QueueKey(key, '\0');
+					IMGUIHost.QueueEvent(new Event { type = EventType.KeyDown, keyCode = key, shift = chord.Contains("shift"),
+						control = chord.Contains("ctrl"), alt = chord.Contains("alt"), command = chord.Contains("cmd") });
 					Engine.Step();
 					Input.ReleaseKey(key);
 					Engine.Step();
@@ -52,6 +54,28 @@ public class Commands {
 					Input.SetMouseButton(0, false);
 					Engine.Step();
 					m_out.WriteLine("clicked the mouse at " + parts[0] + " " + parts[1]);
+					break;
+				case "dragto":
+					Vector3 from;
+					if (parts.Length == 4 && parts.All(p => float.TryParse(p, NumberStyles.Float, CultureInfo.InvariantCulture, out _))) {
+						from = new Vector3(Num(parts[0]), Num(parts[1]), 0);
+					} else {
+						string text = string.Join(" ", parts.Take(parts.Length - 2));
+						IMGUIHost.Control control = IMGUIHost.Controls.LastOrDefault(c => c.visible && c.text.Trim() == text);
+						if (control == null) { m_out.WriteLine("no IMGUI control '" + text + "'"); break; }
+						from = new Vector3(control.rect.x + control.rect.width / 2f, Screen.height - (control.rect.y + control.rect.height / 2f), 0);
+					}
+					Vector3 target = new Vector3(Num(parts[parts.Length - 2]), Num(parts[parts.Length - 1]), 0);
+					// Press for a frame, hold at the target for two, then release there.
+					Input.SetMousePosition(from);
+					Input.SetMouseButton(0, true);
+					Engine.Step();
+					Input.SetMousePosition(target);
+					Engine.Step();
+					Engine.Step();
+					Input.SetMouseButton(0, false);
+					Engine.Step();
+					m_out.WriteLine("dragged the mouse from " + from.x.ToString(CultureInfo.InvariantCulture) + " " + from.y.ToString(CultureInfo.InvariantCulture) + " to " + parts[parts.Length - 2] + " " + parts[parts.Length - 1]);
 					break;
 				case "click":
 					string clicked = NGUIHost.Click(rest);
@@ -70,6 +94,16 @@ public class Commands {
 					Engine.Step();
 					m_out.WriteLine(dragged);
 					break;
+				case "swipe":
+					EasyTouch.Swipe(new Vector2(Num(parts[0]), Num(parts[1])));
+					Engine.Step();
+					m_out.WriteLine("swiped " + parts[0] + " " + parts[1] + CameraAt());
+					break;
+				case "pinch":
+					EasyTouch.Pinch(Num(rest));
+					Engine.Step();
+					m_out.WriteLine("pinched " + rest + CameraAt());
+					break;
 				case "show":
 					Show();
 					break;
@@ -87,6 +121,12 @@ public class Commands {
 		} catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) {
 			m_out.WriteLine("bad arguments: " + e.Message);
 		}
+	}
+
+	static string CameraAt() {
+		if (Camera.main == null) return string.Empty;
+		Vector3 p = Camera.main.transform.position;
+		return ": camera at " + string.Join(" ", new[] { p.x, p.y, p.z }.Select(v => v.ToString("0.##", CultureInfo.InvariantCulture)));
 	}
 
 	void Show() {

@@ -1,10 +1,12 @@
 // The scenes and prefabs, built the way Unity's editor would have saved them: scene content only.
 using UnityEngine;
 
-public static class Scenes {
+public static partial class Scenes {
 	public static void RegisterAll() {
 		Engine.RegisterScene("MainMenu", MainMenu);
 		RegisterPrefabs();
+		RegisterGame();
+		RegisterEditor();
 	}
 
 	static void RegisterPrefabs() {
@@ -70,13 +72,15 @@ public static class Scenes {
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
-		new GameObject("WebCheck").AddComponent<WebCheckGameObject>();
+		WebCheckGameObject webCheck = new GameObject("WebCheck").AddComponent<WebCheckGameObject>();
 
 		GameObject root = new GameObject("UI Root (2D)");
 		root.AddComponent<UIRoot>();
 		MainMenu menu = root.AddComponent<MainMenu>();
 		menu.globalManagerPrefab = (GameObject)Resources.Load("GlobalManager");
 		Child(root, "Camera").AddComponent<Camera>();
+		// The NGUI camera hides while the id.net overlay is up.
+		root.transform.Find("Camera").gameObject.AddComponent<NGUICameraZendeVexGUI>();
 		menu.introMusic = new[] { new AudioClip { name = "intro" } };
 		menu.messageSound = new[] { new AudioClip { name = "question" }, new AudioClip { name = "message" } };
 		menu.buttonClickSound = new AudioClip { name = "click" };
@@ -85,19 +89,23 @@ public static class Scenes {
 
 		menu.loginPanel = Panel(root, "LoginPanel");
 		Buttons(menu.loginPanel.gameObject, menu, "LoginButton", "RegisterButton", "GuestButton", "Y8Button", "ZendeVexButton");
+		GameObject moreGamesLogin = Button(menu.loginPanel.gameObject, "MoreGamesButton", menu, "ClickedMoreGames");
 
 		menu.mainPanel = Panel(root, "MainPanel");
 		GameObject main = Buttons(menu.mainPanel.gameObject, menu, "PlayButton", "SkillsButton", "OptionsButton", "InventoryButton",
 			"ShopButton", "AchievementsButton", "LeaderboardButton", "EditorButton", "ResetSaveButton", "UnlockAllButton", "CrystalsButton", "Y8Button", "ZendeVexButton");
 		menu.mainPanelLoginButton = Button(main, "LoginButton", menu);
 		menu.welcomeLabelMainPanel = Label(Child(main, "Welcome"), "WelcomeLabel", "Welcome ");
+		GameObject moreGamesMain = Button(main, "MoreGamesButton", menu, "ClickedMoreGames");
+		webCheck.MoreGames = new[] { moreGamesLogin, moreGamesMain };
+		foreach (GameObject moreGames in webCheck.MoreGames) Label(moreGames, "Label", "More Games");
 
 		menu.levelSelectPanel = Panel(root, "LevelsPanel");
 		GameObject levels = Buttons(menu.levelSelectPanel.gameObject, menu, "BackButton", "DifficultyButton", "Y8Button");
 		foreach (string name in new[] { "CampaignOneButton", "CampaignTwoButton", "CampaignThreeButton" }) {
 			GameObject button = Button(levels, name, menu);
-			Child(button, "Locked");
-			Child(button, "Unlocked");
+			Label(button, "Locked", "Locked");
+			Label(button, "Unlocked", "Unlocked");
 		}
 		menu.campaignSelectHardDifTextObj = Label(levels, "HardText", "Hard").gameObject;
 		menu.campaignSelectImpossibleDifTextObj = Label(levels, "ImpossibleText", "Impossible").gameObject;
@@ -158,7 +166,7 @@ public static class Scenes {
 		menu.optionsMediumQualityButton = Button(options, "MediumQualityButton", menu);
 		menu.optionsHighQualityButton = Button(options, "HighQualityButton", menu);
 		foreach (GameObject quality in new[] { menu.optionsLowQualityButton, menu.optionsMediumQualityButton, menu.optionsHighQualityButton })
-			Child(quality, "Selected");
+			Label(quality, "Selected", "Selected");
 		menu.optionsVolumeSlider = Slider(options, "VolumeSlider", menu, "OnVolumeSliderValueChange");
 		menu.optionsSensitivitySlider = Slider(options, "SensitivitySlider", menu, "OnSensitivitySliderValueChange");
 
@@ -166,29 +174,34 @@ public static class Scenes {
 		GameObject difficulty = Buttons(menu.difficultyPanel.gameObject, menu, "CancelButton");
 		foreach (string name in new[] { "NormalButton", "HardButton", "ImpossibleButton" }) {
 			GameObject button = Button(difficulty, name, menu);
-			Child(button, "Selected");
-			Child(button, "Normal");
+			Label(button, "Selected", "Selected");
+			Label(button, "Normal", "Not selected");
 		}
 
 		menu.loadingPanel = Panel(root, "LoadingPanel");
 		Label(menu.loadingPanel.gameObject, "Label", "Loading...");
 		menu.skillsPanel = Panel(root, "SkillsPanel");
-		Buttons(menu.skillsPanel.gameObject, menu, "BackButton");
 		menu.exitPanel = Panel(root, "ExitPanel");
 		menu.zendeVexPanel = Panel(root, "ZendeVexPanel");
 
 		menu.popupBoxRoot = Buttons(Child(root, "PopupBox"), menu, "CancelButton", "ConfirmButton", "ConfirmMsgButton");
 		Label(menu.popupBoxRoot, "Message", string.Empty);
+
+		// The logo and more-games buttons carry the tag that WebCheckGameObject looks for.
+		foreach (UIButtonScale scale in root.GetComponentsInChildren<UIButtonScale>(true))
+			if (scale.name == "Y8Button" || scale.name == "MoreGamesButton") scale.tag = "Y8Scale";
 	}
 
 	static UIWindow CampaignPanel(GameObject root, string name, MonoBehaviour menu, int levels) {
 		UIWindow panel = Panel(root, name);
-		Buttons(panel.gameObject, menu, "PlayButton", "BackButton", "InventoryButton", "ShopButton", "Y8Button");
+		// Only campaign one has a Play button: the other panels would take its name for a level number.
+		if (name == "CampaignOnePanel") Button(panel.gameObject, "PlayButton", menu);
+		Buttons(panel.gameObject, menu, "BackButton", "InventoryButton", "ShopButton", "Y8Button");
 		for (int i = 1; i <= levels; i++) {
 			GameObject button = Button(panel.gameObject, "Button" + i, menu);
 			Child(button, "Background").AddComponent<UISprite>();
 			Label(button, "Label", i.ToString());
-			Child(button, "Locked");
+			Label(button, "Locked", "Locked");
 		}
 		return panel;
 	}

@@ -7,10 +7,11 @@ namespace BribeVio
 		// Strip surrounding round brackets from data ("(5 + 6)" becomes "5 + 6"), otherwise trim spaces
 		private static string StripDataOfBrackets(string data)
 		{
-			// Removes one outer pair without trimming inside. Because the test runs before
+			// Removes one outer pair without trimming inside, only when the first bracket closes at
+			// the end: "(1 + 2) * (3 + 4)" keeps its brackets. Because the test runs before
 			// trimming, "(5) " loses its spaces on this pass and its brackets on the next. Empty
 			// data throws IndexOutOfRangeException here.
-			if ((data[0] == '(') && (data[data.Length - 1] == ')'))
+			if ((data[0] == '(') && (data[data.Length - 1] == ')') && ClosingBracket(data) == data.Length - 1)
 			{
 				return data.Substring(1, data.Length - 2);
 			}
@@ -27,6 +28,20 @@ namespace BribeVio
 			}
 
 			return data;
+		}
+
+		// Index of the bracket that closes the one at index 0, or -1.
+		private static int ClosingBracket(string data)
+		{
+			int depth = 0;
+			for (int i = 0; i < data.Length; ++i)
+			{
+				if (data[i] == '(')
+					depth++;
+				else if (data[i] == ')' && --depth == 0)
+					return i;
+			}
+			return -1;
 		}
 
 		// Check if operation is a function call ("Exec(5 + 6)" call to exec with the result of 5 + 6)
@@ -246,13 +261,14 @@ namespace BribeVio
 				}
 			}
 			
-			// The lowest score wins, and strict < keeps the leftmost on ties. A winner at index 0
-			// fails the check below, so "-5" stays a leaf.
+			// The lowest score wins, and <= keeps the rightmost on ties, so equal operators group
+			// from the left: "10 - 4 - 3" is (10 - 4) - 3. A winner at index 0 fails the check
+			// below, so "-5" stays a leaf.
 			int maxScore = int.MaxValue;
 			int opIndex = -1;
 			for (int i = 0; i < data.Length; ++i)
 			{
-				if (operationScores[i] < maxScore)
+				if (operationScores[i] <= maxScore && operationScores[i] != int.MaxValue)
 				{
 					maxScore = operationScores[i];
 					opIndex = i;

@@ -176,6 +176,8 @@ namespace BribeVio
 					else if (instructionTemp.m_ID == InstructionID.WHILE && instructionTemp.m_result)
 					{
 						i = instructionTemp.m_line - 1;
+						// Back in the loop, a yield on the first line stops the run again.
+						startLine = -1;
 					}
 				}
 			}

@@ -14,8 +14,11 @@ public class Zendevex {
 		string m_email = string.Empty, m_nickname = string.Empty;
 		internal Account Account;
 
-		// Logged out, this is a blank user whose Email and Nickname the login and register forms type into.
-		public static User Current { get { return s_current ?? (s_current = new User()); } internal set { s_current = value; } }
+		// Logged out, this is a blank user whose Email and Nickname the login and register forms type into, starting from the ones saved locally.
+		public static User Current {
+			get { return s_current ?? (s_current = new User { Email = PlayerPrefs.GetString("ZendevexEmail"), Nickname = PlayerPrefs.GetString("ZendevexNickname") }); }
+			internal set { s_current = value; }
+		}
 		public static bool LoggedIn() { return Current.Account != null; }
 
 		public string Email { get { return m_email; } set { m_email = value ?? string.Empty; } }
@@ -42,7 +45,6 @@ public class Zendevex {
 	static readonly List<Account> s_accounts = new List<Account>();
 	static readonly List<Posted> s_scores = new List<Posted>();
 	static Zendevex s_i;
-	bool m_closing;
 
 	public static string AppId { get; private set; } = string.Empty;
 	public static string SdkVersion { get { return "stand-in"; } }
@@ -100,9 +102,10 @@ public class Zendevex {
 	// ---- accounts ----
 	public void AutoLogin(Action<User, Exception> cb) { Reply(cb, ApiError("Auto-login failed: there is no id.net session in a browser")); }
 
+	// A failed login or registration is told on the form's status line, which stays open for another try; cb runs on success.
 	public void Login(string email, string password, Action<User, Exception> cb) {
 		Account account = Find(email);
-		if (account == null || account.Password != password) { Reply(cb, ApiError("Wrong email or password")); return; }
+		if (account == null || account.Password != password) { ApiError("Wrong email or password"); return; }
 		LogIn(account);
 		Reply(cb, null);
 	}
@@ -114,7 +117,7 @@ public class Zendevex {
 			: password == null || password.Length < 5 ? "Password is too short"
 			: nickname.Length < 2 ? "Nickname is too short"
 			: Find(email) != null ? "Email address is already registered" : null;
-		if (error != null) { Reply(cb, ApiError(error)); return; }
+		if (error != null) { ApiError(error); return; }
 		Account account = new Account { Email = email, Password = password, Nickname = nickname, Pid = (1000 + s_accounts.Count + 1).ToString(CultureInfo.InvariantCulture) };
 		s_accounts.Add(account);
 		LogIn(account);
@@ -130,23 +133,31 @@ public class Zendevex {
 
 	static Account Find(string email) { return s_accounts.Find(a => string.Equals(a.Email, (email ?? string.Empty).Trim(), StringComparison.OrdinalIgnoreCase)); }
 
-	static void LogIn(Account account) { User.Current = new User { Account = account, Email = account.Email, Nickname = account.Nickname }; }
+	// The typed password is dropped once it has served.
+	void LogIn(Account account) {
+		User.Current = new User { Account = account, Email = account.Email, Nickname = account.Nickname };
+		Gui.PasswordField = string.Empty;
+	}
 
 	// ---- the overlay ----
-	// Opens the form; cb runs once, when the overlay closes (CloseGui), with the error of the last attempt or null.
+	// Opens the form; cb runs once, when the overlay closes (CloseGui), with the error that LoginRegisterGuiCallback left, if any.
 	public void LoginRegister(bool register, Action<Exception> cb) {
 		ClosedLoginRegister = cb;
 		LoginRegisterException = null;
-		if (register) Gui.Cfsm.SetState<ZendevexGui.RegisterState>();
-		else Gui.Cfsm.SetState<ZendevexGui.LoginState>();
+		if (register) Open<ZendevexGui.RegisterState>();
+		else Open<ZendevexGui.LoginState>();
 	}
 
-	// ClosedState.Enter calls this again: m_closing keeps that inner call from doing anything.
+	// Opening a window cancels a close under way, whose ClosingState would otherwise end in ClosedState over it.
+	void Open<TState>() where TState : ZendevexGui.GuiState {
+		Gui.StopAllCoroutines();
+		Gui.Cfsm.SetState<TState>();
+	}
+
+	// An open overlay goes through ClosingState, which ends in ClosedState, whose Enter calls this again and finds nothing left to do.
+	// cb runs at once, while the overlay is still up, so the menu can queue its next panel behind it.
 	public void CloseGui() {
-		if (m_closing) return;
-		m_closing = true;
-		try { if (!(Gui.Cfsm.ActiveState is ZendevexGui.ClosedState)) Gui.Cfsm.SetState<ZendevexGui.ClosedState>(); }
-		finally { m_closing = false; }
+		if (!(Gui.Cfsm.ActiveState is ZendevexGui.ClosedState) && !(Gui.Cfsm.ActiveState is ZendevexGui.ClosingState)) Gui.Cfsm.SetState<ZendevexGui.ClosingState>();
 		Action<Exception> closed = ClosedLoginRegister;
 		Exception exception = LoginRegisterException;
 		ClosedLoginRegister = null;
@@ -157,18 +168,18 @@ public class Zendevex {
 	// Logged out, the profile is a login whose close is the end of it.
 	public void Profile(Action<Exception> cb) {
 		if (!User.LoggedIn()) { LoginRegister(false, cb ?? delegate { }); return; }
-		Gui.Cfsm.SetState<ZendevexGui.ProfileState>();
+		Open<ZendevexGui.ProfileState>();
 		Reply(cb, null);
 	}
 
 	public void SecretWindow(Action<Exception> cb) {
-		Gui.Cfsm.SetState<ZendevexGui.SecretState>();
+		Open<ZendevexGui.SecretState>();
 		Reply(cb, null);
 	}
 
 	public void Leaderboard() {
 		LeaderboardPage = 1;
-		Gui.Cfsm.SetState<ZendevexGui.LeaderboardState>();
+		Open<ZendevexGui.LeaderboardState>();
 		RefreshLeaderboard();
 	}
 

@@ -1,4 +1,4 @@
-// Not an NGUI type: the host's bridge to the NGUI stand-in. It clicks, slides and drags by hierarchy path, and lists labels and buttons.
+// Not an NGUI type: the host's bridge to the NGUI stand-in. It clicks, slides and drags by hierarchy path, and lists labels, buttons, sliders and items.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -43,10 +43,11 @@ public static class NGUIHost {
 		return "dragged " + path + " to " + Format(worldPosition);
 	}
 
-	// The active labels with their text and the active buttons, in hierarchy order.
+	// The active labels with their text, the active buttons, sliders and clickable or draggable items, in hierarchy order.
+	// Siblings that share a name are told apart by an index, as in "ItemIcon(Clone)[1]".
 	public static IEnumerable<string> Describe() {
-		foreach (GameObject root in Engine.SceneObjects().Where(g => g.transform.parent == null))
-			foreach (string line in Describe(root.transform, root.name)) yield return line;
+		foreach (Transform root in Roots())
+			foreach (string line in Describe(root, Step(root, Roots()))) yield return line;
 	}
 
 	static IEnumerable<string> Describe(Transform t, string path) {
@@ -55,17 +56,43 @@ public static class NGUIHost {
 		if (label && label.enabled) yield return "label " + path + " '" + label.text.Replace("\n", "\\n") + "'";
 		UIButton button = t.GetComponent<UIButton>();
 		if (button) yield return "button " + path + (button.enabled ? string.Empty : " (disabled)");
-		foreach (Transform child in t)
-			foreach (string line in Describe(child, path + "/" + child.name)) yield return line;
+		UISlider slider = t.GetComponent<UISlider>();
+		if (slider) yield return "slider " + path + " " + slider.value.ToString("0.###", CultureInfo.InvariantCulture);
+		if (!button && (t.GetComponent<UIEventListener>() || t.GetComponent<UIDragDropItem>()))
+			yield return "item " + path + " at " + Format(t.position);
+		List<Transform> children = t.Cast<Transform>().ToList();
+		foreach (Transform child in children)
+			foreach (string line in Describe(child, path + "/" + Step(child, children))) yield return line;
+	}
+
+	static List<Transform> Roots() {
+		return Engine.SceneObjects().Where(g => g.transform.parent == null).Select(g => g.transform).ToList();
+	}
+
+	// The object's name, with its index among same-named siblings when it shares the name.
+	static string Step(Transform t, List<Transform> siblings) {
+		List<Transform> same = siblings.Where(s => s.name == t.name).ToList();
+		return same.Count > 1 ? t.name + "[" + same.IndexOf(t) + "]" : t.name;
 	}
 
 	// Finds the object at a path such as "UI Root (2D)/MainPanel/PlayButton", inactive ones too, preferring an active one.
+	// A step "Name[i]" takes the i-th of the same-named siblings.
 	static GameObject Locate(string path, out string problem) {
 		string[] parts = path.Trim('/').Split('/');
-		List<Transform> found = Engine.SceneObjects().Where(g => g.transform.parent == null).Select(g => g.transform).ToList();
+		List<List<Transform>> groups = new List<List<Transform>> { Roots() };
+		List<Transform> found = new List<Transform>();
 		for (int i = 0; i < parts.Length; i++) {
-			found = found.Where(t => t.name == parts[i]).ToList();
-			if (i + 1 < parts.Length) found = found.SelectMany(t => t.Cast<Transform>()).ToList();
+			string name = parts[i];
+			int index = -1;
+			int open = name.LastIndexOf('[');
+			if (name.EndsWith("]") && open > 0 && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out index))
+				name = name.Substring(0, open);
+			else index = -1;
+			found = groups.SelectMany(g => {
+				List<Transform> same = g.Where(t => t.name == name).ToList();
+				return index < 0 ? same : same.Skip(index).Take(1).ToList();
+			}).ToList();
+			groups = found.Select(t => t.Cast<Transform>().ToList()).ToList();
 		}
 		GameObject go = found.Select(t => t.gameObject).FirstOrDefault(g => g.activeInHierarchy);
 		problem = go != null ? null : found.Count > 0 ? path + " is inactive" : "no object " + path;

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Camera: a holder of its rects; Camera.main is the enabled camera tagged MainCamera. Nothing renders.
+using System;
 using System.Linq;
 
 namespace UnityEngine {
@@ -13,5 +14,14 @@ namespace UnityEngine {
 		}
 		public float fieldOfView { get; set; } = 60f;
 		public void Render() { }
+
+		// A perspective ray from the camera's position through a screen point in pixels (origin bottom left).
+		public Ray ScreenPointToRay(Vector3 position) {
+			Rect r = pixelRect;
+			float tan = MathF.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
+			float vx = (position.x - r.x) / r.width * 2f - 1f, vy = (position.y - r.y) / r.height * 2f - 1f;
+			Vector3 local = new Vector3(vx * tan * r.width / r.height, vy * tan, 1f);
+			return new Ray(transform.position, transform.rotation * local);
+		}
 	}
 }

@@ -109,10 +109,15 @@ namespace UnityEngine {
 			return go;
 		}
 
+		// Scripts keep their serialized fields; the engine's own components (colliders, renderers and
+		// the like) keep all their settings.
+		static readonly Type[] s_bases = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform) };
+
 		static IEnumerable<FieldInfo> SerializedFields(Type type) {
-			for (Type t = type; t != null && t.Namespace != "UnityEngine"; t = t.BaseType)
+			for (Type t = type; t != null && Array.IndexOf(s_bases, t) < 0; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+					if (!f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly
+						&& (t.Namespace == "UnityEngine" || f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
 						yield return f;
 		}
 

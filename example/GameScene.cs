@@ -1,0 +1,156 @@
+// The game scene LE_TDGame and its prefabs: the level objects that levels hold, the enemies and the path manager.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes {
+	// The resource paths of the level objects; a saved level names each object by its path.
+	public const string GridPath = "LevelObjects/Grid";
+	public const string PathStartPath = "LevelObjects/PathStartWaypoint";
+	public const string WaypointPath = "LevelObjects/PathWaypoint";
+	public const string CameraBoundPath = "LevelObjects/CameraBound";
+	public const string ElementPath = "LevelObjects/Element";
+
+	static LE_TerrainTextureConfig s_terrainTextures;
+
+	// The one terrain texture config of the editor and the game: levels store indices into it.
+	public static LE_TerrainTextureConfig TerrainTextureConfig() {
+		if (s_terrainTextures == null) {
+			string[] names = { "Grass", "Rock", "Sand", "Snow" };
+			s_terrainTextures = new LE_TerrainTextureConfig { name = "TerrainTextureConfig" };
+			s_terrainTextures.TERRAIN_TEXTURES = new Texture2D[names.Length];
+			s_terrainTextures.TERRAIN_TEXTURE_SIZES = new Vector2[names.Length];
+			s_terrainTextures.TERRAIN_TEXTURE_OFFSETS = new Vector2[names.Length];
+			for (int i = 0; i < names.Length; i++) {
+				s_terrainTextures.TERRAIN_TEXTURES[i] = new Texture2D(2, 2) { name = names[i] };
+				s_terrainTextures.TERRAIN_TEXTURE_SIZES[i] = new Vector2(10, 10);
+			}
+		}
+		return s_terrainTextures;
+	}
+
+	// Sets an inspector field, private ones included, as Unity's editor would have saved it.
+	static void Set(object target, string field, object value) {
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	static void RegisterGame() {
+		Engine.RegisterScene("LE_TDGame", GameScene);
+		using (Engine.Assets()) {
+			LevelObject(GridPath, new Vector3(4, 0.1f, 4), false, collider: true);
+			LevelObject(PathStartPath, Vector3.one, true, collider: true);
+			LevelObject(WaypointPath, Vector3.one, true, collider: true);
+			LevelObject(CameraBoundPath, Vector3.one, true, collider: true);
+			LevelObject(ElementPath, Vector3.one, true, collider: false);
+
+			GameObject pathManager = new GameObject("PathManager");
+			pathManager.AddComponent<PathManager>();
+			Engine.RegisterPrefab("PathManager", pathManager);
+
+			GameObject dialog = new GameObject("Dialog");
+			dialog.AddComponent<DialogEndEvent>();
+			Engine.RegisterPrefab("Dialog", dialog);
+
+			Effect("Heal");
+			Effect("Rage");
+			Effect("Shield");
+			Effect("Summon");
+
+			GameObject warrior = Enemy("Warrior", "Ground", 100, 4,
+				new EnemyAI.AiPower { type = EnemyAI.PowerType.SHIELD, powerParam = 0.3f, effectName = "Shield", triggerHpFactor = 0.5f });
+			Enemy("Mage", "Ground", 80, 3,
+				new EnemyAI.AiPower { type = EnemyAI.PowerType.HEAL, powerParam = 30, effectName = "Heal", castAnimId = 0, applyEffectDelay = 0.3f, triggerHpFactor = 0.6f },
+				new EnemyAI.AiPower { type = EnemyAI.PowerType.SUMMON, powerParam = 2, powerParamObj = warrior, effectName = "Summon", castAnimId = 0, triggerHpFactor = 0, triggerTime = 4, spawnPowerSetHealth = 40 });
+			Enemy("Dragon", "Air", 250, 5,
+				new EnemyAI.AiPower { type = EnemyAI.PowerType.RAGE, powerParam = 1.5f, effectName = "Rage", triggerHpFactor = 0, triggerTime = 3 },
+				new EnemyAI.AiPower { type = EnemyAI.PowerType.HOLY_DEFENSE, powerParam = 0.25f, triggerHpFactor = 0.5f });
+		}
+	}
+
+	// A level object prefab: renderer, optional collider (removed in play when RemoveCollider is set) and LE_Object.
+	static void LevelObject(string path, Vector3 scale, bool removeCollider, bool collider) {
+		GameObject go = new GameObject(path);
+		go.transform.localScale = scale;
+		go.AddComponent<Renderer>();
+		if (collider) go.AddComponent<BoxCollider>();
+		LE_Object obj = go.AddComponent<LE_Object>();
+		obj.RemoveCollider = removeCollider;
+		Engine.RegisterPrefab(path, go);
+	}
+
+	static readonly Dictionary<string, GameObject> s_effects = new Dictionary<string, GameObject>();
+
+	static void Effect(string name) {
+		GameObject go = new GameObject("Effect" + name);
+		go.AddComponent<ParticleEmitter>();
+		s_effects[name] = go;
+	}
+
+	static GameObject Enemy(string name, string tag, float health, float speed, params EnemyAI.AiPower[] powers) {
+		GameObject go = new GameObject(name);
+		go.tag = tag;
+		go.layer = SV.enemyLayer;
+		go.AddComponent<SphereCollider>().radius = 1f;
+		Properties props = go.AddComponent<Properties>();
+		props.type = name;
+		props.health = props.maxhealth = health;
+		props.castSounds = new[] { new AudioClip { name = name + " cast" } };
+		go.AddComponent<TweenMove>().speed = speed;
+		List<Effects.Effect> effects = new List<Effects.Effect>();
+		foreach (EnemyAI.AiPower power in powers)
+			if (power.effectName.Length > 0)
+				effects.Add(new Effects.Effect { name = power.effectName, prefab = s_effects[power.effectName], timer = 1.5f });
+		go.AddComponent<Effects>().effects = effects.ToArray();
+		go.AddComponent<EnemyAI>().powers = powers;
+		Engine.RegisterPrefab("Enemies/" + name, go);
+		return go;
+	}
+
+	// ---- LE_TDGame ----
+	static void GameScene() {
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.transform.position = new Vector3(0, 30, -20);
+		camera.transform.rotation = Quaternion.Euler(55, 0, 0);
+		camera.AddComponent<MobileCameraControl>();
+		new GameObject("EasyTouch").AddComponent<EasyTouch>();
+		new GameObject("GameInput").AddComponent<GameInput>();
+		new GameObject("EventsManager").AddComponent<EventsManager>();
+		ScriptResources scriptResources = new GameObject("ScriptResources").AddComponent<ScriptResources>();
+		scriptResources.DialogPrefab = (GameObject)Resources.Load("Dialog");
+		scriptResources.textures = new List<ScriptResources.TextureEntry>();
+
+		GameObject root = new GameObject("UI Root (2D)");
+		root.AddComponent<UIRoot>();
+		Child(root, "Camera").AddComponent<Camera>();
+		Child(root, "Anchor_Buttons");
+		GameObject info = Child(root, "Panel_Info");
+		UILabel lives = Label(info, "Lives", string.Empty);
+		UILabel resources = Label(info, "Resources", string.Empty);
+		Child(info, "Start");
+		GameObject[] tutorials = new GameObject[2];
+		for (int i = 0; i < tutorials.Length; i++) {
+			tutorials[i] = Child(root, "Tutorial" + i);
+			Label(tutorials[i], "Text", i == 0 ? "Enemies walk the path. Each one that gets through costs a life." : "Build towers on the grid tiles to stop them.");
+			tutorials[i].SetActive(false);
+		}
+
+		GameHandler handler = new GameObject("GameHandler").AddComponent<GameHandler>();
+		handler.livesLabel = lives;
+		handler.resourcesLabel = resources;
+		handler.tutorials = tutorials;
+
+		ExampleGame_Game game = new GameObject("Game").AddComponent<ExampleGame_Game>();
+		Set(game, "TERRAIN_TEXTURE_CONFIG", TerrainTextureConfig());
+		game.pathManagerPrefab = (GameObject)Resources.Load("PathManager");
+		game.waypointManager = new GameObject("WaypointManager").AddComponent<WaypointManager>();
+		game.gridManager = new GameObject("GridManager").AddComponent<GridManager>();
+		game.scriptManager = new GameObject("ScriptManager").AddComponent<ScriptManager>();
+		WaveManager waves = new GameObject("WaveManager").AddComponent<WaveManager>();
+		foreach (string enemy in new[] { "Warrior", "Mage", "Dragon" })
+			waves.enemyPrefabs.Add((GameObject)Resources.Load("Enemies/" + enemy));
+		waves.waveSounds.backgroundMusic = new[] { new AudioClip { name = "battle music 1" }, new AudioClip { name = "battle music 2" } };
+		game.waveManager = waves;
+	}
+}

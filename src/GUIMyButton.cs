@@ -1,0 +1,45 @@
+// Cross platform encapsulation of gui button
+public class GUIMyButton : GUIMyElement
+{
+	public delegate void ButtonFunction();
+
+	protected ButtonFunction m_function;
+	/// <summary>
+	/// Name of the skin style; null draws with "Button".
+	/// </summary>
+	protected string m_style;
+
+	// Constructor which is instantly activated
+	public GUIMyButton(UnityEngine.Rect pRect, string pText, ButtonFunction pFunction)
+		: this(pRect, pText, pFunction, true, null)
+	{
+	}
+
+	public GUIMyButton(UnityEngine.Rect pRect, string pText, ButtonFunction pFunction, bool pIsActive, string pStyle)
+		: base(pRect, pText, pIsActive)
+	{
+		m_function = pFunction;
+		m_style = pStyle;
+	}
+
+	/// <summary>
+	/// Plays the sounds through GUIMySound and calls the function on a click.
+	/// </summary>
+	public override void DrawActive(GUIMyISoundHandler pSound)
+	{
+		bool isClicked;
+		if (m_style == null)
+		{
+			isClicked = GUIMySound.GUISoundButton(rect, text, pSound);
+		}
+		else
+		{
+			isClicked = GUIMySound.GUISoundButton(rect, text, pSound, m_style);
+		}
+
+		if (isClicked && m_function != null)
+		{
+			m_function();
+		}
+	}
+}

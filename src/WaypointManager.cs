@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The parent of the level's path managers.
+/// </summary>
+public class WaypointManager : MonoBehaviour {
+}
