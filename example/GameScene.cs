@@ -83,6 +83,8 @@ public static partial class Scenes {
 	static void Effect(string name) {
 		GameObject go = new GameObject("Effect" + name);
 		go.AddComponent<ParticleEmitter>();
+		go.AddComponent<Renderer>();
+		go.AddComponent<AnimatedTextureUV>().uvAnimationTileX = 8;
 		s_effects[name] = go;
 	}
 
@@ -96,6 +98,12 @@ public static partial class Scenes {
 		props.health = props.maxhealth = health;
 		props.castSounds = new[] { new AudioClip { name = name + " cast" } };
 		go.AddComponent<TweenMove>().speed = speed;
+		// The enemy's marker on the progress map: a bar of how far it walked and its sprite.
+		ProgressMapObject marker = Child(go, "ProgressMap").AddComponent<ProgressMapObject>();
+		marker.slider = marker.gameObject.AddComponent<UISlider>();
+		marker.sprite = marker.gameObject.AddComponent<UISprite>();
+		marker.objAliveSprite = name + " alive";
+		marker.objDeadSprite = name + " dead";
 		List<Effects.Effect> effects = new List<Effects.Effect>();
 		foreach (EnemyAI.AiPower power in powers)
 			if (power.effectName.Length > 0)
@@ -132,7 +140,9 @@ public static partial class Scenes {
 		GameObject[] tutorials = new GameObject[2];
 		for (int i = 0; i < tutorials.Length; i++) {
 			tutorials[i] = Child(root, "Tutorial" + i);
-			Label(tutorials[i], "Text", i == 0 ? "Enemies walk the path. Each one that gets through costs a life." : "Build towers on the grid tiles to stop them.");
+			UILabel text = Label(tutorials[i], "Text", i == 0 ? "Enemies walk the path. Each one that gets through costs a life." : "Build towers on the grid tiles to stop them.");
+			Child(text.gameObject, "Background").AddComponent<UISprite>();
+			text.gameObject.AddComponent<NGUILabelCustomLogic>();
 			tutorials[i].SetActive(false);
 		}
 

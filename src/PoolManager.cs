@@ -28,8 +28,8 @@ public static class PoolManager {
 	/// <summary>
 	/// Spawn reuses a despawned instance of the same prefab, or makes a new one named after the
 	/// prefab with "(Clone)" and a running number, e.g. "Warrior(Clone)003". Both then get
-	/// OnSpawn; Despawn sends OnDespawn and deactivates the object for reuse. Instances destroyed
-	/// with their scene are forgotten.
+	/// OnSpawn, children included; Despawn sends OnDespawn and deactivates the object for reuse.
+	/// Instances destroyed with their scene are forgotten.
 	/// </summary>
 	public class Pool {
 		private Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>(ReferenceEqualityComparer.Instance);
@@ -61,7 +61,7 @@ public static class PoolManager {
 				go.name = prefab.name + "(Clone)" + count.ToString("000");
 				prefabOf[go] = prefab;
 			}
-			go.SendMessage("OnSpawn", null, SendMessageOptions.DontRequireReceiver);
+			go.BroadcastMessage("OnSpawn", null, SendMessageOptions.DontRequireReceiver);
 			return go;
 		}
 
@@ -77,7 +77,7 @@ public static class PoolManager {
 			if (!go.activeSelf) {
 				return;
 			}
-			go.SendMessage("OnDespawn", null, SendMessageOptions.DontRequireReceiver);
+			go.BroadcastMessage("OnDespawn", null, SendMessageOptions.DontRequireReceiver);
 			go.transform.parent = null;
 			go.SetActive(false);
 			List<GameObject> free;

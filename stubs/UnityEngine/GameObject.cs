@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
 	public sealed class GameObject : Object {
 		internal readonly List<Component> m_components = new List<Component>();
 		internal bool m_activeSelf = true;
@@ -80,6 +82,14 @@ namespace UnityEngine {
 			foreach (Component c in m_components.ToList())
 				if (c is MonoBehaviour mb && Messages.Send(mb, methodName, value)) received = true;
 			if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		// The object and its active children; without a receiver it logs only when one is required.
+		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) {
+			bool received = false;
+			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
+				if (Messages.Send(mb, methodName, value)) received = true;
+			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		// Finds an active object by name, or by a path of names such as "UI Root/Panel/Button".

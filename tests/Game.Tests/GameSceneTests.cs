@@ -115,7 +115,9 @@ public class GameSceneTests : Player {
 
 	[Fact]
 	public void WavesSpawnTheirEnemiesAndEachClearedWaveSendsWaveComplete() {
-		PlayLevel("test1");
+		ExampleGame_LoadSave.m_isInEditor = false;
+		ExampleGame_LoadSave.m_fileName = "test1";
+		Engine.LoadSceneNow("LE_TDGame");
 		List<int> completed = new List<int>();
 		EventsManager.Register((sender, e) => { if (e.nType == eEventType.WAVE_COMPLETE) completed.Add(e.nParam1); });
 		string transcript = Run("wait 60");
@@ -246,7 +248,7 @@ public class GameSceneTests : Player {
 	}
 
 	[Fact]
-	public void SwipePinchAndGoToObjectMoveTheCameraWithinItsBounds() {
+	public void CameraFollowsSwipePinchAndGoToObjectWithinItsBoundsAndHudHelpersWork() {
 		PlayLevel("test1");
 		Transform camera = Camera.main.transform;
 		// The camera starts just outside the level's bound and is kept inside it (z -19).
@@ -264,6 +266,15 @@ public class GameSceneTests : Player {
 		Run("wait 1");
 		Assert.Equal(new Vector3(0, 60, 14), camera.position);
 		Assert.True(GameInput.CameraControlEnabled);
+
+		// The HUD helpers: a walking enemy's progress marker, and a tutorial label that shows its background.
+		ProgressMapObject marker = Object.FindObjectsOfType<ProgressMapObject>().First();
+		Assert.InRange(marker.slider.value, 0.05f, 0.5f);
+		Assert.Equal("Warrior alive", marker.sprite.spriteName);
+		GameHandler.instance.DoTutorial(1);
+		Run("wait 0.1");
+		Assert.False(Shown(Root + "Tutorial0"));
+		Assert.True(Shown(Root + "Tutorial1/Text/Background"));
 	}
 
 	[Fact]
