@@ -55,6 +55,14 @@ public class Commands {
 					Engine.Step();
 					m_out.WriteLine("clicked the mouse at " + parts[0] + " " + parts[1]);
 					break;
+				case "tap":
+					// A mouse click where the main camera sees the named object, such as a grid tile or a coin.
+					GameObject tapped = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == rest);
+					if (tapped == null || Camera.main == null) { m_out.WriteLine("no object " + rest + " in view"); break; }
+					Vector3 point = ScreenPoint(Camera.main, tapped.transform.position);
+					m_out.WriteLine("tapping " + rest);
+					Run(FormattableString.Invariant($"mouse {point.x:0} {point.y:0}"));
+					break;
 				case "dragto":
 					Vector3 from;
 					if (parts.Length == 4 && parts.All(p => float.TryParse(p, NumberStyles.Float, CultureInfo.InvariantCulture, out _))) {
@@ -127,6 +135,14 @@ public class Commands {
 		if (Camera.main == null) return string.Empty;
 		Vector3 p = Camera.main.transform.position;
 		return ": camera at " + string.Join(" ", new[] { p.x, p.y, p.z }.Select(v => v.ToString("0.##", CultureInfo.InvariantCulture)));
+	}
+
+	// The screen point (y up) where the camera sees a world position: Camera.ScreenPointToRay reversed.
+	static Vector3 ScreenPoint(Camera camera, Vector3 world) {
+		Vector3 local = Quaternion.Inverse(camera.transform.rotation) * (world - camera.transform.position);
+		Rect r = camera.pixelRect;
+		float tan = MathF.Tan(camera.fieldOfView * Mathf.Deg2Rad * 0.5f);
+		return new Vector3(r.x + (local.x / local.z / (tan * r.width / r.height) + 1f) * 0.5f * r.width, r.y + (local.y / local.z / tan + 1f) * 0.5f * r.height, 0f);
 	}
 
 	void Show() {

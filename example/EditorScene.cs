@@ -1,7 +1,86 @@
-// The level editor scene LE_TDEditor and its prefabs.
+// The level editor scene LE_TDEditor: the editor with its config, object map, help and brush, the way Unity's editor would have saved them.
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes {
+	// The level objects that the game understands, by the resource paths of their prefabs (GameScene.cs).
+	public const string ScriptElementPath = "LevelObjects/ScriptElement";
+	static readonly string[] EditorObjectPaths = { GridPath, PathStartPath, WaypointPath, CameraBoundPath, ElementPath, ScriptElementPath };
+
 	static void RegisterEditor() {
+		Engine.RegisterScene("LE_TDEditor", Editor);
+		using (Engine.Assets()) {
+			// A level object that carries a level script in its custom data; the game hides it as an Element.
+			LevelObject(ScriptElementPath, Vector3.one, true, collider: true);
+			// The object browser's icons, one per level object.
+			foreach (string path in EditorObjectPaths) {
+				string name = path.Substring(path.LastIndexOf('/') + 1);
+				((GameObject)Resources.Load(path)).GetComponent<LE_Object>().IconPath = "LevelObjects/Icons/" + name;
+				Engine.RegisterPrefab("LevelObjects/Icons/" + name, EditorIcon(name));
+			}
+		}
+	}
+
+	static void Editor() {
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.transform.position = new Vector3(0, 40, -30);
+		camera.transform.rotation = Quaternion.Euler(50, 0, 0);
+
+		GameObject brush = new GameObject("Brush Projector");
+		brush.transform.rotation = Quaternion.Euler(90, 0, 0);
+		Projector projector = brush.AddComponent<Projector>();
+
+		GameObject go = new GameObject("Level Editor");
+		LE_Config config = go.AddComponent<LE_Config>();
+		config.FocusButtonIcon = EditorIcon("Focus");
+		config.DuplicateButtonIcon = EditorIcon("Clone");
+		config.DeleteButtonIcon = EditorIcon("Delete");
+		config.AddNewIcon = EditorIcon("AddTexture");
+		config.SettingsIcon = EditorIcon("Menu");
+		config.TerrainEditTabButtonIcons = new[] { EditorIcon("RaiseLower"), EditorIcon("PaintHeight"), EditorIcon("Smooth"), EditorIcon("PaintTexture") };
+		config.ObjectEditTabButtonIcons = new[] { EditorIcon("NoEdit"), EditorIcon("Move"), EditorIcon("Rotate"), EditorIcon("Scale") };
+
+		LE_ObjectMap objectMap = new LE_ObjectMap { name = "TD_Objects" };
+		LE_Object[] prefabs = new LE_Object[EditorObjectPaths.Length];
+		for (int i = 0; i < prefabs.Length; i++) prefabs[i] = ((GameObject)Resources.Load(EditorObjectPaths[i])).GetComponent<LE_Object>();
+		SetEditorField(objectMap, "m_objectPrefabs", prefabs);
+		// What the Unity editor fills in when the map is saved: the prefabs' resource paths.
+		objectMap.ObjectPrefabResourcePaths = (string[])EditorObjectPaths.Clone();
+
+		LE_GUIHelpPageText page = new LE_GUIHelpPageText { name = "Help_Editing" };
+		SetEditorField(page, "m_pageTitle", "Editing");
+		SetEditorField(page, "m_text",
+			"Objects tab: pick an object and drag its big icon into the level. Click an object to select it, drag it to move, rotate or scale it.\n" +
+			"Paths: give each waypoint a name, and write the name of the next waypoint into the custom data of the one before it, starting at the path start.\n" +
+			"Level tab: the Waves Editor sets the waves. Enter a file name, then Save or Load.");
+		LE_HelpTopic topic = new LE_HelpTopic { name = "Help_Editor" };
+		SetEditorField(topic, "m_title", "Editor");
+		SetEditorField(topic, "m_pages", new LE_GUIHelpPageBase[] { page });
+		LE_HelpMenu help = new LE_HelpMenu { name = "HelpMenu" };
+		SetEditorField(help, "m_topics", new[] { topic });
+
+		LE_GUILevelEditor editor = go.AddComponent<LE_GUILevelEditor>();
+		SetEditorField(editor, "BRUSHES", new[] { EditorIcon("Brush") });
+		SetEditorField(editor, "SKIN", new GUISkin { name = "EditorSkin" });
+		SetEditorField(editor, "TERRAIN_TEXTURE_CONFIG", TerrainTextureConfig());
+		SetEditorField(editor, "BRUSH_PROJECTOR", projector);
+		SetEditorField(editor, "ROOT_OBJECT_MAP", objectMap);
+		SetEditorField(editor, "HELP_MENU", help);
+		SetEditorField(editor, "LEFT_MENU_BUTTONS", new[] { "Play Level", "Main Menu" });
+		SetEditorField(editor, "IS_WITH_LEVEL_ICON_RENDERING", true);
+		go.AddComponent<ExampleGame_LoadSave>();
+	}
+
+	static Texture2D EditorIcon(string name) { return new Texture2D(2, 2) { name = name }; }
+
+	// Sets a serialized field, private ones too, as the inspector does.
+	static void SetEditorField(object target, string field, object value) {
+		for (System.Type t = target.GetType(); t != null; t = t.BaseType) {
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(target, value); return; }
+		}
+		throw new System.MissingFieldException(target.GetType().Name, field);
 	}
 }

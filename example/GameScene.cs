@@ -64,7 +64,68 @@ public static partial class Scenes {
 			Enemy("Dragon", "Air", 250, 5,
 				new EnemyAI.AiPower { type = EnemyAI.PowerType.RAGE, powerParam = 1.5f, effectName = "Rage", triggerHpFactor = 0, triggerTime = 3 },
 				new EnemyAI.AiPower { type = EnemyAI.PowerType.HOLY_DEFENSE, powerParam = 0.25f, triggerHpFactor = 0.5f });
+
+			// The coin a kill drops; the game reads it from the GlobalManager prefab.
+			GameObject coin = new GameObject("Coin");
+			coin.AddComponent<Renderer>();
+			coin.AddComponent<SphereCollider>().radius = 0.5f;
+			coin.AddComponent<CoinScript>().giveResourcesSound = new AudioClip { name = "coin" };
+			Engine.RegisterPrefab("Coin", coin);
+			((GameObject)Resources.Load("GlobalManager")).GetComponent<GlobalManager>().coinPrefabs = new[] { coin };
+
+			// The six towers of the tower buttons, with the table's level-1 radius; the Frost Tower shoots a laser.
+			GameObject arrow = Shot("Arrow", 30);
+			GameObject laser = Shot("Laser", 40);
+			LaserHelper beam = laser.AddComponent<LaserHelper>();
+			beam.proj = laser.GetComponent<Projectile>();
+			beam.line = laser.AddComponent<LineRenderer>();
+			beam.line.enabled = false;
+			Tower("Arrow Tower", "Arrow", TowerManager.eTowerType.ARROW_TOWER, TowerBase.EnemyType.Both, 6, arrow);
+			Tower("Multi Tower", "Multi", TowerManager.eTowerType.MULTI_TOWER, TowerBase.EnemyType.Both, 5, arrow);
+			Tower("Cannon Tower", "Cannon", TowerManager.eTowerType.CANNON_TOWER, TowerBase.EnemyType.Ground, 5.5f, arrow);
+			Tower("Ballista Tower", "Ballista", TowerManager.eTowerType.BALLISTA_TOWER, TowerBase.EnemyType.Air, 8, arrow);
+			Tower("Frost Tower", "Frost", TowerManager.eTowerType.FROST_TOWER, TowerBase.EnemyType.Both, 5, laser);
+			Tower("Flame Tower", "Flame", TowerManager.eTowerType.FLAME_TOWER, TowerBase.EnemyType.Ground, 4.5f, arrow);
 		}
+	}
+
+	static GameObject Shot(string name, float speed) {
+		GameObject go = new GameObject(name);
+		go.AddComponent<Projectile>().speed = speed;
+		Engine.RegisterPrefab("Projectiles/" + name, go);
+		return go;
+	}
+
+	// A tower: TowerBase on the root, the turret that TowerRotation turns, and the range trigger, a sphere on the
+	// Ignore Raycast layer so that a click passes through it to the tile below.
+	static void Tower(string name, string prefab, TowerManager.eTowerType type, TowerBase.EnemyType targets, float radius, GameObject shot) {
+		GameObject go = new GameObject(prefab);
+		go.AddComponent<Renderer>();
+		TowerBase tower = go.AddComponent<TowerBase>();
+		tower.towerName = name;
+		tower.prefabName = prefab;
+		tower.towerType = type;
+		tower.myTargets = targets;
+		tower.projectile = shot;
+		GameObject turret = Child(go, "Turret", 0, 2);
+		turret.AddComponent<TowerRotation>().damping = 5;
+		tower.shootPoint = turret.transform;
+		GameObject range = Child(go, "Range");
+		range.layer = 2;
+		tower.rangeTrigger = range.AddComponent<SphereCollider>();
+		tower.rangeTrigger.isTrigger = true;
+		tower.rangeTrigger.radius = radius;
+		range.AddComponent<RangeTrigger>();
+		Engine.RegisterPrefab("Towers/" + prefab, go);
+	}
+
+	// A passive power-up and its button, named by its index.
+	static PassivePowerUp PowerUp(GameObject buttons, string name, string description, string ability, int value, bool locked) {
+		GameObject button = Child(buttons, buttons.transform.childCount.ToString());
+		button.AddComponent<UIButton>();
+		UISprite sprite = button.AddComponent<UISprite>();
+		sprite.spriteName = name + " off";
+		return new PassivePowerUp { name = name, description = description, enabledSprite = name + " on", sprite = sprite, ability = ability, value = value, locked = locked };
 	}
 
 	// A level object prefab: renderer, optional collider (removed in play when RemoveCollider is set) and LE_Object.
@@ -132,11 +193,37 @@ public static partial class Scenes {
 		GameObject root = new GameObject("UI Root (2D)");
 		root.AddComponent<UIRoot>();
 		Child(root, "Camera").AddComponent<Camera>();
-		Child(root, "Anchor_Buttons");
+		GameObject anchorButtons = Child(root, "Anchor_Buttons");
+		// The tower buttons "0".."5", in TowerManager.eTowerType order, build on the picked tile; the upgrade button raises its tower.
+		GUILogic gui = root.AddComponent<GUILogic>();
+		GameObject towerButtons = Child(anchorButtons, "TowerButtons");
+		string[] towers = { "Arrow", "Multi", "Cannon", "Ballista", "Frost", "Flame" };
+		gui.towerPrefabs = new GameObject[towers.Length];
+		for (int i = 0; i < towers.Length; i++) {
+			Label(Button(towerButtons, i.ToString(), gui, "OnTowerButton"), "Label", towers[i] + " Tower").transform.parent.localPosition = new Vector3(i * 100, 0, 0);
+			gui.towerPrefabs[i] = (GameObject)Resources.Load("Towers/" + towers[i]);
+		}
+		Button(anchorButtons, "UpgradeButton", gui, "OnUpgradeButton");
+		// The passive power-up panel: its buttons "0".."2" select a power-up, and ActivateButton turns it on.
+		PowerUpManager powerUps = new GameObject("PowerUpManager").AddComponent<PowerUpManager>();
+		GameObject passive = Child(root, "PassivePanel");
+		PassivePUTesting passivePanel = passive.AddComponent<PassivePUTesting>();
+		passivePanel.powerUpScript = powerUps;
+		passivePanel.passivePowerUpButtons = Child(passive, "PowerUpButtons");
+		passivePanel.selection = Child(passive, "Selection").AddComponent<UISprite>();
+		passivePanel.passiveName = Label(passive, "Name", string.Empty);
+		passivePanel.passiveDescr = Label(passive, "Description", string.Empty);
+		passivePanel.activateButton = Child(passive, "ActivateButton");
+		passivePanel.activateButton.AddComponent<UIButton>();
+		passivePanel.activateButton.SetActive(false);
+		powerUps.passivePowerUps = new[] {
+			PowerUp(passivePanel.passivePowerUpButtons, "Sharp Arrows", "Towers deal 20% more damage.", "Towers Damage", 20, false),
+			PowerUp(passivePanel.passivePowerUpButtons, "Eagle Eye", "Towers reach 15% farther.", "Towers Range", 15, false),
+			PowerUp(passivePanel.passivePowerUpButtons, "Quick Hands", "Towers shoot 25% faster.", "Towers Speed", 25, true) };
 		GameObject info = Child(root, "Panel_Info");
 		UILabel lives = Label(info, "Lives", string.Empty);
 		UILabel resources = Label(info, "Resources", string.Empty);
-		Child(info, "Start");
+		Label(Child(info, "Start"), "Label", "Start");
 		GameObject[] tutorials = new GameObject[2];
 		for (int i = 0; i < tutorials.Length; i++) {
 			tutorials[i] = Child(root, "Tutorial" + i);

@@ -31,6 +31,15 @@ public class GameHandler : MonoBehaviour {
 		instance = this;
 	}
 
+	/// <summary>
+	/// The level starts with the tower table boosted by the equipped items.
+	/// </summary>
+	void Start () {
+		if (GlobalManager.Instance) {
+			GlobalManager.Instance.PopulateAbilitiesFromEquippedItems();
+		}
+	}
+
 	void OnDestroy () {
 		if (instance == this) {
 			instance = null;

@@ -1,7 +1,9 @@
 using System;
 
 /// <summary>
-/// A passive power-up the player can switch on once per level, unless it is locked.
+/// A passive power-up the player can switch on once per level, unless it is locked. While on, it
+/// adds value percent to the towers' ability, like an item does ("Towers Damage", "Towers Speed"
+/// or "Towers Range").
 /// </summary>
 [Serializable]
 public class PassivePowerUp {
@@ -11,4 +13,6 @@ public class PassivePowerUp {
 	public bool enabled;
 	public bool locked;
 	public UISprite sprite;
+	public string ability = string.Empty;
+	public int value;
 }

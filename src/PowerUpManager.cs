@@ -28,7 +28,7 @@ public class PowerUpManager : MonoBehaviour {
 
 	/// <summary>
 	/// Turns the selected power-up on, unless it is locked or already on; its sprite then shows
-	/// the enabled sprite.
+	/// the enabled sprite, and the towers in play take its bonus.
 	/// </summary>
 	public void ActivatePassive() {
 		PassivePowerUp powerUp = GetPassiveSelection();
@@ -40,5 +40,21 @@ public class PowerUpManager : MonoBehaviour {
 			powerUp.sprite.spriteName = powerUp.enabledSprite;
 		}
 		Debug.Log("Power-up " + powerUp.name + " activated");
+		foreach (TowerBase tower in FindObjectsOfType<TowerBase>()) {
+			tower.ApplyLevel();
+		}
+	}
+
+	/// <summary>
+	/// The share (0.2 for 20%) that the enabled power-ups add to an ability.
+	/// </summary>
+	public float GetBonus(string ability) {
+		int total = 0;
+		foreach (PassivePowerUp powerUp in passivePowerUps) {
+			if (powerUp.enabled && powerUp.ability == ability) {
+				total += powerUp.value;
+			}
+		}
+		return total * 0.01f;
 	}
 }

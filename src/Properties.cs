@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// An enemy's health, shield and state. A spawn restores the prefab's values; the wave then sets
-/// its own. Damage takes the shield first, then health; at zero health the enemy dies.
+/// its own. Damage takes the shield first, then health; at zero health the enemy dies and drops
+/// a coin.
 /// </summary>
 public class Properties : MonoBehaviour {
 
@@ -19,6 +20,10 @@ public class Properties : MonoBehaviour {
 	/// </summary>
 	public float castTime = 1.0f;
 	public AudioClip[] castSounds = new AudioClip[0];
+	/// <summary>
+	/// The gold of the coin that a kill drops.
+	/// </summary>
+	public int coinValue = 25;
 
 	/// <summary>
 	/// Counts the spawns of this instance, so a wave can tell its enemy from a later reuse.
@@ -30,6 +35,7 @@ public class Properties : MonoBehaviour {
 	private float castEndTime;
 	private Dictionary<TowerManager.eTowerType, float> damageReduction = new Dictionary<TowerManager.eTowerType, float>();
 	private TweenMove move;
+	private List<TowerBase> towers = new List<TowerBase>();
 
 	void Awake () {
 		startMaxHealth = maxhealth;
@@ -45,6 +51,27 @@ public class Properties : MonoBehaviour {
 		castEndTime = 0.0f;
 		damageReduction.Clear();
 		PoolManager.Props[gameObject.name] = this;
+	}
+
+	/// <summary>
+	/// RangeTrigger tells the enemy which towers list it, so that it can leave their lists when it
+	/// is despawned: a deactivated collider sends no trigger exit.
+	/// </summary>
+	void AddTower (TowerBase tower) {
+		towers.Add(tower);
+	}
+
+	void RemoveTower (TowerBase tower) {
+		towers.Remove(tower);
+	}
+
+	void OnDespawn () {
+		foreach (TowerBase tower in towers) {
+			if (tower) {
+				tower.inRange.Remove(gameObject);
+			}
+		}
+		towers.Clear();
 	}
 
 	void OnDestroy () {
@@ -115,7 +142,21 @@ public class Properties : MonoBehaviour {
 		if (health <= 0.0f) {
 			health = 0.0f;
 			GameHandler.instance.EnemyKilled(this);
+			DropCoin();
 			PoolManager.Pools["Enemies"].Despawn(gameObject);
 		}
+	}
+
+	/// <summary>
+	/// A kill leaves a coin worth coinValue where the enemy fell, from the pool "Coins".
+	/// </summary>
+	void DropCoin () {
+		string drop = string.Empty;
+		if (GlobalManager.Instance && GlobalManager.Instance.coinPrefabs.Length > 0) {
+			GameObject coin = PoolManager.Pools["Coins"].Spawn(GlobalManager.Instance.coinPrefabs[0], transform.position + Vector3.up, Quaternion.identity);
+			coin.GetComponent<CoinScript>().SetGiveResources(coinValue);
+			drop = ", drops " + coin.name + " worth " + coinValue;
+		}
+		Debug.Log(gameObject.name + " killed" + drop);
 	}
 }

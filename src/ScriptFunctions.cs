@@ -503,7 +503,7 @@ public class ScriptFunctions : MonoBehaviour
     public static FNObject PlayTutorial(FNExecutor executor, FNObject obj)
     {
         // A call with no argument starts tutorial 0.
-        int idx = obj.IsNull() ? 0 : obj.GetInt();
+        int idx = obj == null || obj.IsNull() ? 0 : obj.GetInt();
         GameHandler.instance.DoTutorial(idx);
         return null;
     }

@@ -31,6 +31,12 @@ namespace UnityEngine {
 		public void SetPixels(Color[] colors) { Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
 		public Color GetPixel(int x, int y) { return m_pixels[y * width + x]; }
 		public void SetPixel(int x, int y, Color c) { m_pixels[y * width + x] = c; }
+		// Nothing is rendered, so the screen region read is blank: opaque black.
+		public void ReadPixels(Rect source, int destX, int destY) {
+			for (int y = 0; y < (int)source.height && destY + y < height; y++)
+				for (int x = 0; x < (int)source.width && destX + x < width; x++)
+					m_pixels[(destY + y) * width + destX + x] = Color.black;
+		}
 		public void Apply(bool updateMipmaps) { }
 		public void Apply() { }
 
