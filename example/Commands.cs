@@ -85,6 +85,15 @@ public class Commands {
 					Engine.Step();
 					m_out.WriteLine("dragged the mouse from " + from.x.ToString(CultureInfo.InvariantCulture) + " " + from.y.ToString(CultureInfo.InvariantCulture) + " to " + parts[parts.Length - 2] + " " + parts[parts.Length - 1]);
 					break;
+				case "hold":
+					// Hold the left button at a screen point for S seconds, as a player paints with a brush.
+					Input.SetMousePosition(new Vector3(Num(parts[0]), Num(parts[1]), 0));
+					Input.SetMouseButton(0, true);
+					Engine.Run(Num(parts[2]));
+					Input.SetMouseButton(0, false);
+					Engine.Step();
+					m_out.WriteLine("held the mouse at " + parts[0] + " " + parts[1] + " for " + parts[2] + " s");
+					break;
 				case "click":
 					string clicked = NGUIHost.Click(rest);
 					Engine.Step();

@@ -62,7 +62,7 @@ public static partial class Scenes {
 		SetEditorField(help, "m_topics", new[] { topic });
 
 		LE_GUILevelEditor editor = go.AddComponent<LE_GUILevelEditor>();
-		SetEditorField(editor, "BRUSHES", new[] { EditorIcon("Brush") });
+		SetEditorField(editor, "BRUSHES", new[] { RoundBrush() });
 		SetEditorField(editor, "SKIN", new GUISkin { name = "EditorSkin" });
 		SetEditorField(editor, "TERRAIN_TEXTURE_CONFIG", TerrainTextureConfig());
 		SetEditorField(editor, "BRUSH_PROJECTOR", projector);
@@ -74,6 +74,18 @@ public static partial class Scenes {
 	}
 
 	static Texture2D EditorIcon(string name) { return new Texture2D(2, 2) { name = name }; }
+
+	// The terrain brush: its alpha is the edit's strength, full in the middle and falling off to nothing at the rim.
+	static Texture2D RoundBrush() {
+		const int size = 32;
+		Texture2D brush = new Texture2D(size, size) { name = "Brush" };
+		for (int y = 0; y < size; y++)
+			for (int x = 0; x < size; x++) {
+				float r = new Vector2(x - (size - 1) * 0.5f, y - (size - 1) * 0.5f).magnitude / (size * 0.5f);
+				brush.SetPixel(x, y, new Color(1, 1, 1, Mathf.Clamp01(1 - r)));
+			}
+		return brush;
+	}
 
 	// Sets a serialized field, private ones too, as the inspector does.
 	static void SetEditorField(object target, string field, object value) {

@@ -87,7 +87,7 @@ public class ExampleGame_LoadSave : MonoBehaviour
 			Debug.LogError("ExampleGame_LoadSave: OnSave: no file name is set, so the level was not saved!");
 			return;
 		}
-		Directory.CreateDirectory(Application.persistentDataPath);
+		Directory.CreateDirectory(Path.GetDirectoryName(GetLocalPath(m_fileName)));
 		File.WriteAllBytes(GetLocalPath(m_fileName), p_args.SavedLevelData);
 		File.WriteAllBytes(GetLocalPath(m_fileName + META_SUFFIX), p_args.SavedLevelMeta);
 		Debug.Log("ExampleGame_LoadSave: OnSave: level saved as '" + m_fileName + "'");

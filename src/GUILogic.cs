@@ -89,8 +89,8 @@ public class GUILogic : MonoBehaviour {
 		if (!Pay(tower.towerName + " level " + next.level, next.price)) {
 			return;
 		}
+		Debug.Log("Upgraded " + tower.towerName + " on " + selectedTile.name + " to level " + next.level + " for " + next.price + " gold, " + GameHandler.instance.resources[0] + " left");
 		tower.Upgrade();
-		Debug.Log("Upgraded " + tower.towerName + " on " + selectedTile.name + " to level " + tower.level + " for " + next.price + " gold, " + GameHandler.instance.resources[0] + " left");
 	}
 
 	bool Pay(string what, int price) {

@@ -291,7 +291,8 @@ public class LE_GUIWindowRight : GUIMyWindowBase
             Terrain[] allTerrains = Object.FindObjectsOfType<Terrain>();
             for (int i = 0; i < allTerrains.Length; i++)
             {
-                Object.Destroy(allTerrains[i].gameObject);
+                // At once, so that Terrain.activeTerrain below is never the old terrain.
+                Object.DestroyImmediate(allTerrains[i].gameObject);
             }
 
             LE_Object[] allLE_Objects = Object.FindObjectsOfType<LE_Object>();
@@ -314,8 +315,12 @@ public class LE_GUIWindowRight : GUIMyWindowBase
             if (Terrain.activeTerrain != null)
             {
                 // The terrain manager is rebuilt from whatever terrain the loaded data activated.
-                // If there is no terrain, the manager is left unchanged.
+                // If there is no terrain, the manager is removed.
                 m_GUI3dTerrain.TerrainManager = new LE_TerrainManager(Terrain.activeTerrain.terrainData);
+            }
+            else
+            {
+                RemoveTerrainManager();
             }
             // The terrain tab is rebuilt in Update, so it switches between the creation form and
             // the tools to match the loaded level.
@@ -921,7 +926,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
             // The sign of Amount carries the raise or lower choice; the slider only sets its
             // magnitude.
             m_GUI3dTerrain.Amount = (m_isHeightRaise ? 1 : -1) * p_newValue;
-        }, m_GUI3dTerrain.Amount);
+        }, Mathf.Abs(m_GUI3dTerrain.Amount));
     }
 
     private void AddBrushTargetValueSlider(GUIMyContainer p_container, Rect p_tabRect)
@@ -1002,7 +1007,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
 
             // mouse cursor correction
             ((LE_IInputHandler)m_GUI3dTerrain).SetCursorPosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
-        }, m_GUI3dTerrain.DirectedSmoothAngle);
+        }, m_GUI3dTerrain.DirectedSmoothAngle / 360);
     }
 
     private void AddTextureSelection(GUIMyContainer p_container, Rect p_tabRect, int p_elementCount)
@@ -1481,8 +1486,10 @@ public class LE_GUIWindowRight : GUIMyWindowBase
     public void RemoveTerrainManager()
     {
         m_GUI3dTerrain.TerrainManager = null;
-        // A fresh TerrainData is needed so the creation form and CreateTerrain have data to fill.
+        // A fresh TerrainData is needed so the creation form and CreateTerrain have data to fill,
+        // with the size that the form's fields show.
         m_terrainDataToCreate = new TerrainData();
+        m_terrainDataToCreate.size = new Vector3(m_conf.InitialTerrainWidth, m_conf.InitialTerrainHeight, m_conf.InitialTerrainLength);
     }
 
 	#endregion // Helpers

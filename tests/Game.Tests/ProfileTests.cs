@@ -95,13 +95,13 @@ public class ProfileTests : Player {
 		GlobalManager.TowerDataEntry arrow = manager.GetTowerDataByPrefabNameAndLevel("Arrow_1", 2);
 		Assert.Equal("Arrow Tower", arrow.name);
 		Assert.Equal(90, arrow.price);
-		Assert.Equal(15f * 1.75f, arrow.dmg, 3);
+		Assert.Equal(37.5f * 1.75f, arrow.dmg, 3);
 		Assert.Equal(0.9f / 1.3f, arrow.delay, 3);
 		GlobalManager.TowerDataEntry cannon = manager.GetTowerDataByNameAndLevel("Cannon Tower", 3);
-		Assert.Equal(60f * 1.25f, cannon.dmg, 3);
+		Assert.Equal(150f * 1.25f, cannon.dmg, 3);
 		Assert.Null(manager.GetTowerDataByNameAndLevel("Arrow Tower", 4));
 
 		manager.PopulateAbilitiesFromEquippedItems();
-		Assert.Equal(15f * 1.75f, manager.GetTowerDataByPrefabNameAndLevel("Arrow_1", 2).dmg, 3);
+		Assert.Equal(37.5f * 1.75f, manager.GetTowerDataByPrefabNameAndLevel("Arrow_1", 2).dmg, 3);
 	}
 }

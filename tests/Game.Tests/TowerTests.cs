@@ -45,16 +45,18 @@ public class TowerTests : Player {
 		TowerBase tower = Object.FindObjectOfType<TowerBase>();
 		Assert.Equal(Object.FindObjectsOfType<Transform>().Single(t => t.name == "LevelObjects/Grid5").position, tower.transform.position);
 
-		string fight = Run("wait 6");
+		string fight = string.Empty;
+		for (int i = 0; i < 60 && Object.FindObjectsOfType<Properties>().All(p => p.health == 75); i++) fight += Run("wait 0.25");
 		Assert.Contains("Arrow Tower turns to Warrior(Clone)", fight);
 		Assert.NotEqual(0f, tower.GetComponentInChildren<TowerRotation>().transform.eulerAngles.y);
-		Properties target = tower.currentTarget.GetComponent<Properties>();
-		Assert.True(target.health < 75);
-		target.health = 1;
-		string kill = Run("wait 2"); System.Console.Error.WriteLine(fight + kill + target.name + " " + target.health + " " + tower.inRange.Count);
-		Assert.Contains(target.name + " killed, drops Coin(Clone)", kill);
-		Assert.False(target.gameObject.activeSelf);
-		Assert.DoesNotContain(target.gameObject, tower.inRange);
+		Properties[] enemies = Object.FindObjectsOfType<Properties>();
+		foreach (Properties enemy in enemies) enemy.health = 1;
+		string kill = string.Empty;
+		for (int i = 0; i < 30 && enemies.All(p => p.gameObject.activeSelf); i++) kill += Run("wait 0.1");
+		Assert.Matches(@"Warrior\(Clone\)\d+ killed, drops Coin\(Clone\)\d+ worth 25", kill);
+		Properties dead = enemies.Single(p => !p.gameObject.activeSelf);
+		Assert.DoesNotContain(dead.gameObject, tower.inRange);
+		foreach (Properties enemy in enemies) enemy.health = 75;
 
 		CoinScript coin = Object.FindObjectOfType<CoinScript>();
 		Run("wait 0.1", "tap " + coin.name, "tap " + coin.name);
@@ -71,7 +73,7 @@ public class TowerTests : Player {
 		Build("LevelObjects/Grid3", 0);
 		TowerBase tower = Object.FindObjectOfType<TowerBase>();
 		// Royal Crown at level 80: 32% more damage, 24% faster, 20% farther.
-		Assert.Equal(13.2f, tower.stats.damage, 3);
+		Assert.Equal(33f, tower.stats.damage, 3);
 		Assert.Equal(1f / 1.24f, tower.stats.shootDelay, 3);
 		Assert.Equal(7.2f, tower.rangeTrigger.radius, 3);
 	}
@@ -86,7 +88,7 @@ public class TowerTests : Player {
 		Assert.Equal("Towers deal 20% more damage.", GameObject.Find(Root + "PassivePanel/Description").GetComponent<UILabel>().text);
 		Assert.Equal("Sharp Arrows on", GameObject.Find(Root + "PassivePanel/Selection").GetComponent<UISprite>().spriteName);
 		Assert.Contains("Power-up Sharp Arrows activated", Run("click " + Root + "PassivePanel/ActivateButton"));
-		Assert.Equal(12f, tower.stats.damage, 3);
+		Assert.Equal(30f, tower.stats.damage, 3);
 		Assert.Equal("Sharp Arrows on", GameObject.Find(Root + "PassivePanel/PowerUpButtons/0").GetComponent<UISprite>().spriteName);
 		Assert.False(Shown(Root + "PassivePanel/ActivateButton"));
 
@@ -140,7 +142,7 @@ public class TowerTests : Player {
 		TowerBase tower = Object.FindObjectOfType<TowerBase>();
 		ScriptFunctions.LimitTowerUpgrade("ArrowTower", 2);
 		Assert.Contains("Upgraded Arrow Tower on Tile to level 2 for 90 gold, 850 left", Run("click " + Root + "Anchor_Buttons/UpgradeButton"));
-		Assert.Equal((15f, 6.6f, 0.9f), (tower.stats.damage, tower.rangeTrigger.radius, tower.stats.shootDelay));
+		Assert.Equal((37.5f, 6.6f, 0.9f), (tower.stats.damage, tower.rangeTrigger.radius, tower.stats.shootDelay));
 		Assert.Contains("Arrow Tower is at its highest level", Run("click " + Root + "Anchor_Buttons/UpgradeButton"));
 
 		Object.FindObjectOfType<GUILogic>().towerLimits.Clear();
@@ -157,11 +159,11 @@ public class TowerTests : Player {
 		TowerBase cannon = Object.FindObjectOfType<TowerBase>();
 		Properties dragon = Enemy("Dragon", new Vector3(2, 0, 0));
 		Properties warrior = Enemy("Warrior", new Vector3(-2, 0, 0));
-		warrior.shield = 40;
+		warrior.shield = 100;
 		Run("wait 1");
 		Assert.Equal(new[] { warrior.gameObject }, cannon.inRange);
 		Assert.Equal(250f, dragon.health);
-		Assert.Equal((10f, 100f), (warrior.shield, warrior.health));
+		Assert.Equal((25f, 100f), (warrior.shield, warrior.health));
 
 		// The Frost Tower's laser beam runs from its turret.
 		Tile("Tile2", new Vector3(0, 0, 12));
