@@ -45,31 +45,32 @@ public static partial class Scenes {
 		LE_ObjectMap objectMap = new LE_ObjectMap { name = "TD_Objects" };
 		LE_Object[] prefabs = new LE_Object[EditorObjectPaths.Length];
 		for (int i = 0; i < prefabs.Length; i++) prefabs[i] = ((GameObject)Resources.Load(EditorObjectPaths[i])).GetComponent<LE_Object>();
-		SetEditorField(objectMap, "m_objectPrefabs", prefabs);
+		Set(objectMap, "m_objectPrefabs", prefabs);
 		// What the Unity editor fills in when the map is saved: the prefabs' resource paths.
 		objectMap.ObjectPrefabResourcePaths = (string[])EditorObjectPaths.Clone();
 
 		LE_GUIHelpPageText page = new LE_GUIHelpPageText { name = "Help_Editing" };
-		SetEditorField(page, "m_pageTitle", "Editing");
-		SetEditorField(page, "m_text",
+		// The title is a private field of the base class, which GetField on the page's own type does not see.
+		typeof(LE_GUIHelpPageBase).GetField("m_pageTitle", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, "Editing");
+		Set(page, "m_text",
 			"Objects tab: pick an object and drag its big icon into the level. Click an object to select it, drag it to move, rotate or scale it.\n" +
 			"Paths: give each waypoint a name, and write the name of the next waypoint into the custom data of the one before it, starting at the path start.\n" +
 			"Level tab: the Waves Editor sets the waves. Enter a file name, then Save or Load.");
 		LE_HelpTopic topic = new LE_HelpTopic { name = "Help_Editor" };
-		SetEditorField(topic, "m_title", "Editor");
-		SetEditorField(topic, "m_pages", new LE_GUIHelpPageBase[] { page });
+		Set(topic, "m_title", "Editor");
+		Set(topic, "m_pages", new LE_GUIHelpPageBase[] { page });
 		LE_HelpMenu help = new LE_HelpMenu { name = "HelpMenu" };
-		SetEditorField(help, "m_topics", new[] { topic });
+		Set(help, "m_topics", new[] { topic });
 
 		LE_GUILevelEditor editor = go.AddComponent<LE_GUILevelEditor>();
-		SetEditorField(editor, "BRUSHES", new[] { RoundBrush() });
-		SetEditorField(editor, "SKIN", new GUISkin { name = "EditorSkin" });
-		SetEditorField(editor, "TERRAIN_TEXTURE_CONFIG", TerrainTextureConfig());
-		SetEditorField(editor, "BRUSH_PROJECTOR", projector);
-		SetEditorField(editor, "ROOT_OBJECT_MAP", objectMap);
-		SetEditorField(editor, "HELP_MENU", help);
-		SetEditorField(editor, "LEFT_MENU_BUTTONS", new[] { "Play Level", "Main Menu" });
-		SetEditorField(editor, "IS_WITH_LEVEL_ICON_RENDERING", true);
+		Set(editor, "BRUSHES", new[] { RoundBrush() });
+		Set(editor, "SKIN", new GUISkin { name = "EditorSkin" });
+		Set(editor, "TERRAIN_TEXTURE_CONFIG", TerrainTextureConfig());
+		Set(editor, "BRUSH_PROJECTOR", projector);
+		Set(editor, "ROOT_OBJECT_MAP", objectMap);
+		Set(editor, "HELP_MENU", help);
+		Set(editor, "LEFT_MENU_BUTTONS", new[] { "Play Level", "Main Menu" });
+		Set(editor, "IS_WITH_LEVEL_ICON_RENDERING", true);
 		go.AddComponent<ExampleGame_LoadSave>();
 	}
 
@@ -85,14 +86,5 @@ public static partial class Scenes {
 				brush.SetPixel(x, y, new Color(1, 1, 1, Mathf.Clamp01(1 - r)));
 			}
 		return brush;
-	}
-
-	// Sets a serialized field, private ones too, as the inspector does.
-	static void SetEditorField(object target, string field, object value) {
-		for (System.Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new System.MissingFieldException(target.GetType().Name, field);
 	}
 }

@@ -6,12 +6,11 @@ using UnityEngine;
 public static class Program {
 	public static int Main(string[] args) {
 		string scene = "MainMenu";
+		Engine.PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "td-host");
 		for (int i = 0; i < args.Length; i++) {
 			if (args[i] == "--data" && i + 1 < args.Length) Engine.PersistentDataPath = args[++i];
 			else scene = args[i];
 		}
-		if (!args.Contains("--data"))
-			Engine.PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "td-host");
 		Scenes.RegisterAll();
 		Console.WriteLine("> start " + scene);
 		if (!Engine.LoadSceneNow(scene)) Console.WriteLine("scene " + scene + " is not registered");
@@ -24,6 +23,4 @@ public static class Program {
 		PlayerPrefs.Save();
 		return 0;
 	}
-
-	static bool Contains(this string[] args, string value) { return Array.IndexOf(args, value) >= 0; }
 }

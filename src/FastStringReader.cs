@@ -11,7 +11,7 @@ public class FastStringReader : IDisposable
 
 	public FastStringReader(string text)
 	{
-		this.text = text ?? string.Empty;
+		this.text = text;
 	}
 
 	public string ReadLine()

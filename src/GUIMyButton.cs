@@ -7,7 +7,7 @@ public class GUIMyButton : GUIMyElement
 	/// <summary>
 	/// Name of the skin style; null draws with "Button".
 	/// </summary>
-	protected string m_style;
+	private string m_style;
 
 	// Constructor which is instantly activated
 	public GUIMyButton(UnityEngine.Rect pRect, string pText, ButtonFunction pFunction)
@@ -27,17 +27,7 @@ public class GUIMyButton : GUIMyElement
 	/// </summary>
 	public override void DrawActive(GUIMyISoundHandler pSound)
 	{
-		bool isClicked;
-		if (m_style == null)
-		{
-			isClicked = GUIMySound.GUISoundButton(rect, text, pSound);
-		}
-		else
-		{
-			isClicked = GUIMySound.GUISoundButton(rect, text, pSound, m_style);
-		}
-
-		if (isClicked && m_function != null)
+		if (GUIMySound.GUISoundButton(rect, text, pSound, m_style ?? "Button"))
 		{
 			m_function();
 		}

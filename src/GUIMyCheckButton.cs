@@ -26,10 +26,7 @@ public class GUIMyCheckButton : GUIMyButton
 			{
 				pSound.PlayButtonClickSound();
 			}
-			if (m_function != null)
-			{
-				m_function();
-			}
+			m_function();
 		}
 	}
 }

@@ -4,29 +4,27 @@
 /// </summary>
 public class GUIMyRadioButtonContainer : GUIMyContainer
 {
-	private System.Collections.Generic.List<GUIMyCheckButton> m_buttons = new System.Collections.Generic.List<GUIMyCheckButton>();
-
 	public void Add(GUIMyCheckButton pButton)
 	{
 		// A checked radio button cannot be unchecked by clicking it again.
 		pButton.isUncheckable = false;
-		m_buttons.Add(pButton);
 		base.Add(pButton);
 	}
 
 	public override void Draw(GUIMyISoundHandler pSound)
 	{
-		for (int i = 0; i < m_buttons.Count; i++)
+		for (int i = 0; i < Count; i++)
 		{
-			bool wasChecked = m_buttons[i].isChecked;
-			m_buttons[i].Draw(pSound);
-			if (!wasChecked && m_buttons[i].isChecked)
+			GUIMyCheckButton button = (GUIMyCheckButton)Get(i);
+			bool wasChecked = button.isChecked;
+			button.Draw(pSound);
+			if (!wasChecked && button.isChecked)
 			{
-				for (int j = 0; j < m_buttons.Count; j++)
+				for (int j = 0; j < Count; j++)
 				{
 					if (j != i)
 					{
-						m_buttons[j].isChecked = false;
+						((GUIMyCheckButton)Get(j)).isChecked = false;
 					}
 				}
 			}

@@ -26,10 +26,7 @@ public class GUIMySlider : GUIMyElement
 		if (newValue != currentValue)
 		{
 			currentValue = newValue;
-			if (m_function != null)
-			{
-				m_function(newValue);
-			}
+			m_function(newValue);
 		}
 	}
 }

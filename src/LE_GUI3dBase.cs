@@ -17,12 +17,12 @@ public abstract class LE_GUI3dBase : MonoBehaviour, LE_IInputHandler
 	/// <summary>
 	/// Screen coordinates with the origin at the bottom left.
 	/// </summary>
-	public virtual void SetCursorPosition(Vector3 p_cursorScreenCoords)
+	public void SetCursorPosition(Vector3 p_cursorScreenCoords)
 	{
 		m_cursorScreenCoords = p_cursorScreenCoords;
 	}
 
-	public virtual void SetIsCursorAction(bool p_isCursorAction)
+	public void SetIsCursorAction(bool p_isCursorAction)
 	{
 		m_isCursorAction = p_isCursorAction;
 	}
@@ -30,11 +30,11 @@ public abstract class LE_GUI3dBase : MonoBehaviour, LE_IInputHandler
 	/// <summary>
 	/// The editor moves the camera itself, so the handlers ignore it.
 	/// </summary>
-	public virtual void MoveCamera(Vector3 p_fromScreenCoords, Vector3 p_toScreenCoords)
+	public void MoveCamera(Vector3 p_fromScreenCoords, Vector3 p_toScreenCoords)
 	{
 	}
 
-	public virtual void RotateCamera(Vector3 p_fromScreenCoords, Vector3 p_toScreenCoords)
+	public void RotateCamera(Vector3 p_fromScreenCoords, Vector3 p_toScreenCoords)
 	{
 	}
 }

@@ -152,7 +152,7 @@ public class LE_GUI3dObject : LE_GUI3dBase
 	/// </summary>
 	public void Focus()
 	{
-		if (m_selectedObject != null && Camera.main != null)
+		if (m_selectedObject != null)
 		{
 			Transform cam = Camera.main.transform;
 			float distance = 10f + 2f * m_selectedObject.transform.lossyScale.magnitude;
@@ -334,10 +334,6 @@ public class LE_GUI3dObject : LE_GUI3dBase
 	/// </summary>
 	private LE_Object GetObjectUnderCursor()
 	{
-		if (Camera.main == null)
-		{
-			return null;
-		}
 		RaycastHit hit;
 		if (Physics.Raycast(Camera.main.ScreenPointToRay(m_cursorScreenCoords), out hit))
 		{
@@ -359,11 +355,6 @@ public class LE_GUI3dObject : LE_GUI3dBase
 	/// </summary>
 	private bool GetCursorPoint(out Vector3 p_point)
 	{
-		p_point = Vector3.zero;
-		if (Camera.main == null)
-		{
-			return false;
-		}
 		RaycastHit hit;
 		if (Physics.Raycast(Camera.main.ScreenPointToRay(m_cursorScreenCoords), out hit))
 		{
@@ -380,10 +371,6 @@ public class LE_GUI3dObject : LE_GUI3dBase
 	private bool GetPlanePoint(Vector3 p_screenPoint, float p_planeY, out Vector3 p_point)
 	{
 		p_point = Vector3.zero;
-		if (Camera.main == null)
-		{
-			return false;
-		}
 		Ray ray = Camera.main.ScreenPointToRay(p_screenPoint);
 		if (Mathf.Abs(ray.direction.y) < 0.0001f)
 		{

@@ -19,7 +19,7 @@ public abstract class LE_GUIHelpPageBase : ScriptableObject
 		get { return m_pageTitle; }
 	}
 
-	public virtual void Init(Rect p_rect)
+	public void Init(Rect p_rect)
 	{
 		m_rect = p_rect;
 	}

@@ -1486,8 +1486,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
     public void RemoveTerrainManager()
     {
         m_GUI3dTerrain.TerrainManager = null;
-        // A fresh TerrainData is needed so the creation form and CreateTerrain have data to fill,
-        // with the size that the form's fields show.
+        // A fresh TerrainData is needed so the creation form and CreateTerrain have data to fill.
         m_terrainDataToCreate = new TerrainData();
         m_terrainDataToCreate.size = new Vector3(m_conf.InitialTerrainWidth, m_conf.InitialTerrainHeight, m_conf.InitialTerrainLength);
     }

@@ -24,11 +24,11 @@ public class LE_Object : MonoBehaviour
     [SerializeField]
     private int m_maxInstancesInLevel = 0;
 
-    public string ObjName { get { return m_objName; } set { m_objName = value ?? string.Empty; } }
-    public string CustomData { get { return m_customData; } set { m_customData = value ?? string.Empty; } }
+    public string ObjName { get { return m_objName; } set { m_objName = value; } }
+    public string CustomData { get { return m_customData; } set { m_customData = value; } }
     public bool RemoveCollider { get { return m_removeCollider; } set { m_removeCollider = value; } }
     public bool IsWithColorProperty { get { return m_isWithColorProperty; } set { m_isWithColorProperty = value; } }
-    public string IconPath { get { return m_iconPath; } set { m_iconPath = value ?? string.Empty; } }
+    public string IconPath { get { return m_iconPath; } set { m_iconPath = value; } }
     public int MaxInstancesInLevel { get { return m_maxInstancesInLevel; } set { m_maxInstancesInLevel = value; } }
 
     /// <summary>

@@ -158,7 +158,7 @@ public static class LE_SaveLoad
             foreach (KeyValuePair<string, string> pair in p_metaData)
             {
                 writer.Write(pair.Key);
-                writer.Write(pair.Value ?? string.Empty);
+                writer.Write(pair.Value);
             }
             writer.Flush();
             return stream.ToArray();
@@ -173,10 +173,6 @@ public static class LE_SaveLoad
     public static LoadedLevel LoadLevelDataFromByteArray(byte[] p_data, Texture2D[] p_terrainTextures, Vector2[] p_terrainTextureSizes, Vector2[] p_terrainTextureOffsets)
     {
         LoadedLevel level = new LoadedLevel();
-        if (p_data == null || p_data.Length == 0)
-        {
-            return level;
-        }
         using (BinaryReader reader = new BinaryReader(new MemoryStream(p_data)))
         {
             bool withTerrain = reader.ReadBoolean();
@@ -279,7 +275,7 @@ public static class LE_SaveLoad
         p_writer.Write(splats.Length);
         foreach (SplatPrototype splat in splats)
         {
-            p_writer.Write(p_textures != null ? Array.IndexOf(p_textures, splat.texture) : -1);
+            p_writer.Write(Array.IndexOf(p_textures, splat.texture));
         }
         int alphaRes = data.alphamapResolution;
         p_writer.Write(alphaRes);
@@ -321,7 +317,7 @@ public static class LE_SaveLoad
         {
             int index = p_reader.ReadInt32();
             splats[i] = new SplatPrototype();
-            if (p_textures != null && index >= 0 && index < p_textures.Length)
+            if (index >= 0 && index < p_textures.Length)
             {
                 splats[i].texture = p_textures[index];
                 splats[i].tileSize = p_sizes[index];
@@ -343,9 +339,7 @@ public static class LE_SaveLoad
             }
         }
         data.SetAlphamaps(0, 0, alphamaps);
-        GameObject terrain = Terrain.CreateTerrainGameObject(data);
-        terrain.name = "Terrain";
-        terrain.transform.position = position;
+        LE_TerrainManager.CreateTerrain(data).transform.position = position;
     }
 
     private static void WriteVector3(BinaryWriter p_writer, Vector3 p_v)

@@ -20,10 +20,6 @@ public class MobileCameraControl : MonoBehaviour {
 		GameInput.CameraControlEnabled = true;
 	}
 
-	void OnDestroy () {
-		GameInput.CameraControlEnabled = false;
-	}
-
 	public void ClearCameraBounds () {
 		cameraBounds.Clear();
 	}

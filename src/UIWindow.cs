@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class UIWindow : MonoBehaviour {
 	public float fadeDuration = 0.25f;
-	public float alpha = 1f;
+	private float alpha = 1f;
 
 	public void Show(bool instant) {
 		StopAllCoroutines();

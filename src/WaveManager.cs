@@ -73,15 +73,6 @@ public class WaveManager : MonoBehaviour {
 
 	public void DeferredStart () {
 		started = true;
-		List<PathManager> paths = new List<PathManager>();
-		foreach (WaveOptions wo in options) {
-			foreach (PathManager path in wo.path) {
-				if (!paths.Contains(path)) {
-					paths.Add(path);
-					Debug.Log("Path " + path.waypoints[0].name + ": " + path.waypoints.Length + " waypoints");
-				}
-			}
-		}
 		StartCoroutine(RunWaves());
 	}
 
@@ -148,8 +139,9 @@ public class WaveManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Runs the wave's groups side by side and ends when all have spawned. A group without a
-	/// prefab or a path is skipped.
+	/// Runs the wave's groups side by side and ends when all have spawned. The loader leaves the
+	/// prefab and path lists short when an entry's prefab or path is missing, so only as many
+	/// groups run as both lists hold.
 	/// </summary>
 	IEnumerator SpawnWave (SpawnedWave wave, WaveOptions wo, int round) {
 		int groups = Math.Min(wo.enemyPrefab.Count, wo.path.Count);

@@ -12,15 +12,12 @@ public class EasyTouch : MonoBehaviour {
 
 	public static EasyTouch instance;
 
-	float m_stationaryTolerance = 15f;
-
 	void Awake() { instance = this; }
 
 	void OnDestroy() { if (instance == this) instance = null; }
 
-	public static void SetStationnaryTolerance(float tolerance) {
-		if (instance != null) instance.m_stationaryTolerance = tolerance;
-	}
+	// The host's gestures always move, so the tolerance for a stationary finger changes nothing.
+	public static void SetStationnaryTolerance(float tolerance) { }
 
 	// Host: a one-finger swipe by (dx, dy) pixels that starts on no object: start, one move, end.
 	public static void Swipe(Vector2 delta) {

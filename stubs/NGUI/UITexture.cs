@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UITexture: holds the texture, colour, depth and size that callers set.
+// Stand-in for NGUI's UITexture: holds the texture that callers set.
 using UnityEngine;
 
 public class UITexture : UIWidget {

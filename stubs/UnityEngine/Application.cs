@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Application: data paths from the host, and URLs and quitting logged.
 namespace UnityEngine {
-	public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, WebGLPlayer, Android, IPhonePlayer }
+	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
 	public class AsyncOperation : YieldInstruction { }
 

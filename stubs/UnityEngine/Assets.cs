@@ -1,6 +1,5 @@
 // Stand-in for Unity's asset types: ScriptableObject, Texture, Texture2D (PNG through StbImageSharp), AudioClip, Material and Renderer.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine {
@@ -13,7 +12,7 @@ namespace UnityEngine {
 		public virtual int height { get; protected set; }
 	}
 
-	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
 	public class Texture2D : Texture {
 		Color[] m_pixels;
@@ -27,7 +26,6 @@ namespace UnityEngine {
 			m_pixels = new Color[w * h];
 		}
 
-		public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
 		public void SetPixels(Color[] colors) { Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
 		public Color GetPixel(int x, int y) { return m_pixels[y * width + x]; }
 		public void SetPixel(int x, int y, Color c) { m_pixels[y * width + x] = c; }
@@ -38,7 +36,6 @@ namespace UnityEngine {
 					m_pixels[(destY + y) * width + destX + x] = Color.black;
 		}
 		public void Apply(bool updateMipmaps) { }
-		public void Apply() { }
 
 		// Unity's rows run bottom to top; PNG rows run top to bottom.
 		public bool LoadImage(byte[] data) {
@@ -71,12 +68,10 @@ namespace UnityEngine {
 	}
 
 	public class Material : Object {
-		readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>(), m_scales = new Dictionary<string, Vector2>();
 		public Color color { get; set; } = Color.white;
-		public void SetTextureOffset(string property, Vector2 offset) { m_offsets[property] = offset; }
-		public Vector2 GetTextureOffset(string property) { return m_offsets.TryGetValue(property, out Vector2 v) ? v : Vector2.zero; }
-		public void SetTextureScale(string property, Vector2 scale) { m_scales[property] = scale; }
-		public Vector2 GetTextureScale(string property) { return m_scales.TryGetValue(property, out Vector2 v) ? v : Vector2.one; }
+		// Nothing is drawn, so texture offsets and scales change nothing.
+		public void SetTextureOffset(string property, Vector2 offset) { }
+		public void SetTextureScale(string property, Vector2 scale) { }
 	}
 
 	public class Renderer : Component {

@@ -2,14 +2,9 @@
 namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip { get; set; }
-		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool isPlaying { get; private set; }
 
-		public void Play() {
-			isPlaying = clip != null;
-			if (clip != null) Debug.Log("[sound] " + clip.name);
-		}
+		public void Play() { if (clip != null) Debug.Log("[sound] " + clip.name); }
 		public void PlayOneShot(AudioClip clip) { if (clip != null) Debug.Log("[sound] " + clip.name); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) {
 			if (clip != null) Debug.Log("[sound] " + clip.name);

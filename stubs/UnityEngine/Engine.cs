@@ -1,5 +1,4 @@
-// Stand-in for the Unity player itself (not a Unity type): the object registry, the message calls,
-// the frame loop, coroutines, Invoke, deferred Destroy, scenes and prefabs. The host drives it.
+// Stand-in for the Unity player itself, driven by the host: object registry, messages, frame loop, coroutines, Invoke, deferred Destroy, scenes and prefabs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,7 +28,7 @@ namespace UnityEngine {
 		public static bool QuitRequested { get; internal set; }
 		public static bool BuildingAssets { get; private set; }
 		public static string LoadedScene { get; private set; } = string.Empty;
-		public static string DataPath { get; set; } = FindAssets();
+		public static string DataPath { get; } = FindAssets();
 		public static string PersistentDataPath { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-standin");
 
 		static string FindAssets() {
@@ -137,12 +136,12 @@ namespace UnityEngine {
 		// ---- coroutines and Invoke ----
 		static readonly object EndOfFrameMark = new object();
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine) {
 			if (!owner.gameObject.activeInHierarchy) {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { m_owner = owner, m_routine = routine, m_methodName = methodName };
+			Coroutine c = new Coroutine { m_owner = owner, m_routine = routine };
 			s_coroutines.Add(c);
 			Advance(c);
 			return c;
@@ -163,7 +162,7 @@ namespace UnityEngine {
 			if (y is WaitForSeconds w) c.m_resumeAt = Time.time + w.m_seconds;
 			else if (y is WaitForEndOfFrame) { c.m_waitFor = EndOfFrameMark; c.m_resumeFrame = s_inEndOfFrame ? Time.frameCount + 1 : Time.frameCount; }
 			else if (y is Coroutine inner) c.m_waitFor = inner;
-			else if (y is IEnumerator nested) c.m_waitFor = StartCoroutine(c.m_owner, nested, null);
+			else if (y is IEnumerator nested) c.m_waitFor = StartCoroutine(c.m_owner, nested);
 		}
 
 		static void Finish(Coroutine c) { c.m_done = true; s_coroutines.Remove(c); }
@@ -190,9 +189,6 @@ namespace UnityEngine {
 
 		internal static void Invoke(MonoBehaviour owner, string method, float delay) {
 			s_invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + delay });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method) {
-			s_invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
 		}
 		internal static bool IsInvoking(MonoBehaviour owner, string method) {
 			return s_invokes.Any(i => i.owner == owner && i.method == method);
@@ -254,7 +250,6 @@ namespace UnityEngine {
 			if (!s_scenes.ContainsKey(name)) s_sceneOrder.Add(name);
 			s_scenes[name] = build;
 		}
-		public static bool HasScene(string name) { return s_scenes.ContainsKey(name); }
 
 		// Loads at the end of the current frame, as Unity does.
 		public static void LoadScene(string name) { s_pendingScene = name; }
@@ -326,7 +321,7 @@ namespace UnityEngine {
 		public static bool Send(MonoBehaviour target, string name, object arg) {
 			MethodInfo m = Find(target.GetType(), name);
 			if (m == null) return false;
-			if (Invoke(target, m, arg) is IEnumerator routine && target.gameObject.activeInHierarchy) Engine.StartCoroutine(target, routine, name);
+			if (Invoke(target, m, arg) is IEnumerator routine && target.gameObject.activeInHierarchy) Engine.StartCoroutine(target, routine);
 			return true;
 		}
 

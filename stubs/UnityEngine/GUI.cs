@@ -9,7 +9,6 @@ namespace UnityEngine {
 		public static Color color { get; set; } = Color.white;
 		public static bool enabled { get; set; } = true;
 		public static bool changed { get; set; }
-		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static GUISkin skin {
 			get {
 				if ((object)s_skin != null) return s_skin;
@@ -18,7 +17,7 @@ namespace UnityEngine {
 			set { s_skin = value; }
 		}
 
-		internal static void ResetState() { color = Color.white; enabled = true; changed = false; matrix = Matrix4x4.identity; s_skin = null; }
+		internal static void ResetState() { color = Color.white; enabled = true; changed = false; s_skin = null; }
 
 		public static void Label(Rect position, string text) { IMGUIHost.Record("Label", position, text); }
 		public static void Label(Rect position, string text, GUIStyle style) { IMGUIHost.Record("Label", position, text); }
@@ -34,10 +33,9 @@ namespace UnityEngine {
 		public static void DrawTexture(Rect position, Texture image) { IMGUIHost.Record("Texture", position, NameOf(image)); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { IMGUIHost.Record("Texture", position, NameOf(image)); }
 
-		public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, text, null); }
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) {
+		public static bool Toggle(Rect position, bool value, string text) {
 			if (IMGUIHost.Press(position)) { value = !value; changed = true; }
-			IMGUIHost.Record("Toggle", position, text).on = value;
+			IMGUIHost.Record("Toggle", position, text);
 			return value;
 		}
 
@@ -54,11 +52,9 @@ namespace UnityEngine {
 		}
 
 		public static string TextField(Rect position, string text) { return DoText("TextField", position, text, false, '\0'); }
-		public static string TextField(Rect position, string text, GUIStyle style) { return DoText("TextField", position, text, false, '\0'); }
 		public static string TextArea(Rect position, string text) { return DoText("TextArea", position, text, true, '\0'); }
 		public static string TextArea(Rect position, string text, GUIStyle style) { return DoText("TextArea", position, text, true, '\0'); }
 		public static string PasswordField(Rect position, string password, char maskChar) { return DoText("PasswordField", position, password, false, maskChar); }
-		public static string PasswordField(Rect position, string password, char maskChar, GUIStyle style) { return DoText("PasswordField", position, password, false, maskChar); }
 
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return BeginScrollView(position, scrollPosition, viewRect, false, false); }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) {

@@ -3,15 +3,14 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, MiddleCenter, MiddleRight }
 
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill, ScaleToFit }
 
 	public class Font : Object { }
 
 	public class GUIContent {
 		public string text { get; set; }
-		public GUIContent() { text = ""; }
 		public GUIContent(string text) { this.text = text; }
 	}
 
@@ -21,9 +20,8 @@ namespace UnityEngine {
 
 	public class GUIStyle {
 		static GUIStyle s_none;
-		public static GUIStyle none { get { return s_none ?? (s_none = new GUIStyle { name = "none" }); } }
+		public static GUIStyle none { get { return s_none ?? (s_none = new GUIStyle()); } }
 
-		public string name { get; set; } = "";
 		public GUIStyleState normal { get; set; } = new GUIStyleState();
 		public int fontSize { get; set; }
 		public TextAnchor alignment { get; set; }
@@ -66,15 +64,12 @@ namespace UnityEngine {
 		public Font font { get; set; }
 		public GUISettings settings { get; } = new GUISettings();
 		public GUIStyle label { get { return GetStyle("label"); } set { m_styles["label"] = value; } }
-		public GUIStyle button { get { return GetStyle("button"); } set { m_styles["button"] = value; } }
-		public GUIStyle box { get { return GetStyle("box"); } set { m_styles["box"] = value; } }
-		public GUIStyle textField { get { return GetStyle("textfield"); } set { m_styles["textfield"] = value; } }
 
 		public GUIStyle GetStyle(string styleName) {
 			if (string.IsNullOrEmpty(styleName)) return new GUIStyle();
 			GUIStyle style;
 			if (!m_styles.TryGetValue(styleName, out style) || style == null) {
-				style = new GUIStyle { name = styleName };
+				style = new GUIStyle();
 				style.margin.left = style.margin.right = 4;
 				style.margin.top = style.margin.bottom = 2;
 				if (styleName.Equals("horizontalscrollbar", StringComparison.OrdinalIgnoreCase)) { style.fixedHeight = 15f; style.margin.top = 1; style.margin.bottom = 4; }

@@ -13,7 +13,6 @@ namespace UnityEngine {
 		internal bool m_isAsset;
 		Transform m_transform;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) {
 			this.name = name;
 			m_isAsset = Engine.BuildingAssets;
@@ -25,7 +24,6 @@ namespace UnityEngine {
 		public Transform transform { get { return m_transform; } }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy {

@@ -10,7 +10,6 @@ namespace UnityEngine {
 			public string text;
 			public bool enabled;
 			public bool visible;
-			public bool on;
 		}
 
 		class Scroll { public Vector2 offset; public Rect clip; public bool clipped; public Event e; }
@@ -117,11 +116,10 @@ namespace UnityEngine {
 			return up;
 		}
 
-		internal static Control Record(string kind, Rect r, string text) {
+		internal static void Record(string kind, Rect r, string text) {
 			Control c = new Control { kind = kind, rect = new Rect(r.x + s_offset.x, r.y + s_offset.y, r.width, r.height), text = text ?? "", enabled = GUI.enabled };
 			c.visible = !s_clipped || s_clip.Contains(new Vector2(c.rect.x + c.rect.width / 2f, c.rect.y + c.rect.height / 2f));
 			if (s_recording != null) s_recording.Add(c);
-			return c;
 		}
 
 		internal static void PushScroll(Rect position, Vector2 offset) {

@@ -6,21 +6,13 @@ namespace UnityEngine {
 		public const float PI = 3.14159274f;
 		public const float Deg2Rad = PI * 2f / 360f;
 		public const float Rad2Deg = 1f / Deg2Rad;
-		public const float Epsilon = float.Epsilon;
-		public const float Infinity = float.PositiveInfinity;
 
 		public static float Sin(float f) { return MathF.Sin(f); }
 		public static float Cos(float f) { return MathF.Cos(f); }
-		public static float Tan(float f) { return MathF.Tan(f); }
-		public static float Atan2(float y, float x) { return MathF.Atan2(y, x); }
-		public static float Acos(float f) { return MathF.Acos(f); }
 		public static float Sqrt(float f) { return MathF.Sqrt(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Pow(float f, float p) { return MathF.Pow(f, p); }
 		public static float Floor(float f) { return MathF.Floor(f); }
-		public static float Ceil(float f) { return MathF.Ceiling(f); }
-		public static float Round(float f) { return MathF.Round(f); }
 		public static int FloorToInt(float f) { return (int)MathF.Floor(f); }
 		public static int CeilToInt(float f) { return (int)MathF.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)MathF.Round(f); }
@@ -34,11 +26,7 @@ namespace UnityEngine {
 		public static int Min(int a, int b) { return a < b ? a : b; }
 
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0f; }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-		public static bool Approximately(float a, float b) {
-			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-		}
 		public static float MoveTowards(float current, float target, float maxDelta) {
 			if (Math.Abs(target - current) <= maxDelta) return target;
 			return current + Sign(target - current) * maxDelta;

@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.Matrix4x4: real 4x4 matrix math (column vectors, m[row, col]).
-using System;
-
+// Stand-in for UnityEngine.Matrix4x4: a 4x4 matrix (mRowColumn) that transforms a Vector4.
 namespace UnityEngine {
 	public struct Matrix4x4 {
 		public float m00, m10, m20, m30;
@@ -16,52 +14,12 @@ namespace UnityEngine {
 			}
 		}
 
-		public float this[int row, int column] {
-			get {
-				switch (row + column * 4) {
-					case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
-					case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
-					case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
-					case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
-				}
-			}
-			set {
-				switch (row + column * 4) {
-					case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-					case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-					case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-					case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
-				}
-			}
-		}
-
 		public static Vector4 operator *(Matrix4x4 m, Vector4 v) {
 			return new Vector4(
 				m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
 				m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
 				m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
 				m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-		}
-
-		public Vector3 MultiplyPoint(Vector3 p) {
-			float x = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-			float y = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-			float z = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			w = 1f / w;
-			return new Vector3(x * w, y * w, z * w);
-		}
-
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
-			Vector3 c0 = q * new Vector3(s.x, 0f, 0f), c1 = q * new Vector3(0f, s.y, 0f), c2 = q * new Vector3(0f, 0f, s.z);
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = c0.x; m.m10 = c0.y; m.m20 = c0.z;
-			m.m01 = c1.x; m.m11 = c1.y; m.m21 = c1.z;
-			m.m02 = c2.x; m.m12 = c2.y; m.m22 = c2.z;
-			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z; m.m33 = 1f;
-			return m;
 		}
 	}
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum CollisionFlags { None = 0 }
 
 	public class Collider : Component {
 		public bool enabled { get; set; } = true;
@@ -92,7 +92,6 @@ namespace UnityEngine {
 		static List<(Collider, Collider)> s_touching = new List<(Collider, Collider)>();
 
 		public static void IgnoreCollision(Collider a, Collider b) { s_ignored.Add((a, b)); s_ignored.Add((b, a)); }
-		public static bool GetIgnoreCollision(Collider a, Collider b) { return s_ignored.Contains((a, b)); }
 
 		static IEnumerable<Collider> Live() { return Object.FindObjectsOfType<Collider>().Where(c => c.enabled); }
 

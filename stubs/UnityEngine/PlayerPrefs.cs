@@ -44,10 +44,8 @@ namespace UnityEngine {
 		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static string GetString(string key) { return Get(key, string.Empty); }
-		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); s_dirty = true; }
 		public static void DeleteAll() { Values.Clear(); s_dirty = true; }
 
 		public static void Save() {

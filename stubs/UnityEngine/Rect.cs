@@ -26,8 +26,6 @@ namespace UnityEngine {
 			get { return new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); }
 			set { m_X = value.x - m_Width / 2f; m_Y = value.y - m_Height / 2f; }
 		}
-		public Vector2 position { get { return new Vector2(m_X, m_Y); } set { m_X = value.x; m_Y = value.y; } }
-		public Vector2 size { get { return new Vector2(m_Width, m_Height); } set { m_Width = value.x; m_Height = value.y; } }
 
 		public bool Contains(Vector2 point) {
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
@@ -35,11 +33,6 @@ namespace UnityEngine {
 		public bool Contains(Vector3 point) {
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		}
-
-		public static bool operator ==(Rect a, Rect b) {
-			return a.m_X == b.m_X && a.m_Y == b.m_Y && a.m_Width == b.m_Width && a.m_Height == b.m_Height;
-		}
-		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 
 		public override bool Equals(object other) {
 			return other is Rect r && m_X.Equals(r.m_X) && m_Y.Equals(r.m_Y) && m_Width.Equals(r.m_Width) && m_Height.Equals(r.m_Height);
@@ -56,7 +49,5 @@ namespace UnityEngine {
 		public int top;
 		public int bottom;
 
-		public RectOffset() { }
-		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
 	}
 }

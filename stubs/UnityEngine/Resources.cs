@@ -23,7 +23,6 @@ namespace UnityEngine {
 	public class TextAsset : Object {
 		readonly byte[] m_bytes;
 		public TextAsset(byte[] bytes) { m_bytes = bytes; }
-		public TextAsset(string text) { m_bytes = System.Text.Encoding.UTF8.GetBytes(text); }
 		public byte[] bytes { get { return m_bytes; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(m_bytes); } }
 	}

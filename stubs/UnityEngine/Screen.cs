@@ -1,11 +1,8 @@
-// Stand-in for Unity's Screen: a fixed 1280x720 screen at 96 dpi unless the host sets another size.
+// Stand-in for Unity's Screen: a fixed 1280x720 screen at 96 dpi.
 namespace UnityEngine {
 	public static class Screen {
-		static int s_width = 1280, s_height = 720;
-		public static int width { get { return s_width; } }
-		public static int height { get { return s_height; } }
+		public static int width { get { return 1280; } }
+		public static int height { get { return 720; } }
 		public static float dpi { get { return 96f; } }
-
-		public static void SetResolution(int width, int height, bool fullscreen) { s_width = width; s_height = height; }
 	}
 }

@@ -49,8 +49,6 @@ namespace UnityEngine {
 			set { m_alphamaps = NewAlphamaps(value, alphamapLayers); }
 		}
 		public int alphamapLayers { get { return m_alphamaps.GetLength(2); } }
-		public int detailResolution { get; private set; } = 1024;
-		public int detailResolutionPerPatch { get; private set; } = 8;
 
 		// New layers start empty; the first layer of an unpainted terrain covers it fully.
 		public SplatPrototype[] splatPrototypes {
@@ -74,10 +72,8 @@ namespace UnityEngine {
 			return maps;
 		}
 
-		public void SetDetailResolution(int detailResolution, int resolutionPerPatch) {
-			this.detailResolution = detailResolution;
-			detailResolutionPerPatch = resolutionPerPatch;
-		}
+		// No detail layers (grass and the like) are kept, so their resolution changes nothing.
+		public void SetDetailResolution(int detailResolution, int resolutionPerPatch) { }
 
 		public float[,] GetHeights(int xBase, int yBase, int width, int height) {
 			float[,] result = new float[height, width];

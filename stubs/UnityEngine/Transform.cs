@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum Space { World, Self }
+	public enum Space { World }
 
 	public class Transform : Component, IEnumerable {
 		internal readonly List<Transform> m_children = new List<Transform>();
@@ -20,7 +20,6 @@ namespace UnityEngine {
 		public Transform GetChild(int index) { return m_children[index]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
 
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 		public void SetParent(Transform newParent, bool worldPositionStays) {
 			if (newParent == m_parent) return;
 			bool wasActive = gameObject.activeInHierarchy;
@@ -35,8 +34,6 @@ namespace UnityEngine {
 			}
 			if (wasActive != gameObject.activeInHierarchy) Engine.OnActiveChanged(gameObject, !wasActive);
 		}
-
-		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
 
 		// A path of child names below this transform, such as "Panel/Button".
 		public Transform Find(string path) {
@@ -57,11 +54,8 @@ namespace UnityEngine {
 			set { localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p) {
 			Vector3 q = localPosition + localRotation * Vector3.Scale(localScale, p);
@@ -74,17 +68,12 @@ namespace UnityEngine {
 		}
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 delta) { localPosition += localRotation * delta; }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo) {
-			if (relativeTo == Space.World) rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-			else localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-		}
+		// The game rotates in world space only.
+		public void Rotate(Vector3 axis, float angle, Space relativeTo) { rotation = Quaternion.AngleAxis(angle, axis) * rotation; }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
 			Vector3 dir = worldPosition - position;
 			if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, worldUp);
 		}
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 	}
 }

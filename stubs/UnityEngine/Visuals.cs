@@ -1,10 +1,8 @@
 // Stand-in for Unity's LineRenderer, ParticleEmitter and Projector: holders of what callers set. Nothing is drawn.
-using System;
 
 namespace UnityEngine {
 	public class LineRenderer : Renderer {
-		Vector3[] m_positions = new Vector3[2];
-		public int positionCount { get { return m_positions.Length; } set { Array.Resize(ref m_positions, value); } }
+		readonly Vector3[] m_positions = new Vector3[2];
 		public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
 		public Vector3 GetPosition(int index) { return m_positions[index]; }
 	}
@@ -14,7 +12,6 @@ namespace UnityEngine {
 	}
 
 	public class Projector : Behaviour {
-		public Material material { get; set; }
 		public float orthographicSize { get; set; } = 10f;
 	}
 }
