@@ -22,11 +22,7 @@ public static partial class Scenes {
 	}
 
 	static void Editor() {
-		GameObject camera = new GameObject("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		camera.transform.position = new Vector3(0, 40, -30);
-		camera.transform.rotation = Quaternion.Euler(50, 0, 0);
+		MainCamera(new Vector3(0, 40, -30), new Vector3(50, 0, 0));
 
 		GameObject brush = new GameObject("Brush Projector");
 		brush.transform.rotation = Quaternion.Euler(90, 0, 0);

@@ -177,11 +177,7 @@ public static partial class Scenes {
 
 	// ---- LE_TDGame ----
 	static void GameScene() {
-		GameObject camera = new GameObject("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		camera.transform.position = new Vector3(0, 30, -20);
-		camera.transform.rotation = Quaternion.Euler(55, 0, 0);
+		GameObject camera = MainCamera(new Vector3(0, 30, -20), new Vector3(55, 0, 0));
 		camera.AddComponent<MobileCameraControl>();
 		new GameObject("EasyTouch").AddComponent<EasyTouch>();
 		new GameObject("GameInput").AddComponent<GameInput>();

@@ -21,6 +21,16 @@ public static partial class Scenes {
 	}
 
 	// ---- building blocks ----
+	// The camera tagged MainCamera, looking down at the scene from its position.
+	static GameObject MainCamera(Vector3 position, Vector3 euler) {
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.transform.position = position;
+		camera.transform.rotation = Quaternion.Euler(euler);
+		return camera;
+	}
+
 	static GameObject Child(GameObject parent, string name, float x = 0, float y = 0) {
 		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.SetParent(parent.transform, false);
@@ -69,9 +79,7 @@ public static partial class Scenes {
 
 	// ---- MainMenu ----
 	static void MainMenu() {
-		GameObject camera = new GameObject("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
+		MainCamera(Vector3.zero, Vector3.zero);
 		WebCheckGameObject webCheck = new GameObject("WebCheck").AddComponent<WebCheckGameObject>();
 
 		GameObject root = new GameObject("UI Root (2D)");
