@@ -9,6 +9,7 @@ public static class Program {
 		Engine.PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "td-host");
 		for (int i = 0; i < args.Length; i++) {
 			if (args[i] == "--data" && i + 1 < args.Length) Engine.PersistentDataPath = args[++i];
+			else if (args[i] == "--url" && i + 1 < args.Length) Engine.AbsoluteURL = args[++i];
 			else scene = args[i];
 		}
 		Scenes.RegisterAll();

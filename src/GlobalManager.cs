@@ -313,6 +313,9 @@ public class GlobalManager : MonoBehaviour {
 	public void SaveData ()
 	{
 		playerProfile.SaveProfile (true);
+		if (Zendevex.User.LoggedIn ()) {
+			Zendevex.I.PostHighscore (playerProfile.GetTotalGameScore (), null);
+		}
 	}
 	
 	public void LoadData ()

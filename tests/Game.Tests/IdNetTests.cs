@@ -106,26 +106,32 @@ public class IdNetTests : Player {
 	}
 
 	[Fact]
-	public void LeaderboardPagesModesTimesAndProfileLinks() {
-		string table = "board" + Guid.NewGuid().ToString("N");
+	public void LeaderboardShowsTheSavedTotalScoreWithPagesModesAndProfileLinks() {
+		// Other players, posted above any score a level gives, so they take the first twelve ranks of the main board.
 		for (int i = 1; i <= 12; i++) {
 			Zendevex.I.Register(NewEmail(), "secret1", "Rival" + i, null);
-			Zendevex.I.PostHighscore(i * 100, table, null);
+			Zendevex.I.PostHighscore(1000000 + i * 100, null);
 		}
 		string topPid = Zendevex.User.Current.Pid;
 		Zendevex.I.Logout(null);
-		RegisterFromTheMenu(NewEmail(), "Me");
-		Zendevex.I.LeaderboardTable = table;
+		string nickname = "Me" + Guid.NewGuid().ToString("N").Substring(0, 6);
+		RegisterFromTheMenu(NewEmail(), nickname);
+		string myPid = Zendevex.User.Current.Pid;
+		PlayerProfile.Instance.levelScores[0] = 300;
+		PlayerProfile.Instance.levelScores[1] = 250;
+		GlobalManager.Instance.SaveData();
 		Run("click " + Root + "MainPanel/LeaderboardButton", "wait 1");
-		Assert.Equal(table, Overlay.Title);
-		Assert.True(Drawn("Label", "Personal Best: 0"));
+		Assert.Equal("Leaderboard", Overlay.Title);
+		Assert.True(Drawn("Label", "Personal Best: 550"));
 		Assert.Equal(10, Zendevex.I.Highscores.Count);
-		Assert.True(Drawn("Label", "1") && Drawn("Label", "1200") && Drawn("Label", "10"));
+		Assert.True(Drawn("Label", "1") && Drawn("Label", "1001200") && Drawn("Label", "10"));
 
 		Run("gui >");
 		Assert.Equal(2, Zendevex.I.LeaderboardPage);
-		Assert.True(Drawn("Label", "11") && Drawn("Label", "12") && Drawn("Label", "Page 2"));
+		Assert.True(Drawn("Label", "11") && Drawn("Label", "12") && Drawn("Label", "Page 2") && Drawn("Label", "550"));
 		Assert.False(Drawn("Button", ">"));
+		Run("gui " + nickname);
+		Assert.Equal("https://www.id.net/profiles/" + myPid, Engine.LastOpenedURL);
 		Run("gui <", "gui Today");
 		Assert.Equal(Zendevex.LeaderboardMode.Today, Zendevex.I.LeaderboardModeValue);
 		Assert.Equal(1, Zendevex.I.LeaderboardPage);
@@ -136,7 +142,7 @@ public class IdNetTests : Player {
 		Zendevex.I.TimerLeaderboard = true;
 		Run("wait 0.1");
 		Assert.True(Drawn("Label", "TIME"));
-		Assert.True(Drawn("Label", "00:01:200"));
+		Assert.True(Drawn("Label", "16:41:200"));
 		Run("gui X");
 		Assert.False(Zendevex.I.TimerLeaderboard);
 	}

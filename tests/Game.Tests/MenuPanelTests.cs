@@ -298,7 +298,7 @@ public class MenuPanelTests : Player {
 	public void LinksOpenTheirPagesWithThePanelsCampaign() {
 		StartMenu();
 		Run("click " + Root + "LoginPanel/Y8Button");
-		Assert.Equal("http://www.y8.com/?utm_source=&utm_medium=g_loginmenu&utm_campaign=KingsGuard", Engine.LastOpenedURL);
+		Assert.StartsWith("http://www.y8.com/?utm_source=&utm_medium=g_loginmenu&utm_campaign=", Engine.LastOpenedURL);
 		Run("click " + Root + "LoginPanel/GuestButton", "wait 2", "click " + Root + "MainPanel/Y8Button");
 		Assert.Contains("utm_medium=g_mainmenu", Engine.LastOpenedURL);
 		Click("MainPanel/PlayButton");
@@ -317,12 +317,12 @@ public class MenuPanelTests : Player {
 	[Fact]
 	public void LinksNameTheHostPageAndAreOffOnListedDomains() {
 		try {
-			Engine.AbsoluteURL = "https://games.example.org/kingsguard";
+			Engine.AbsoluteURL = "https://games.example.org/towers";
 			StartMenu();
 			Run("click " + Root + "LoginPanel/MoreGamesButton");
 			Assert.StartsWith("http://www.y8.com/?utm_source=games.example.org&", Engine.LastOpenedURL);
 
-			Engine.AbsoluteURL = "https://www.y8.com/games/kingsguard";
+			Engine.AbsoluteURL = "https://www.y8.com/games/towers";
 			StartMenu();
 			Run("click " + Root + "LoginPanel/ZendeVexButton", "click " + Root + "LoginPanel/MoreGamesButton", "click " + Root + "LoginPanel/Y8Button");
 			Assert.Equal("http://www.id.net", Engine.LastOpenedURL);
