@@ -1,4 +1,4 @@
-// The level editor scene LE_TDEditor: the editor with its config, object map, help and brush, the way Unity's editor would have saved them.
+// The level editor scene LE_TDEditor: the editor with its config, object map, help and brushes, the way Unity's editor would have saved them.
 using System.Reflection;
 using UnityEngine;
 
@@ -10,8 +10,8 @@ public static partial class Scenes {
 	static void RegisterEditor() {
 		Engine.RegisterScene("LE_TDEditor", Editor);
 		using (Engine.Assets()) {
-			// A level object that carries a level script in its custom data; the game hides it as an Element.
-			LevelObject(ScriptElementPath, Vector3.one, true, collider: true);
+			// A level object that carries a level script in its custom data; the game hides it as an Element. A level holds one at most.
+			LevelObject(ScriptElementPath, Vector3.one, true, collider: true).MaxInstancesInLevel = 1;
 			// The object browser's icons, one per level object.
 			foreach (string path in EditorObjectPaths) {
 				string name = path.Substring(path.LastIndexOf('/') + 1);
@@ -45,21 +45,18 @@ public static partial class Scenes {
 		// What the Unity editor fills in when the map is saved: the prefabs' resource paths.
 		objectMap.ObjectPrefabResourcePaths = (string[])EditorObjectPaths.Clone();
 
-		LE_GUIHelpPageText page = new LE_GUIHelpPageText { name = "Help_Editing" };
-		// The title is a private field of the base class, which GetField on the page's own type does not see.
-		typeof(LE_GUIHelpPageBase).GetField("m_pageTitle", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, "Editing");
-		Set(page, "m_text",
-			"Objects tab: pick an object and drag its big icon into the level. Click an object to select it, drag it to move, rotate or scale it.\n" +
-			"Paths: give each waypoint a name, and write the name of the next waypoint into the custom data of the one before it, starting at the path start.\n" +
-			"Level tab: the Waves Editor sets the waves. Enter a file name, then Save or Load.");
-		LE_HelpTopic topic = new LE_HelpTopic { name = "Help_Editor" };
-		Set(topic, "m_title", "Editor");
-		Set(topic, "m_pages", new LE_GUIHelpPageBase[] { page });
 		LE_HelpMenu help = new LE_HelpMenu { name = "HelpMenu" };
-		Set(help, "m_topics", new[] { topic });
+		Set(help, "m_topics", new[] {
+			HelpTopic("Editor",
+				HelpPage("Placing Objects",
+					"Objects tab: pick an object and drag its big icon into the level. Click an object to select it, drag it to move, rotate or scale it.\n" +
+					"Paths: give each waypoint a name, and write the name of the next waypoint into the custom data of the one before it, starting at the path start."),
+				HelpPage("Waves and Saving", "Level tab: the Waves Editor sets the waves. Enter a file name, then Save or Load. The menu's Play Level plays the saved level.")),
+			HelpTopic("Terrain Tools",
+				HelpPage("Brushes", "Terrain tab: create a terrain, then raise, lower, smooth or paint it with the brush under the cursor. Choose the brush, its size and amount.")) });
 
 		LE_GUILevelEditor editor = go.AddComponent<LE_GUILevelEditor>();
-		Set(editor, "BRUSHES", new[] { RoundBrush() });
+		Set(editor, "BRUSHES", new[] { RoundBrush(), SquareBrush() });
 		Set(editor, "SKIN", new GUISkin { name = "EditorSkin" });
 		Set(editor, "TERRAIN_TEXTURE_CONFIG", TerrainTextureConfig());
 		Set(editor, "BRUSH_PROJECTOR", projector);
@@ -72,6 +69,21 @@ public static partial class Scenes {
 
 	static Texture2D EditorIcon(string name) { return new Texture2D(2, 2) { name = name }; }
 
+	static LE_HelpTopic HelpTopic(string title, params LE_GUIHelpPageBase[] pages) {
+		LE_HelpTopic topic = new LE_HelpTopic { name = "Help_" + title };
+		Set(topic, "m_title", title);
+		Set(topic, "m_pages", pages);
+		return topic;
+	}
+
+	static LE_GUIHelpPageBase HelpPage(string title, string text) {
+		LE_GUIHelpPageText page = new LE_GUIHelpPageText { name = "Help_" + title };
+		// The title is a private field of the base class, which GetField on the page's own type does not see.
+		typeof(LE_GUIHelpPageBase).GetField("m_pageTitle", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, title);
+		Set(page, "m_text", text);
+		return page;
+	}
+
 	// The terrain brush: its alpha is the edit's strength, full in the middle and falling off to nothing at the rim.
 	static Texture2D RoundBrush() {
 		const int size = 32;
@@ -81,6 +93,15 @@ public static partial class Scenes {
 				float r = new Vector2(x - (size - 1) * 0.5f, y - (size - 1) * 0.5f).magnitude / (size * 0.5f);
 				brush.SetPixel(x, y, new Color(1, 1, 1, Mathf.Clamp01(1 - r)));
 			}
+		return brush;
+	}
+
+	// The square brush: full strength over its whole footprint.
+	static Texture2D SquareBrush() {
+		const int size = 32;
+		Texture2D brush = new Texture2D(size, size) { name = "SquareBrush" };
+		for (int y = 0; y < size; y++)
+			for (int x = 0; x < size; x++) brush.SetPixel(x, y, Color.white);
 		return brush;
 	}
 }

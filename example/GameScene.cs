@@ -41,7 +41,8 @@ public static partial class Scenes {
 			LevelObject(PathStartPath, Vector3.one, true, collider: true);
 			LevelObject(WaypointPath, Vector3.one, true, collider: true);
 			LevelObject(CameraBoundPath, Vector3.one, true, collider: true);
-			LevelObject(ElementPath, Vector3.one, true, collider: false);
+			// An element is any prop, so its colour can be set in the editor.
+			LevelObject(ElementPath, Vector3.one, true, collider: false).IsWithColorProperty = true;
 
 			GameObject pathManager = new GameObject("PathManager");
 			pathManager.AddComponent<PathManager>();
@@ -129,7 +130,7 @@ public static partial class Scenes {
 	}
 
 	// A level object prefab: renderer, optional collider (removed in play when RemoveCollider is set) and LE_Object.
-	static void LevelObject(string path, Vector3 scale, bool removeCollider, bool collider) {
+	static LE_Object LevelObject(string path, Vector3 scale, bool removeCollider, bool collider) {
 		GameObject go = new GameObject(path);
 		go.transform.localScale = scale;
 		go.AddComponent<Renderer>();
@@ -137,6 +138,7 @@ public static partial class Scenes {
 		LE_Object obj = go.AddComponent<LE_Object>();
 		obj.RemoveCollider = removeCollider;
 		Engine.RegisterPrefab(path, go);
+		return obj;
 	}
 
 	static readonly Dictionary<string, GameObject> s_effects = new Dictionary<string, GameObject>();

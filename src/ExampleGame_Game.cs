@@ -240,23 +240,13 @@ public class ExampleGame_Game : MonoBehaviour
 							{
 								LE_SaveLoad.GameWaveData data = current[j];
 								GameObject eobj = waveManager.GetEnemyPrefabFromName(data.enemyName);
-								if (eobj)
-								{
-									wo.enemyPrefab.Add(eobj);
-								}
-								else
+								if (!eobj)
 								{
 									Debug.Log("Warning! enemy prefab not found");
+									continue;
 								}
-								wo.enemyHP.Add(data.health);
-								wo.enemySH.Add(data.shield);
-								wo.enemySpeed.Add(data.speed);
-								wo.enemyCount.Add(data.count);
-								wo.startDelayMin.Add(data.spawnDelayFrom);
-								wo.startDelayMax.Add(data.spawnDelayTo);
-								wo.delayBetweenMin.Add(data.delayBetweenFrom);
-								wo.delayBetweenMax.Add(data.delayBetweenTo);
 								string pathStartName = data.pathStartName;
+								int pathCount = wo.path.Count;
 								foreach (PathManager pm in pathManagers)
 								{
 									// A wave entry is tied to a path by comparing its start name
@@ -267,6 +257,20 @@ public class ExampleGame_Game : MonoBehaviour
 										break;
 									}
 								}
+								// An entry whose path is not found is skipped whole too, so the lists stay paired.
+								if (wo.path.Count == pathCount)
+								{
+									continue;
+								}
+								wo.enemyPrefab.Add(eobj);
+								wo.enemyHP.Add(data.health);
+								wo.enemySH.Add(data.shield);
+								wo.enemySpeed.Add(data.speed);
+								wo.enemyCount.Add(data.count);
+								wo.startDelayMin.Add(data.spawnDelayFrom);
+								wo.startDelayMax.Add(data.spawnDelayTo);
+								wo.delayBetweenMin.Add(data.delayBetweenFrom);
+								wo.delayBetweenMax.Add(data.delayBetweenTo);
 							}
 						}
 						

@@ -63,18 +63,37 @@ public class ExampleGame_LoadSave : MonoBehaviour
 	}
 
 	// ---- Editor side: the instance in the editor scene saves the edited level under m_fileName
-	// to persistentDataPath and loads it back. ----
+	// to persistentDataPath and loads it back, and handles the left menu's buttons. ----
 
 	void Start()
 	{
 		LE_EventInterface.OnSave += OnSave;
 		LE_EventInterface.OnLoad += OnLoad;
+		LE_EventInterface.OnAdditionalLeftMenuButtonClicked += OnLeftMenuButton;
 	}
 
 	void OnDestroy()
 	{
 		LE_EventInterface.OnSave -= OnSave;
 		LE_EventInterface.OnLoad -= OnLoad;
+		LE_EventInterface.OnAdditionalLeftMenuButtonClicked -= OnLeftMenuButton;
+	}
+
+	/// <summary>
+	/// "Play Level" plays the level saved under m_fileName in the game scene; "Main Menu" goes
+	/// back to the menu.
+	/// </summary>
+	private void OnLeftMenuButton(string p_buttonName, object p_sender)
+	{
+		if (p_buttonName == "Play Level")
+		{
+			m_isInEditor = true;
+			LoadLevel.Load("LE_TDGame");
+		}
+		else if (p_buttonName == "Main Menu")
+		{
+			LoadLevel.Load("MainMenu");
+		}
 	}
 
 	/// <summary>

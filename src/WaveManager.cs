@@ -139,9 +139,7 @@ public class WaveManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Runs the wave's groups side by side and ends when all have spawned. The loader leaves the
-	/// prefab and path lists short when an entry's prefab or path is missing, so only as many
-	/// groups run as both lists hold.
+	/// Runs the wave's groups side by side and ends when all have spawned.
 	/// </summary>
 	IEnumerator SpawnWave (SpawnedWave wave, WaveOptions wo, int round) {
 		int groups = Math.Min(wo.enemyPrefab.Count, wo.path.Count);

@@ -58,16 +58,8 @@ public class EditorTests : Player {
 		// The 3d view ends where the right menu starts.
 		Assert.Equal(1280 - 300, Camera.main.pixelRect.width);
 
-		string clicked = null;
-		System.Action<string, object> onClick = (name, sender) => clicked = name;
-		LE_EventInterface.OnAdditionalLeftMenuButtonClicked += onClick;
-		try {
-			Assert.Contains("gui Button 'Main Menu'", Run("gui Menu", "wait 0.1", "show"));
-			Run("gui Main Menu");
-			Assert.Equal("Main Menu", clicked);
-		} finally {
-			LE_EventInterface.OnAdditionalLeftMenuButtonClicked -= onClick;
-		}
+		Run("gui Menu", "wait 0.1", "gui Main Menu", "wait 1");
+		Assert.Equal("MainMenu", Engine.LoadedScene);
 	}
 
 	[Fact]
@@ -128,19 +120,18 @@ public class EditorTests : Player {
 
 	[Fact]
 	public void ColourPropertyAndFocusWorkOnTheSelection() {
-		((GameObject)Resources.Load(Scenes.GridPath)).GetComponent<LE_Object>().IsWithColorProperty = true;
 		StartEditor();
-		Run("gui Objects", "gui Grid", "dragto Grid 400 400", "wait 0.1");
-		LE_Object grid = Objects().Single();
+		Run("gui Objects", "gui Element", "dragto Element 400 400", "wait 0.1");
+		LE_Object element = Objects().Single();
 		// The colour panel opens above the object tab's bottom left corner; the red slider runs from x 805 to 975.
 		Assert.Contains("gui Label 'Red'", Run("gui Color:", "wait 0.1", "show"));
 		Run("mouse 847.5 141", "wait 0.1");
-		Assert.Equal(0.25f, grid.ColorProperty.r, 2);
-		Assert.Equal(0.25f, grid.GetComponent<Renderer>().material.color.r, 2);
+		Assert.Equal(0.25f, element.ColorProperty.r, 2);
+		Assert.Equal(0.25f, element.GetComponent<Renderer>().material.color.r, 2);
 
 		Run("gui Focus");
 		Transform cam = Camera.main.transform;
-		Assert.Equal(0, Vector3.Cross(grid.transform.position - cam.position, cam.forward).magnitude, 2);
+		Assert.Equal(0, Vector3.Cross(element.transform.position - cam.position, cam.forward).magnitude, 2);
 	}
 
 	[Fact]
@@ -155,12 +146,11 @@ public class EditorTests : Player {
 
 	[Fact]
 	public void InstanceLimitRefusesTheDropAndTheClone() {
-		((GameObject)Resources.Load(Scenes.PathStartPath)).GetComponent<LE_Object>().MaxInstancesInLevel = 1;
 		StartEditor();
-		Run("gui Objects", "gui PathStartWaypoint", "dragto PathStartWaypoint 300 300", "wait 0.1");
+		Run("gui Objects", "gui ScriptElement", "dragto ScriptElement 300 300", "wait 0.1");
 		Assert.Contains("gui Texture 'Clone' (disabled)", Run("show"));
 		// While the icon is dragged, it says why it cannot be placed.
-		IMGUIHost.Control icon = IMGUIHost.Controls.Last(c => c.text == "PathStartWaypoint");
+		IMGUIHost.Control icon = IMGUIHost.Controls.Last(c => c.text == "ScriptElement");
 		Input.SetMousePosition(new Vector3(icon.rect.center.x, Screen.height - icon.rect.center.y, 0));
 		Input.SetMouseButton(0, true);
 		Engine.Step();
@@ -231,11 +221,15 @@ public class EditorTests : Player {
 	}
 
 	[Fact]
-	public void HelpTabShowsItsTopicAndPage() {
+	public void HelpTabSwitchesTopicsAndPages() {
 		StartEditor();
 		string shown = Run("gui Help", "show");
 		Assert.Contains("gui Button 'Editor'", shown);
 		Assert.Contains("gui Label 'Objects tab: pick an object", shown);
+		Assert.Contains("gui Label 'Level tab:", Run("gui Waves and Saving", "show"));
+		shown = Run("gui Terrain Tools", "show");
+		Assert.Contains("gui Label 'Terrain tab:", shown);
+		Assert.DoesNotContain("gui Label 'Level tab:", shown);
 	}
 
 	[Fact]
@@ -259,7 +253,8 @@ public class EditorTests : Player {
 		Run("click UI Root (2D)/LoginPanel/GuestButton", "wait 2", "click UI Root (2D)/MainPanel/EditorButton", "wait 1");
 		DrawPath();
 		AddWaves();
-		Run(FileNameField, "type roundtrip", "gui Save", "load LE_TDGame", "wait 1");
+		Run(FileNameField, "type roundtrip", "gui Save", "gui Menu", "wait 0.1", "gui Play Level", "wait 1");
+		Assert.Equal("LE_TDGame", Engine.LoadedScene);
 		PathManager path = Object.FindObjectOfType<PathManager>();
 		Assert.Equal(new[] { "Start1", "WP1", "WP2" }, path.waypoints.Select(w => w.name));
 		string log = Run("wait 20");

@@ -127,6 +127,26 @@ public class GameSceneTests : Player {
 		Assert.True(transcript.IndexOf("Wave 1 complete") < transcript.IndexOf("Spawned Mage"));
 	}
 
+	[Fact]
+	public void WaveEntryWithAnUnknownEnemyOrPathIsSkippedWhole() {
+		Dictionary<string, string> meta = ShortLevel("Goblin", 1, "normal", "waveCleared");
+		string[] entries = { "Warrior P1Start 2", "Mage Path9Start 3", "Dragon P1Start 4" };
+		meta["wavesDataCount"] = "4";
+		for (int i = 1; i <= entries.Length; i++) {
+			string[] entry = entries[i - 1].Split(' ');
+			foreach (string key in meta.Keys.Where(k => k.StartsWith("WaveData0:")).ToList())
+				meta[key.Replace("WaveData0:", "WaveData" + i + ":")] = meta[key];
+			meta["WaveData" + i + ":enemyName"] = entry[0];
+			meta["WaveData" + i + ":pathStartName"] = entry[1];
+			meta["WaveData" + i + ":count"] = entry[2];
+		}
+		PlayLocalLevel("misspelled", meta);
+		WaveOptions wave = Object.FindObjectOfType<WaveManager>().options[0];
+		Assert.Equal(new[] { "Warrior", "Dragon" }, wave.enemyPrefab.Select(e => e.name));
+		Assert.Equal(new[] { 2, 4 }, wave.enemyCount);
+		Assert.Equal(2, wave.path.Count);
+	}
+
 	static int Lines(string text, string transcript) { return transcript.Split('\n').Count(l => l.StartsWith(text)); }
 
 	[Fact]

@@ -81,6 +81,15 @@ public class TerrainTests : Player {
 	}
 
 	[Fact]
+	public void ChosenBrushSetsTheFootprint() {
+		StartEditor();
+		Run(Hill);
+		int round = Data().GetHeights(0, 0, 65, 65).Cast<float>().Count(h => h > 0);
+		Run("gui Remove Terrain", "wait 0.1", "gui Create Terrain", "wait 0.1", "gui SquareBrush", Hill);
+		Assert.True(Data().GetHeights(0, 0, 65, 65).Cast<float>().Count(h => h > 0) > round);
+	}
+
+	[Fact]
 	public void LowerAndTargetHeightFollowTheSignAndTheTarget() {
 		StartEditor();
 		Run("gui PaintHeight", "hold 490 360 12");
