@@ -78,9 +78,13 @@ public class Commands {
 					Input.SetMousePosition(from);
 					Input.SetMouseButton(0, true);
 					Engine.Step();
+					string[] before = IMGUIHost.Controls.Select(c => c.text).ToArray();
 					Input.SetMousePosition(target);
 					Engine.Step();
 					Engine.Step();
+					// Text that the drag brought up, such as why a dragged object can't be placed.
+					foreach (string shown in IMGUIHost.Controls.Where(c => c.visible && c.text.Length > 0 && !before.Contains(c.text)).Select(c => c.text).Distinct())
+						m_out.WriteLine("while held: '" + shown + "'");
 					Input.SetMouseButton(0, false);
 					Engine.Step();
 					m_out.WriteLine("dragged the mouse from " + from.x.ToString(CultureInfo.InvariantCulture) + " " + from.y.ToString(CultureInfo.InvariantCulture) + " to " + parts[parts.Length - 2] + " " + parts[parts.Length - 1]);

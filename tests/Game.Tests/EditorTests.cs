@@ -150,15 +150,7 @@ public class EditorTests : Player {
 		Run("gui Objects", "gui ScriptElement", "dragto ScriptElement 300 300", "wait 0.1");
 		Assert.Contains("gui Texture 'Clone' (disabled)", Run("show"));
 		// While the icon is dragged, it says why it cannot be placed.
-		IMGUIHost.Control icon = IMGUIHost.Controls.Last(c => c.text == "ScriptElement");
-		Input.SetMousePosition(new Vector3(icon.rect.center.x, Screen.height - icon.rect.center.y, 0));
-		Input.SetMouseButton(0, true);
-		Engine.Step();
-		Input.SetMousePosition(new Vector3(600, 300, 0));
-		Engine.Run(0.1f);
-		Assert.Contains("Only 1 allowed in a level!", Run("show"));
-		Input.SetMouseButton(0, false);
-		Engine.Run(0.1f);
+		Assert.Contains("while held: 'Only 1 allowed in a level!'", Run("dragto ScriptElement 600 300", "wait 0.1"));
 		Assert.Single(Objects());
 	}
 
