@@ -161,8 +161,8 @@ public class ExampleGame_Game : MonoBehaviour
 						WaypointLink nextLink = link;
 						// The chain is followed through each waypoint's custom data, which holds
 						// the next waypoint's name. It stops at an empty name, at a name
-						// GameObject.Find cannot resolve, or at an object that is not a non-start
-						// waypoint.
+						// GameObject.Find cannot resolve, at an object that is not a non-start
+						// waypoint, or at a waypoint the chain already holds.
 						while (nextLink != null)
 						{
 							wp.Add(nextLink.waypoint);
@@ -175,7 +175,7 @@ public class ExampleGame_Game : MonoBehaviour
 								{
 									foreach (WaypointLink other in leftovers)
 									{
-										if (other.waypoint == g)
+										if (other.waypoint == g && !wp.Contains(g))
 										{
 											nextLink = other;
 											break;

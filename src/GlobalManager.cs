@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
@@ -110,14 +111,14 @@ public class GlobalManager : MonoBehaviour {
 				entry.name = strArr[0];
 				entry.prefab = strArr[1];
 				// Parse throws on bad text, which ends the load while keeping the rows already
-				// added; it also follows the current culture.
+				// added. Decimals are read with a point, whatever the current culture.
 				entry.level = int.Parse (strArr[2]);
 				entry.price = int.Parse (strArr[3]);
-				entry.radius = float.Parse (strArr[4]);
-				entry.dmg = float.Parse (strArr[5]);
-				entry.delay = float.Parse (strArr[6]);
+				entry.radius = float.Parse (strArr[4], CultureInfo.InvariantCulture);
+				entry.dmg = float.Parse (strArr[5], CultureInfo.InvariantCulture);
+				entry.delay = float.Parse (strArr[6], CultureInfo.InvariantCulture);
 				entry.targets = int.Parse (strArr[7]);
-				entry.dps = float.Parse (strArr[8]);
+				entry.dps = float.Parse (strArr[8], CultureInfo.InvariantCulture);
 				towersDataBase.Add(entry);
 			}
 		}

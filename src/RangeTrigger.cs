@@ -24,10 +24,10 @@ public class RangeTrigger : MonoBehaviour
         if (towerScript.myTargets == TowerBase.EnemyType.Both || go.tag == towerScript.myTargets.ToString()) {
             towerScript.inRange.Add(go);
             go.SendMessage("AddTower", towerScript);
-        }
-        // The first enemy in range starts the tower's invoke.
-        if (towerScript.inRange.Count == 1) {
-            towerScript.StartInvoke(0);
+            // The first enemy in range starts the tower's invoke.
+            if (towerScript.inRange.Count == 1) {
+                towerScript.StartInvoke(0);
+            }
         }
     }
 

@@ -147,6 +147,16 @@ public class GameSceneTests : Player {
 		Assert.Equal(2, wave.path.Count);
 	}
 
+	[Fact]
+	public void WaypointChainThatLoopsBackEndsAtTheRepeat() {
+		Dictionary<string, string> meta = ShortLevel("Warrior", 1, "normal", "waveCleared");
+		foreach (LE_Object waypoint in Object.FindObjectsOfType<LE_Object>()) waypoint.CustomData = "P1Wp";
+		Place(Scenes.WaypointPath, "P1Wp", "P1End", new Vector3(5, 0, 0));
+		PlayLocalLevel("loop", meta);
+		PathManager path = Object.FindObjectOfType<PathManager>();
+		Assert.Equal(new[] { "P1Start", "P1Wp", "P1End" }, path.waypoints.Select(w => w.name));
+	}
+
 	static int Lines(string text, string transcript) { return transcript.Split('\n').Count(l => l.StartsWith(text)); }
 
 	[Fact]

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -103,5 +104,19 @@ public class ProfileTests : Player {
 
 		manager.PopulateAbilitiesFromEquippedItems();
 		Assert.Equal(37.5f * 1.75f, manager.GetTowerDataByPrefabNameAndLevel("Arrow_1", 2).dmg, 3);
+	}
+
+	[Fact]
+	public void TowerTableReadsItsPointDecimalsInACommaCulture() {
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			StartMenu();
+			GlobalManager.Instance.PopulateAbilitiesFromEquippedItems();
+			GlobalManager.TowerDataEntry arrow = GlobalManager.Instance.GetTowerDataByPrefabNameAndLevel("Arrow", 1);
+			Assert.Equal((6f, 25f, 1f), (arrow.radius, arrow.dmg, arrow.delay));
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }
