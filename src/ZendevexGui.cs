@@ -71,10 +71,12 @@ public class ZendevexGui : MonoBehaviour {
             ) {
             Zendevex.I.SecretWindow(null);
         }
-        if (e.type == EventType.keyDown && e.shift && e.keyCode == KeyCode.P) {
+        // While a text field has the keyboard focus, Shift+P and Shift+L type capital letters
+        // there and are no shortcuts.
+        if (e.type == EventType.keyDown && e.shift && e.keyCode == KeyCode.P && GUIUtility.keyboardControl == 0) {
             Zendevex.I.Profile(null);
         }
-        if (e.type == EventType.keyDown && e.shift && e.keyCode == KeyCode.L) {
+        if (e.type == EventType.keyDown && e.shift && e.keyCode == KeyCode.L && GUIUtility.keyboardControl == 0) {
             Zendevex.I.Logout(null);
         }
     }
@@ -392,10 +394,8 @@ public class ZendevexGui : MonoBehaviour {
                     t.Minutes,
                     t.Seconds,
                     (Zendevex.User.Current.BestScore - (Zendevex.User.Current.BestScore / 1000) * 1000));
-                    GUI.Label(new Rect(ContentRect.x + 44, ContentRect.y + headerOffset - 4, ContentRect.width / 1.3f, 36), "Personal Best: " + gameTime);
-                    // TimeSpan.ToString never yields "00:00:000" (its zero form is "00:00:00"), so
-                    // this comparison is always false and the branch below always draws gameTime.
-                    if (t.ToString() == "00:00:000") {
+                    // With no best time yet, a placeholder is drawn.
+                    if (gameTime == "00:00:000") {
                         GUI.Label(new Rect(ContentRect.x + 44, ContentRect.y + headerOffset - 4, ContentRect.width / 1.3f, 36), "Personal Best: --:--:--");
                     }
                     else {

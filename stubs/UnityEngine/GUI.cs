@@ -100,4 +100,8 @@ namespace UnityEngine {
 			return text;
 		}
 	}
+
+	public static class GUIUtility {
+		public static int keyboardControl { get { return IMGUIHost.keyboardFocus; } }
+	}
 }

@@ -96,6 +96,7 @@ namespace UnityEngine {
 			ClearScrolls();
 			if (mouseDown && e.type == EventType.MouseDown) keyboardFocus = 0;
 			if (s_tabbed && keyboardFocus > s_keyboardCount) keyboardFocus = s_keyboardCount > 0 ? 1 : 0;
+			else if (keyboardFocus > s_keyboardCount && e.type == EventType.Layout) keyboardFocus = 0;
 		}
 
 		internal static int NextKeyboardControl() { return ++s_keyboardCount; }

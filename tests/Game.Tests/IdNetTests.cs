@@ -76,6 +76,8 @@ public class IdNetTests : Player {
 
 		string email = NewEmail();
 		Fill(email, "Rico", "secret1");
+		Chord(KeyCode.P);
+		Assert.Equal("Register", Overlay.Title);
 		Run("gui REGISTER", "wait 1");
 		Assert.True(Shown(Root + "MainPanel"));
 		Assert.Equal("Welcome, Rico", GameObject.Find(Root + "MainPanel/Welcome/WelcomeLabel").GetComponent<UILabel>().text);
@@ -93,6 +95,9 @@ public class IdNetTests : Player {
 		Assert.True(Drawn("TextField", email));
 		Assert.True(Drawn("TextField", "Pavel"));
 		Assert.DoesNotContain(IMGUIHost.Controls, c => c.kind == "PasswordField");
+		Run("mouse 670 417");
+		Chord(KeyCode.L);
+		Assert.True(Zendevex.User.LoggedIn());
 
 		Run("gui LOGOUT");
 		Assert.False(Zendevex.User.LoggedIn());
