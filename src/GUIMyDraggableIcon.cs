@@ -60,7 +60,7 @@ public class GUIMyDraggableIcon : GUIMyIcon
             m_isNoTouch)
         {
             UnityEngine.Vector2 pos2D = UnityEngine.Input.GetTouch(0).position; //screen space positions with y axis bottom-up
-            UnityEngine.Vector3 pos = new UnityEngine.Vector3(pos2D.x, pos2D.y);
+            UnityEngine.Vector3 pos = new UnityEngine.Vector3(pos2D.x, UnityEngine.Screen.height - pos2D.y);
 
             if (rect.Contains(pos))
             {
@@ -85,7 +85,7 @@ public class GUIMyDraggableIcon : GUIMyIcon
                 else if (UnityEngine.Input.touchCount > 0)
                 {
                     UnityEngine.Vector2 pos2D = UnityEngine.Input.GetTouch(0).position; //screen space positions with y axis bottom-up
-                    currentMousePos = new UnityEngine.Vector3(pos2D.x, pos2D.y);
+                    currentMousePos = new UnityEngine.Vector3(pos2D.x, UnityEngine.Screen.height - pos2D.y);
                 }
                 else //last hope
                 {

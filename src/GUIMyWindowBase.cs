@@ -95,7 +95,8 @@ public abstract class GUIMyWindowBase
     }
 
     /// <summary>
-    /// Keeps the new element at the old one's draw position.
+    /// Keeps the new element at the old one's draw position; without the old one it is inserted
+    /// first, under all others.
     /// </summary>
     public void ReplaceElement(GUIMyElementBase oldElement, GUIMyElementBase newElement)
     {
@@ -103,9 +104,9 @@ public abstract class GUIMyWindowBase
         if (m_elements.Contains(oldElement))
         {
             index = m_elements.IndexOf(oldElement);
+            m_elements.RemoveAt(index);
         }
 
-        m_elements.RemoveAt(index);
         m_elements.Insert(index, newElement);
     }
 

@@ -340,9 +340,8 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 				for(int j = 0; j < Input.touchCount; j++)
 				{
 					Vector2 touchPos = Input.touches[j].position;
-					// Touch positions are passed without flipping y, unlike the mouse position
-					// above.
-					Vector3 screenpos = new Vector3(touchPos.x, touchPos.y, 0);
+					// Touch positions count y from the bottom too, so y is flipped as for the mouse.
+					Vector3 screenpos = new Vector3(touchPos.x, Screen.height - touchPos.y, 0);
 					isTouchOnGUI = isTouchOnGUI || m_GUIWindows[i].IsOverGUI(screenpos);
 					if(isTouchOnGUI)
 						break;
@@ -555,9 +554,9 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 				GUI.Label(new Rect(Screen.width * 0.4f, Screen.height * 0.11f, Screen.width * 0.06f, Screen.height * 0.04f), "WaveStart");
 				waveStartOptionMeta = GUI.TextField(new Rect(Screen.width * 0.46f, Screen.height * 0.11f, Screen.width * 0.08f, Screen.height * 0.04f), waveStartOptionMeta);
 				GUI.Label(new Rect(Screen.width * 0.57f, Screen.height * 0.11f, Screen.width * 0.12f, Screen.height * 0.04f), "SecBetweenWaves");
-				// The text field is parsed on every GUI pass, so any text that is not a valid
-				// integer, including an empty field, throws here.
-				secBetweenWavesMeta = int.Parse(GUI.TextField(new Rect(Screen.width * 0.68f, Screen.height * 0.11f, Screen.width * 0.03f, Screen.height * 0.04f), secBetweenWavesMeta.ToString()));
+				// The text field is parsed on every GUI pass; text that is not a valid integer,
+				// such as an empty field, reads as 0, so the field can be cleared and typed again.
+				int.TryParse(GUI.TextField(new Rect(Screen.width * 0.68f, Screen.height * 0.11f, Screen.width * 0.03f, Screen.height * 0.04f), secBetweenWavesMeta.ToString()), out secBetweenWavesMeta);
 				
 				GUI.Label(new Rect(Screen.width * 0.02f, Screen.height * 0.15f, Screen.width * 0.04f, Screen.height * 0.04f), "Idx");
 				GUI.Label(new Rect(Screen.width * 0.06f, Screen.height * 0.15f, Screen.width * 0.09f, Screen.height * 0.04f), "Enemy");
@@ -579,19 +578,19 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 					// Fields are assigned through this local; whether the change reaches the list
 					// depends on GameWaveData being a class.
 					LE_SaveLoad.GameWaveData waveData = wavesMetaData[i];
-					waveData.waveIndex = int.Parse(GUI.TextField(new Rect(Screen.width * 0.02f, Screen.height * 0.05f * i, Screen.width * 0.04f, Screen.height * 0.04f), waveData.waveIndex.ToString()));
+					int.TryParse(GUI.TextField(new Rect(Screen.width * 0.02f, Screen.height * 0.05f * i, Screen.width * 0.04f, Screen.height * 0.04f), waveData.waveIndex.ToString()), out waveData.waveIndex);
 					waveData.enemyName = GUI.TextField(new Rect(Screen.width * 0.06f, Screen.height * 0.05f * i, Screen.width * 0.09f, Screen.height * 0.04f), waveData.enemyName);
 					waveData.pathStartName = GUI.TextField(new Rect(Screen.width * 0.15f, Screen.height * 0.05f * i, Screen.width * 0.08f, Screen.height * 0.04f), waveData.pathStartName);
-					waveData.health = int.Parse(GUI.TextField(new Rect(Screen.width * 0.23f, Screen.height * 0.05f * i, Screen.width * 0.05f, Screen.height * 0.04f), waveData.health.ToString()));
-					waveData.shield = int.Parse(GUI.TextField(new Rect(Screen.width * 0.28f, Screen.height * 0.05f * i, Screen.width * 0.05f, Screen.height * 0.04f), waveData.shield.ToString()));
-					waveData.speed = int.Parse(GUI.TextField(new Rect(Screen.width * 0.33f, Screen.height * 0.05f * i, Screen.width * 0.05f, Screen.height * 0.04f), waveData.speed.ToString()));
-					waveData.count = int.Parse(GUI.TextField(new Rect(Screen.width * 0.38f, Screen.height * 0.05f * i, Screen.width * 0.04f, Screen.height * 0.04f), waveData.count.ToString()));
-					// float.Parse and ToString use the current culture, so the decimal separator
+					int.TryParse(GUI.TextField(new Rect(Screen.width * 0.23f, Screen.height * 0.05f * i, Screen.width * 0.05f, Screen.height * 0.04f), waveData.health.ToString()), out waveData.health);
+					int.TryParse(GUI.TextField(new Rect(Screen.width * 0.28f, Screen.height * 0.05f * i, Screen.width * 0.05f, Screen.height * 0.04f), waveData.shield.ToString()), out waveData.shield);
+					int.TryParse(GUI.TextField(new Rect(Screen.width * 0.33f, Screen.height * 0.05f * i, Screen.width * 0.05f, Screen.height * 0.04f), waveData.speed.ToString()), out waveData.speed);
+					int.TryParse(GUI.TextField(new Rect(Screen.width * 0.38f, Screen.height * 0.05f * i, Screen.width * 0.04f, Screen.height * 0.04f), waveData.count.ToString()), out waveData.count);
+					// float.TryParse and ToString use the current culture, so the decimal separator
 					// follows the system locale.
-					waveData.spawnDelayFrom = float.Parse(GUI.TextField(new Rect(Screen.width * 0.42f, Screen.height * 0.05f * i, Screen.width * 0.08f, Screen.height * 0.04f), waveData.spawnDelayFrom.ToString()));
-					waveData.spawnDelayTo = float.Parse(GUI.TextField(new Rect(Screen.width * 0.50f, Screen.height * 0.05f * i, Screen.width * 0.08f, Screen.height * 0.04f), waveData.spawnDelayTo.ToString()));
-					waveData.delayBetweenFrom = float.Parse(GUI.TextField(new Rect(Screen.width * 0.58f, Screen.height * 0.05f * i, Screen.width * 0.09f, Screen.height * 0.04f), waveData.delayBetweenFrom.ToString()));
-					waveData.delayBetweenTo = float.Parse(GUI.TextField(new Rect(Screen.width * 0.67f, Screen.height * 0.05f * i, Screen.width * 0.08f, Screen.height * 0.04f), waveData.delayBetweenTo.ToString()));
+					float.TryParse(GUI.TextField(new Rect(Screen.width * 0.42f, Screen.height * 0.05f * i, Screen.width * 0.08f, Screen.height * 0.04f), waveData.spawnDelayFrom.ToString()), out waveData.spawnDelayFrom);
+					float.TryParse(GUI.TextField(new Rect(Screen.width * 0.50f, Screen.height * 0.05f * i, Screen.width * 0.08f, Screen.height * 0.04f), waveData.spawnDelayTo.ToString()), out waveData.spawnDelayTo);
+					float.TryParse(GUI.TextField(new Rect(Screen.width * 0.58f, Screen.height * 0.05f * i, Screen.width * 0.09f, Screen.height * 0.04f), waveData.delayBetweenFrom.ToString()), out waveData.delayBetweenFrom);
+					float.TryParse(GUI.TextField(new Rect(Screen.width * 0.67f, Screen.height * 0.05f * i, Screen.width * 0.08f, Screen.height * 0.04f), waveData.delayBetweenTo.ToString()), out waveData.delayBetweenTo);
 				}
 				GUI.EndScrollView();
 			}

@@ -47,6 +47,7 @@ public class LE_GUIWindowMenu : GUIMyWindowBase
     {
         base.Rebuild();
         ClearElements();
+        m_menu.Clear();
         Rect iconRect=new Rect(0f, 0f, m_conf.ButtonHeight, m_conf.ButtonHeight);
         // The click only records the wanted state; Update applies it, so the element list is not
         // changed from inside the button's callback.

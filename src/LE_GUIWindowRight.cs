@@ -298,7 +298,8 @@ public class LE_GUIWindowRight : GUIMyWindowBase
             LE_Object[] allLE_Objects = Object.FindObjectsOfType<LE_Object>();
             for (int i = 0; i < allLE_Objects.Length; i++)
             {
-                Object.Destroy(allLE_Objects[i].gameObject);
+                // At once, so that the search for the loaded objects below does not find them.
+                Object.DestroyImmediate(allLE_Objects[i].gameObject);
             }
 
             LE_SaveLoad.LoadLevelDataFromByteArray(p_savedLevelData, m_textures, m_textureSizes, m_textureOffsets);
@@ -1715,19 +1716,22 @@ public class LE_GUIWindowRight : GUIMyWindowBase
 			scrollRect.yMin = scrollRect.yMin + p_conf.Padding;
 
 			System.Collections.Generic.List<Texture2D> icons = new System.Collections.Generic.List<Texture2D>();
+			// The object map index of each icon, as prefabs without an icon are skipped.
+			System.Collections.Generic.List<int> prefabIndices = new System.Collections.Generic.List<int>();
 			for (int i = 0; i < p_objectMap.ObjectPrefabs.Length; i++)
 			{
 				Texture2D iconTex = (Texture2D)Resources.Load(p_objectMap.ObjectPrefabs[i].IconPath);
 				if (iconTex != null)
 				{
 					icons.Add(iconTex);		
+					prefabIndices.Add(i);
 				}
 			}
 			float iconSelectionHeight = p_window.AddIconSelection(m_selection, scrollRect, icons.ToArray(), delegate(int p_index)
             {
 				m_bigIcon.texture = icons[p_index];
-				m_objectPrefab = p_objectMap.ObjectPrefabs[p_index];
-				m_objectPrefabResourcePath = p_objectMap.ObjectPrefabResourcePaths[p_index];
+				m_objectPrefab = p_objectMap.ObjectPrefabs[prefabIndices[p_index]];
+				m_objectPrefabResourcePath = p_objectMap.ObjectPrefabResourcePaths[prefabIndices[p_index]];
             });
 
 			if (icons.Count > 0)
@@ -1761,10 +1765,10 @@ public class LE_GUIWindowRight : GUIMyWindowBase
 				bigIconRect.xMax -= p_conf.Padding;
 				bigIconRect.yMin += p_conf.Padding;
 				bigIconRect.yMax -= p_conf.Padding;
-				// The first prefab is preselected.
+				// The first prefab with an icon is preselected.
 				m_bigIcon = new GUIMyDraggableIconWithText(bigIconRect, icons[0], bigIconDragRect, string.Empty, p_conf.ObjectNotPlaceableTextStyle);
-				m_objectPrefab = p_objectMap.ObjectPrefabs[0];
-				m_objectPrefabResourcePath = p_objectMap.ObjectPrefabResourcePaths[0];
+				m_objectPrefab = p_objectMap.ObjectPrefabs[prefabIndices[0]];
+				m_objectPrefabResourcePath = p_objectMap.ObjectPrefabResourcePaths[prefabIndices[0]];
 				m_selection.Add(m_bigIcon);
 
 				m_selection.Add(new GUIMyText(bigIconRect, "drag&drop to place into level", p_conf.MenuGroupNameStyle));

@@ -200,6 +200,17 @@ public class EditorTests : Player {
 	}
 
 	[Fact]
+	public void ClearedWaveFieldsTakeANewNumber() {
+		StartEditor();
+		// The seconds-between-waves field is at 889 627.
+		RunLines("gui Level\ngui Waves Editor\ngui +\n" + WaveField(HealthX, WaveRow0, "5") + "\nkey Backspace\ntype 7\n" +
+			"mouse 889 627\nkey Backspace\ntype 8");
+		LE_GUILevelEditor editor = Object.FindObjectOfType<LE_GUILevelEditor>();
+		Assert.Equal(7, editor.wavesMetaData[0].health);
+		Assert.Equal(8, editor.secBetweenWavesMeta);
+	}
+
+	[Fact]
 	public void SaveWithoutANameAndLoadOfAMissingLevelChangeNothing() {
 		StartEditor();
 		Run("gui Objects", "gui Grid", "dragto Grid 400 400");
