@@ -123,7 +123,7 @@ namespace BribeVio
 		// Check if operation is a variable declaration ("object name")
 		private static bool GetMakeVariableData(string data, out string opData)
 		{
-			if ((data.Length > 6) && (data.Substring(0, 6).CompareTo("object") == 0))
+			if ((data.Length > 7) && (data.Substring(0, 7).CompareTo("object ") == 0))
 			{
 				// The name is the second space-separated word: "object hp" gives "hp".
 				opData = data.Split(' ')[1];
@@ -331,8 +331,8 @@ namespace BribeVio
 				}
 			}
 
-			// If it was found write the op/child data and return
-			if ((opIndex > 0) && (opIndex < (data.Length - 1)) && (data[opIndex] == data[opIndex + 1]))
+			// If it was found outside brackets write the op/child data and return
+			if ((opIndex > 0) && (opIndex < (data.Length - 1)) && (data[opIndex] == data[opIndex + 1]) && (maxScore < 10))
 			{
 				// Reached only for a doubled symbol; a single '&' or '|' is not treated as
 				// logical.
@@ -359,8 +359,9 @@ namespace BribeVio
 			string opChild2 = null;
 
 			// Test order sets precedence. Comparison comes before assignment because both find the
-			// first '=', and "a == b" must not become an assignment. Comparison and arithmetic
-			// come before logical, so in "a < b && c" '<' is the root.
+			// first '=', and "a == b" must not become an assignment. A comparison joined to
+			// another by a top-level logical operator splits there first, so in "a < b && c"
+			// "&&" is the root.
 			if (GetFunctionCallData(childData, out opData, out opChild2))
 			{
 				// The argument is the only child and goes to m_right.
@@ -370,6 +371,11 @@ namespace BribeVio
 			else if (GetMakeVariableData(childData, out opData))
 			{
 				tree.m_operation = FNExecTree.Operation.MAKE_VARIABLE;
+				tree.m_opData = StripDataOfBrackets(opData);
+			}
+			else if (GetComparisonData(childData, out opData, out opChild1, out opChild2) && GetLogicalData(childData, out opData, out opChild1, out opChild2))
+			{
+				tree.m_operation = FNExecTree.Operation.LOGICAL;
 				tree.m_opData = StripDataOfBrackets(opData);
 			}
 			else if (GetComparisonData(childData, out opData, out opChild1, out opChild2))

@@ -52,8 +52,9 @@ namespace BribeVio
 		public FNObject m_result;
 
 		/// <summary>
-		/// -1 means nothing has run yet; after a run it holds the last line reached, which Run()
-		/// and Resume() compare against the end line to decide whether execution finished.
+		/// -1 means nothing has run yet; after a run it holds the line where the run paused, or the
+		/// line after the end line once it finished, which Run() and Resume() compare against the
+		/// end line to decide whether execution finished.
 		/// </summary>
 		public int m_currentLine = -1;
 		// 局部变量
@@ -61,6 +62,8 @@ namespace BribeVio
 
 		// 当前正在执行的指令
 		private List<Instruction> m_instructionsActive = new List<Instruction>();
+		// A called script function that paused; its line runs again on Resume and goes on with it.
+		private FNExecutor m_callee;
 
 		public FNExecutor(FNParser parser)
 		{
@@ -76,6 +79,7 @@ namespace BribeVio
 			m_variables.Clear();
 			m_result = null;
 			m_instructionsActive.Clear();
+			m_callee = null;
 		}
 
 		/// <summary>
@@ -104,14 +108,14 @@ namespace BribeVio
 					m_instructionsActive.RemoveAt(m_instructionsActive.Count - 1);
 				}
 				// While the innermost block is false or is a function definition, lines are
-				// skipped, but nested if/while openers are still pushed so their "end" lines pop
-				// the right entry.
+				// skipped, but nested if/while/function openers are still pushed (as a false if)
+				// so their "end" lines pop the right entry.
 				if (m_instructionsActive.Count > 0)
 				{
 					Instruction top = m_instructionsActive[m_instructionsActive.Count - 1];
 					if (!top.m_result || top.m_ID == InstructionID.FUNCTION)
 					{
-						if (tree.m_opData.CompareTo("if") == 0)
+						if (tree.m_opData.CompareTo("if") == 0 || tree.m_opData.CompareTo("function") == 0)
 						{
 							instructionTemp = new Instruction(InstructionID.IF, i);
 							m_instructionsActive.Add(instructionTemp);
@@ -144,20 +148,19 @@ namespace BribeVio
 				}
 				else if (tree.m_opData.CompareTo("yield") == 0 && i > startLine)
 				{
-					break;
+					return;
 				}
 
 				bool result = RunTree(tree);
 				if (!result)
-					break;
+					return;
 
 				// A return outside a function (m_function null) is evaluated but does not stop the
 				// run.
 				if (tree.m_opData.CompareTo("return") == 0 && m_function != null)
 				{
 					m_result = new FNObject(tree.m_result);
-					// Setting the line to endLine makes the caller treat the function as finished.
-					m_currentLine = endLine;
+					// Leaving the loop makes the caller treat the function as finished.
 					break;
 				}
 
@@ -181,6 +184,7 @@ namespace BribeVio
 					}
 				}
 			}
+			m_currentLine = endLine + 1;
 		}
 
 		/// <summary>
@@ -204,9 +208,9 @@ namespace BribeVio
 					+ "Line data: " + m_parser.GetLineData(m_currentLine));
 			}
 
-			// Only a run that reached the last line counts as finished; a yield leaves m_finished
-			// false so Resume() can continue.
-			if (m_currentLine == linesCount - 1)
+			// Only a run that went past the last line counts as finished; a yield, even on the last
+			// line, leaves m_finished false so Resume() can continue.
+			if (m_currentLine == linesCount)
 				m_finished = true;
 		}
 
@@ -235,7 +239,7 @@ namespace BribeVio
 					+ "Line data: " + m_parser.GetLineData(m_currentLine));
 			}
 
-			if (m_currentLine == m_function.m_endLine - 1)
+			if (m_currentLine == m_function.m_endLine)
 				m_finished = true;
 		}
 
@@ -256,7 +260,7 @@ namespace BribeVio
 					throw new System.InvalidOperationException("Error on line " + m_currentLine + " Message: " + ex.Message + "\n" 
 						+ "Line data: " + m_parser.GetLineData(m_currentLine));
 				}
-				if (m_currentLine == m_function.m_endLine - 1)
+				if (m_currentLine == m_function.m_endLine)
 					m_finished = true;
 			}
 		}
@@ -326,9 +330,8 @@ namespace BribeVio
 					obj = new FNObject(false);
 			}
 
-			// Length > 2 requires at least one character between the quotes; '' falls through and
-			// becomes the string "''".
-			if (obj == null && data.Length > 2 && data[0] == '\'' && data[data.Length - 1] == '\'')
+			// '' gives the empty string.
+			if (obj == null && data.Length >= 2 && data[0] == '\'' && data[data.Length - 1] == '\'')
 			{
 				string s = data.Substring(1, data.Length - 2);
 				obj = new FNObject(s);
@@ -346,7 +349,7 @@ namespace BribeVio
 			if (obj == null)
 			{
 				float tempData;
-				bool isFloat = float.TryParse(data, out tempData);
+				bool isFloat = float.TryParse(data, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out tempData);
 				if (isFloat)
 					obj = new FNObject(tempData);
 			}
@@ -421,7 +424,7 @@ namespace BribeVio
 								{
 									// Each script call gets its own executor, so its locals are
 									// separate; the single argument is copied and exposed as the
-									// local named "arg".
+									// local named "arg". A call that paused is resumed instead.
 									FNExecutor executor = new FNExecutor(m_parser);
 									List<FNObject> variables = new List<FNObject>();
 									if (param != null)
@@ -430,10 +433,20 @@ namespace BribeVio
 										temp.m_name = "arg";
 										variables.Add(temp);
 									}
-									executor.RunFunction(function, variables);
+									if (m_callee != null && m_callee.m_function == function)
+									{
+										executor = m_callee;
+										m_callee = null;
+										executor.Resume();
+									}
+									else
+										executor.RunFunction(function, variables);
 									tree.m_result = executor.m_result;
 									if (!executor.HasFinished())
+									{
+										m_callee = executor;
 										return false;
+									}
 								}
 								else
 								{

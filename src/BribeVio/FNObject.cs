@@ -98,6 +98,10 @@ namespace BribeVio
 					}
 				}
 			}
+			else
+			{
+				m_data = null;
+			}
 		}
 
 		public override bool Equals(object obj)

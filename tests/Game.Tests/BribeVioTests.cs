@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using BribeVio;
 using Xunit;
@@ -41,8 +42,8 @@ public class BribeVioTests {
 	[Fact]
 	public void ComparisonsAndLogicGiveTruthValues() {
 		Run("Log(2 < 3)", "Log(5 > 5)", "Log(4 <= 4)", "Log(3 >= 4)", "Log(2.5 == 2.5)", "Log('ab' != 'ab')", "Log('a' < 'b')",
-			"Log(true && false)", "Log(false || false)", "Log(false && false || true)");
-		Assert.Equal(new[] { 1, 0, 1, 0, 1, 0, 1, 0, 0, 1 }, logged.Select(o => o.GetInt()));
+			"Log(true && false)", "Log(false || false)", "Log(false && false || true)", "Log(1 == 1 && 2 == 2)", "Log(3 > 2 || 1 > 5)");
+		Assert.Equal(new[] { 1, 0, 1, 0, 1, 0, 1, 0, 0, 1, 1, 1 }, logged.Select(o => o.GetInt()));
 		Assert.All(logged, o => Assert.Equal(FNObject.ObjType.LOGIC, o.m_type));
 	}
 
@@ -52,14 +53,23 @@ public class BribeVioTests {
 			"object x",
 			"object y",
 			"object @g",
+			"object objective",
+			"object z",
+			"object unset",
 			"x = 5",
 			"y = x",
 			"x = x + 1",
 			"g = y * 10",
+			"objective = 3",
+			"z = 9",
+			"z = unset",
 			"Log(undeclared)");
 		Assert.Equal(6, main.FindVariable("x").GetInt());
 		Assert.Equal(5, main.FindVariable("y").GetInt());
+		Assert.Equal(3, main.FindVariable("objective").GetInt());
 		Assert.Equal(50, parser.GetGlobalVariable("g").GetInt());
+		// An unset value copied over a set one leaves it unset.
+		Assert.True(main.FindVariable("z").IsNull());
 		Assert.Null(parser.GetGlobalVariable("x"));
 		Assert.Equal(new[] { "STRING undeclared" }, Shown());
 	}
@@ -123,6 +133,22 @@ public class BribeVioTests {
 			"Log(f(4))",
 			"Log(Scope(1))");
 		Assert.Equal(new[] { "INTEGER 42", "INTEGER 7", "INTEGER 120", "INTEGER 12", "INTEGER 8", "STRING x", "INTEGER 8" }, Shown());
+	}
+
+	[Fact]
+	public void ADecimalLiteralReadsTheSameUnderACommaCulture() {
+		CultureInfo before = CultureInfo.CurrentCulture;
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try {
+			Run("Log(1.5 * 2)");
+		} finally {
+			CultureInfo.CurrentCulture = before;
+		}
+		Assert.Equal(FNObject.ObjType.FLOAT, logged[0].m_type);
+		Assert.Equal(3f, logged[0].GetFloat());
 	}
 
 	[Fact]
@@ -207,6 +233,28 @@ public class BribeVioTests {
 		main.Resume();
 		Assert.Equal(3, parser.GetGlobalVariable("n").GetInt());
 		Assert.False(main.HasFinished());
+	}
+
+	[Fact]
+	public void AScriptCallThatYieldsGoesOnAfterItsYieldWhenResumed() {
+		FNExecutor main = Run(
+			"object @step",
+			"step = 0",
+			"function(Intro)",
+			"	step = step + 1",
+			"	yield",
+			"	step = step + 10",
+			"end",
+			"function(Run)",
+			"	Intro()",
+			"	step = step + 100",
+			"end");
+		main.RunFunction(parser.GetGlobalFunction("Run"), new List<FNObject>());
+		Assert.Equal(1, parser.GetGlobalVariable("step").GetInt());
+		Assert.False(main.HasFinished());
+		main.Resume();
+		Assert.Equal(111, parser.GetGlobalVariable("step").GetInt());
+		Assert.True(main.HasFinished());
 	}
 
 	[Fact]
