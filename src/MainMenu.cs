@@ -1228,10 +1228,15 @@ public class MainMenu : MonoBehaviour {
 		if(!hasEquipped && nonEquippedItems==1){
 			// The tutorial is restarted whenever the inventory is rebuilt while these conditions
 			// hold.
-			StopCoroutine(InventoryTutorial());
-			StartCoroutine(InventoryTutorial());
+			if(inventoryTutorial!=null){
+				StopCoroutine(inventoryTutorial);
+			}
+			inventoryTutorial = InventoryTutorial();
+			StartCoroutine(inventoryTutorial);
 		}
 	}
+
+	private IEnumerator inventoryTutorial;
 
 	/// <summary>
 	/// A three-stage hint: pulse the first inventory item until something is selected, then pulse

@@ -10,7 +10,7 @@ public class MyXML
     {
         // Uses List<T> as the root type, matching SerializeToXML, so saved files load back.
         XmlSerializer deserializer = new XmlSerializer(typeof(List<T>));
-        TextReader textReader = new StreamReader(path);
+        using TextReader textReader = new StreamReader(path);
         XmlTextReader xmlReader = new XmlTextReader(textReader);
         // Keeps only significant whitespace, so indentation between elements is not read as
         // content.
@@ -26,7 +26,7 @@ public class MyXML
     public static void SerializeToXML<T>(List<T> list, string path)
     {
         XmlSerializer serializer = new XmlSerializer(typeof(List<T>));
-        TextWriter textWriter = new StreamWriter(path);
+        using TextWriter textWriter = new StreamWriter(path);
         serializer.Serialize(textWriter, list);
         textWriter.Close();
     }

@@ -666,6 +666,11 @@ public class PlayerProfile : MonoBehaviour {
 		public void SaveToProfile(PlayerProfile profile){
 			// Merge keeps the higher of local and online values, so progress and counters only
 			// ever grow when an online profile is applied; a local 5 and an online 3 stays 5.
+			// Crystals and items change both ways and are saved locally at once, while the online
+			// copy is posted only after a won level: a local profile already joined to the online
+			// one (AchievementsClaimed set) keeps its own, so spent crystals or sold items do not
+			// come back.
+			bool joined = profile.AchievementsClaimed != 0;
 			profile.CampaignOneProgressD1		= Mathf.Max(profile.CampaignOneProgressD1,		CampaignOneProgressD1);
 			profile.CampaignTwoProgressD1		= Mathf.Max(profile.CampaignTwoProgressD1,		CampaignTwoProgressD1);
 			profile.CampaignThreeProgressD1		= Mathf.Max(profile.CampaignThreeProgressD1,	CampaignThreeProgressD1);
@@ -678,7 +683,7 @@ public class PlayerProfile : MonoBehaviour {
 			profile.CampaignTwoProgressD3		= Mathf.Max(profile.CampaignTwoProgressD3,		CampaignTwoProgressD3);
 			profile.CampaignThreeProgressD3		= Mathf.Max(profile.CampaignThreeProgressD3,	CampaignThreeProgressD3);
 
-			profile.Crystals					= Mathf.Max(profile.Crystals,		Crystals);
+			profile.Crystals					= joined ? profile.Crystals : Mathf.Max(profile.Crystals,		Crystals);
 			profile.ArrowTowersBuilt			= Mathf.Max(profile.ArrowTowersBuilt,		ArrowTowersBuilt);
 			profile.EnemiesKilled				= Mathf.Max(profile.EnemiesKilled,		EnemiesKilled);
 			profile.DragonsKilled				= Mathf.Max(profile.DragonsKilled,		DragonsKilled);
@@ -686,18 +691,18 @@ public class PlayerProfile : MonoBehaviour {
 			profile.WarriorsKilled				= Mathf.Max(profile.WarriorsKilled,		WarriorsKilled);
 			profile.AchievementsClaimed			= Mathf.Max(profile.AchievementsClaimed,	AchievementsClaimed);
 			
-			// Only occupied online slots overwrite the local slot at the same index; an empty
-			// online slot leaves the local item in place, so a local item can survive next to
-			// online ones.
+			// For a profile not yet joined, only occupied online slots overwrite the local slot at
+			// the same index; an empty online slot leaves the local item in place, so a local item
+			// can survive next to online ones.
 			for (int i = 0; i < EquipedItems.Length; i++){
-				if(EquipedItems[i].itemId != -1){
+				if(EquipedItems[i].itemId != -1 && !joined){
 					profile.EquipedItems[i].itemId = EquipedItems[i].itemId;
 					profile.EquipedItems[i].itemLevel = EquipedItems[i].itemLevel;
 				}
 			}
 			
 			for (int i = 0; i < InventoryItems.Length; i++){
-				if(InventoryItems[i].itemId != -1){
+				if(InventoryItems[i].itemId != -1 && !joined){
 					profile.InventoryItems[i].itemId = InventoryItems[i].itemId;
 					profile.InventoryItems[i].itemLevel = InventoryItems[i].itemLevel;
 				}

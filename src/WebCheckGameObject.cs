@@ -21,8 +21,8 @@ public class WebCheckGameObject : MonoBehaviour
 
     public void Start()
     {
-        // Runs after Awake and sets DomainName from the page host even when CheckSiteURL is false.
-        if (Application.absoluteURL.Length > 0)
+        // Runs after Awake and, like it, takes the page host only when CheckSiteURL is set.
+        if (CheckSiteURL && Application.absoluteURL.Length > 0)
         {
             Uri uri = new Uri(Application.absoluteURL);
             SetPageAddress(uri.Host);

@@ -271,4 +271,14 @@ public class IdNetTests : Player {
 		profile.ResetAll(true);
 		Assert.Contains("Key not found", Stored(out online).Message);
 	}
+
+	[Fact]
+	public void CrystalsSpentAfterTheFirstOnlineLoginStaySpent() {
+		PlayerPrefs.SetInt("Crystals", 1000);
+		RegisterFromTheMenu(NewEmail(), "Kai");
+		Run("click " + Root + "MainPanel/ShopButton", "wait 1", "click " + Root + "ShopPanel/ScrollView/ShopPanelBuyItem0/BuyButton", "wait 1", "click " + Root + "PopupBox/ConfirmButton", "wait 1");
+		Assert.Equal(0, PlayerPrefs.GetInt("Crystals"));
+		GlobalManager.Instance.LoadData();
+		Assert.Equal(0, PlayerProfile.Instance.Crystals);
+	}
 }
