@@ -237,6 +237,8 @@ namespace BribeVio
 			// Get the index of the lowest priority arithmetic symbol, preferring those not in brackets
 			int numBrackets = 0;
 			int[] operationScores = new int[data.Length];
+			// A '+' or '-' with no operand before it, as in "-5" or "a + -3", is a sign.
+			bool isSign = true;
 			for (int i = 0; i < data.Length; ++i)
 			{
 				operationScores[i] = int.MaxValue;
@@ -249,7 +251,7 @@ namespace BribeVio
 				{
 					numBrackets--;
 				}
-				else if (data[i] == '+' || data[i] == '-')
+				else if ((data[i] == '+' || data[i] == '-') && !isSign)
 				{
 					// Each bracket level adds 10, so any top-level operator beats a bracketed one.
 					// In "(1 + 2) * 3" '+' scores 11 and '*' scores 2, so '*' splits.
@@ -259,11 +261,15 @@ namespace BribeVio
 				{
 					operationScores[i] = numBrackets * 10 + 2;
 				}
+
+				if (data[i] != ' ')
+				{
+					isSign = "(+-*/%".IndexOf(data[i]) >= 0;
+				}
 			}
 			
 			// The lowest score wins, and <= keeps the rightmost on ties, so equal operators group
-			// from the left: "10 - 4 - 3" is (10 - 4) - 3. A winner at index 0 fails the check
-			// below, so "-5" stays a leaf.
+			// from the left: "10 - 4 - 3" is (10 - 4) - 3. Without an operator "-5" stays a leaf.
 			int maxScore = int.MaxValue;
 			int opIndex = -1;
 			for (int i = 0; i < data.Length; ++i)

@@ -34,9 +34,9 @@ public class BribeVioTests {
 	[Fact]
 	public void ArithmeticKeepsPrecedenceAndBracketsAndTheLeftOperandSetsTheType() {
 		Run("Log(1 + 2 * 3)", "Log((1 + 2) * 3)", "Log(7 / 2)", "Log(7 % 3)", "Log(1.5 * 2 + 0.25)", "Log(2 + 1.5)", "Log('Hi ' + 'Bo' + 1)",
-			"Log(10 - 4 - 3)", "Log(8 / 4 / 2)", "Log((1 + 2) * (3 + 4))");
+			"Log(10 - 4 - 3)", "Log(8 / 4 / 2)", "Log((1 + 2) * (3 + 4))", "Log(5 + -3)");
 		Assert.Equal(new[] { "INTEGER 7", "INTEGER 9", "INTEGER 3", "INTEGER 1", "FLOAT 3.25", "INTEGER 3", "STRING Hi Bo1",
-			"INTEGER 3", "INTEGER 1", "INTEGER 21" }, Shown());
+			"INTEGER 3", "INTEGER 1", "INTEGER 21", "INTEGER 2" }, Shown());
 	}
 
 	[Fact]

@@ -189,9 +189,16 @@ public class EditorTests : Player {
 		Assert.Single(editor.wavesMetaData);
 		Assert.Equal(2, Objects().Length);
 
+		LE_LoadEvent load = null;
+		System.EventHandler<LE_LoadEvent> keep = (sender, e) => load = e;
+		LE_EventInterface.OnLoad += keep;
 		string log = Run("gui Level", "gui Load", "wait 0.2");
+		LE_EventInterface.OnLoad -= keep;
 		Assert.Contains("level 'mylevel' loaded", log);
 		Assert.Equal(new[] { "Start1", "WP1", "WP2" }, Objects().Select(o => o.ObjName).OrderBy(n => n));
+		// Loading again, the objects that the load replaces are gone at once, so only the loaded ones are found.
+		load.LoadSavedLevelData(File.ReadAllBytes(Path.Combine(DataDir, "mylevel.bytes")));
+		Assert.Equal(3, Objects().Length);
 		Assert.Equal(2, editor.wavesMetaData.Count);
 		Assert.Equal(1, editor.wavesMetaData[1].waveIndex);
 		Assert.Equal(3, editor.wavesMetaData[1].count);
