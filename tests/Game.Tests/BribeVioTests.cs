@@ -42,8 +42,9 @@ public class BribeVioTests {
 	[Fact]
 	public void ComparisonsAndLogicGiveTruthValues() {
 		Run("Log(2 < 3)", "Log(5 > 5)", "Log(4 <= 4)", "Log(3 >= 4)", "Log(2.5 == 2.5)", "Log('ab' != 'ab')", "Log('a' < 'b')",
-			"Log(true && false)", "Log(false || false)", "Log(false && false || true)", "Log(1 == 1 && 2 == 2)", "Log(3 > 2 || 1 > 5)");
-		Assert.Equal(new[] { 1, 0, 1, 0, 1, 0, 1, 0, 0, 1, 1, 1 }, logged.Select(o => o.GetInt()));
+			"Log(true && false)", "Log(false || false)", "Log(false && false || true)", "Log(1 == 1 && 2 == 2)", "Log(3 > 2 || 1 > 5)",
+			"Log((1 < 2 && 2 < 3) == (1 < 2))");
+		Assert.Equal(new[] { 1, 0, 1, 0, 1, 0, 1, 0, 0, 1, 1, 1, 1 }, logged.Select(o => o.GetInt()));
 		Assert.All(logged, o => Assert.Equal(FNObject.ObjType.LOGIC, o.m_type));
 	}
 
