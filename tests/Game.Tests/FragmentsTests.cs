@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-// D1: the vendored fragments compile into the game and can be used.
+// The vendored fragments compile into the game and can be used.
 public class FragmentsTests {
 	[Fact]
 	public void DelegatesEnumsAndInterfacesWork() {
