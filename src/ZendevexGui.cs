@@ -408,11 +408,11 @@ public class ZendevexGui : MonoBehaviour {
             headerOffset += 40;
 
             // Four mode buttons share the content width equally, a quarter each.
-            float counter = ContentRect.width / 4.0f;
-            DrawLeaderboardModeButton(ContentRect.y + headerOffset, counter, 18, "Today", 0);
-            DrawLeaderboardModeButton(ContentRect.y + headerOffset, counter, 18, "Last 7 Days", 1);
-            DrawLeaderboardModeButton(ContentRect.y + headerOffset, counter, 18, "Last 30 Days", 2);
-            DrawLeaderboardModeButton(ContentRect.y + headerOffset, counter, 18, "All Time", 3);
+            float columnWidth = ContentRect.width / 4.0f;
+            DrawLeaderboardModeButton(ContentRect.y + headerOffset, columnWidth, 18, "Today", 0);
+            DrawLeaderboardModeButton(ContentRect.y + headerOffset, columnWidth, 18, "Last 7 Days", 1);
+            DrawLeaderboardModeButton(ContentRect.y + headerOffset, columnWidth, 18, "Last 30 Days", 2);
+            DrawLeaderboardModeButton(ContentRect.y + headerOffset, columnWidth, 18, "All Time", 3);
             GUI.color = Color.white;
 
             headerOffset += 27;
@@ -507,15 +507,15 @@ public class ZendevexGui : MonoBehaviour {
             headerOffset = 275; //put page buttons at end of leaderboards
             Gui.leaderboardeStyle.normal.textColor = Color.black;
             GUI.skin.label.fontSize = 17;
-            counter = ContentRect.width / 2.35f;
-            GUI.Label(new Rect(ContentRect.x + counter, ContentRect.y + headerOffset, 95, 36), "Page " + Zendevex.I.LeaderboardPage.ToString());
+            columnWidth = ContentRect.width / 2.35f;
+            GUI.Label(new Rect(ContentRect.x + columnWidth, ContentRect.y + headerOffset, 95, 36), "Page " + Zendevex.I.LeaderboardPage.ToString());
             GUI.skin.label.fontSize = 12;
 
             // The back arrow exists only past page 1.
             GUI.enabled = Gui.Interactable && startingRank > 1;
-            counter = ContentRect.width / 3.2f;
+            columnWidth = ContentRect.width / 3.2f;
             if (startingRank > 1) {
-                if (GUI.Button(new Rect(ContentRect.x + counter + 10, ContentRect.y + headerOffset, Gui.LeftArrow.width, Gui.LeftArrow.height), Gui.LeftArrow, Gui.linkStyle)) {
+                if (GUI.Button(new Rect(ContentRect.x + columnWidth + 10, ContentRect.y + headerOffset, Gui.LeftArrow.width, Gui.LeftArrow.height), Gui.LeftArrow, Gui.linkStyle)) {
                     Zendevex.I.LeaderboardPage--;
                     Zendevex.I.RefreshLeaderboard();
                 }
@@ -524,7 +524,7 @@ public class ZendevexGui : MonoBehaviour {
             // hidden. When the total is an exact multiple of 10, the next page comes back empty.
             GUI.enabled = Gui.Interactable && !(highscores.Count < 10);
             if (highscores.Count >= 10) {
-                if (GUI.Button(new Rect(ContentRect.x + counter + counter - 10, ContentRect.y + headerOffset, Gui.RightArrow.width, Gui.RightArrow.height), Gui.RightArrow, Gui.linkStyle)) {
+                if (GUI.Button(new Rect(ContentRect.x + columnWidth + columnWidth - 10, ContentRect.y + headerOffset, Gui.RightArrow.width, Gui.RightArrow.height), Gui.RightArrow, Gui.linkStyle)) {
                     Zendevex.I.LeaderboardPage++;
                     Zendevex.I.RefreshLeaderboard();
                 }
@@ -533,16 +533,16 @@ public class ZendevexGui : MonoBehaviour {
 
         }
 
-        private void DrawLeaderboardModeButton (float bottom, float buttonWidths, int textHeight, string text, int index) {
+        private void DrawLeaderboardModeButton (float top, float buttonWidth, int textHeight, string text, int index) {
             // The mode buttons map index 0 to 3 directly onto the LeaderboardMode enum values, so
             // the button order must match the enum order.
-            bool mode = (int)Zendevex.I.LeaderboardModeValue == index;
-            GUI.color = mode ? Color.grey : Color.white;
-            if (GUI.Button(new Rect(ContentRect.x + buttonWidths * index, bottom, buttonWidths, textHeight), text, Gui.linkStyle)) {
+            bool isCurrentMode = (int)Zendevex.I.LeaderboardModeValue == index;
+            GUI.color = isCurrentMode ? Color.grey : Color.white;
+            if (GUI.Button(new Rect(ContentRect.x + buttonWidth * index, top, buttonWidth, textHeight), text, Gui.linkStyle)) {
                 Zendevex.I.LeaderboardModeValue = (Zendevex.LeaderboardMode)index;
                 // The page resets to 1 only when switching to a different period. Clicking the
                 // active period refreshes the same page.
-                if (!mode) {
+                if (!isCurrentMode) {
                     Zendevex.I.LeaderboardPage = 1;
                 }
                 Zendevex.I.RefreshLeaderboard();
@@ -842,9 +842,9 @@ public class ZendevexGui : MonoBehaviour {
             // ScreenCenter is shifted left by 95 and up by 3 from the true center. Every
             // hard-coded offset in the states is measured from this shifted point, so changing it
             // moves the whole overlay.
-            Vector2 refresh = new Vector2(Screen.width * 0.5f - 95f, Screen.height * 0.5f - 3f);
-            if (refresh == ScreenCenter) { return false; }
-            ScreenCenter = refresh;
+            Vector2 center = new Vector2(Screen.width * 0.5f - 95f, Screen.height * 0.5f - 3f);
+            if (center == ScreenCenter) { return false; }
+            ScreenCenter = center;
             return true;
         }
 
@@ -852,37 +852,37 @@ public class ZendevexGui : MonoBehaviour {
 
             GUI.enabled = Gui.Interactable;
             GUI.skin.label.fontSize = 15;
-            Rect lotPosition = new Rect(ContentRect.x, ContentRect.y, ContentRect.width, 30);
+            Rect fieldsRect = new Rect(ContentRect.x, ContentRect.y, ContentRect.width, 30);
             GUI.Label(new Rect(ScreenCenter.x - 50, ScreenCenter.y - yOffset, 95, 22), "Email");
-            lotPosition.y += CLOSE_BUTTON_WIDTH_HEIGHT;
-            string Email = GUI.TextField(new Rect(ScreenCenter.x + 40, ScreenCenter.y - yOffset, 170, 22), Zendevex.User.Current.Email);
+            fieldsRect.y += CLOSE_BUTTON_WIDTH_HEIGHT;
+            string email = GUI.TextField(new Rect(ScreenCenter.x + 40, ScreenCenter.y - yOffset, 170, 22), Zendevex.User.Current.Email);
             // In read-only mode the field is still drawn, but edits are thrown away, so the
             // profile view cannot change the stored email or nickname.
-            if (!readOnly) { Zendevex.User.Current.Email = Email; }
+            if (!readOnly) { Zendevex.User.Current.Email = email; }
 
             yOffset -= 40;
-            lotPosition.y += 40;
+            fieldsRect.y += 40;
             if (includeNicknameField) {
                 GUI.Label(new Rect(ScreenCenter.x - 50, ScreenCenter.y - yOffset, 95, 22), "Nickname");
-                lotPosition.y += CLOSE_BUTTON_WIDTH_HEIGHT;
-                string Nickname = GUI.TextField(new Rect(ScreenCenter.x + 40, ScreenCenter.y - yOffset, 170, 22), Zendevex.User.Current.Nickname);
-                lotPosition.y += 40;
-                if (!readOnly) { Zendevex.User.Current.Nickname = Nickname; }
+                fieldsRect.y += CLOSE_BUTTON_WIDTH_HEIGHT;
+                string nickname = GUI.TextField(new Rect(ScreenCenter.x + 40, ScreenCenter.y - yOffset, 170, 22), Zendevex.User.Current.Nickname);
+                fieldsRect.y += 40;
+                if (!readOnly) { Zendevex.User.Current.Nickname = nickname; }
                 yOffset -= 40;
             }
 
             // The password field is hidden in read-only mode, which the profile view uses.
             if (!readOnly) {
                 GUI.Label(new Rect(ScreenCenter.x - 50, ScreenCenter.y - yOffset, 95, 22), "Password");
-                lotPosition.y += CLOSE_BUTTON_WIDTH_HEIGHT;
+                fieldsRect.y += CLOSE_BUTTON_WIDTH_HEIGHT;
                 Gui.PasswordField = GUI.PasswordField(new Rect(ScreenCenter.x + 40, ScreenCenter.y - yOffset, 170, 22), Gui.PasswordField, '*');
             }
 
-            lotPosition.y += 55f;
+            fieldsRect.y += 55f;
             //after the fields, back to the default font size for the next state.
             GUI.skin.label.fontSize = 0;
 
-            return lotPosition;
+            return fieldsRect;
         }
 
         public void ShowGui () {
