@@ -203,7 +203,6 @@ public class ZendevexGui : MonoBehaviour {
 
         protected override void CustomGui () {
             int yOffset = 85;
-            bool readOnly = false;
             UpdateSmallRects();
             GUI.enabled = true;
             GUI.skin.label.fontSize = 15;
@@ -212,19 +211,19 @@ public class ZendevexGui : MonoBehaviour {
             GUI.Label(new Rect(ScreenCenter.x - 50, ScreenCenter.y - yOffset, 95, 22), "App Name");
             // These fields show values only. The text returned from each field is not written
             // back, so edits are discarded on the next frame.
-            string AppName = GUI.TextField(new Rect(ScreenCenter.x + 48, ScreenCenter.y - yOffset, 175, 22), Zendevex.I.GameName);
+            GUI.TextField(new Rect(ScreenCenter.x + 48, ScreenCenter.y - yOffset, 175, 22), Zendevex.I.GameName);
             yOffset -= 30;
 
             GUI.Label(new Rect(ScreenCenter.x - 50, ScreenCenter.y - yOffset, 95, 22), "App Id");
-            string AppId = GUI.TextField(new Rect(ScreenCenter.x + 48, ScreenCenter.y - yOffset, 175, 22), Zendevex.AppId);
+            GUI.TextField(new Rect(ScreenCenter.x + 48, ScreenCenter.y - yOffset, 175, 22), Zendevex.AppId);
             yOffset -= 30;
 
             GUI.Label(new Rect(ScreenCenter.x - 50, ScreenCenter.y - yOffset, 95, 22), "Sdk-Version");
-            string SdkVersion = GUI.TextField(new Rect(ScreenCenter.x + 48, ScreenCenter.y - yOffset, 175, 22), Zendevex.SdkVersion);
+            GUI.TextField(new Rect(ScreenCenter.x + 48, ScreenCenter.y - yOffset, 175, 22), Zendevex.SdkVersion);
             yOffset -= 30;
 
             GUI.Label(new Rect(ScreenCenter.x - 50, ScreenCenter.y - yOffset, 100, 22), "Unity-Version");
-            string UnityVersion = GUI.TextField(new Rect(ScreenCenter.x + 48, ScreenCenter.y - yOffset, 175, 22), Application.unityVersion);
+            GUI.TextField(new Rect(ScreenCenter.x + 48, ScreenCenter.y - yOffset, 175, 22), Application.unityVersion);
             yOffset -= 30;
 
             //back to normal.
@@ -463,7 +462,7 @@ public class ZendevexGui : MonoBehaviour {
                 rankIndex += startingRank;
 
                 //Sets the color to grey for the current user's own entry
-                Gui.leaderboardeStyle.normal.textColor = Zendevex.User.Current.Pid == highscores[i].Pid ? Color.grey : Color.black; ;
+                Gui.leaderboardeStyle.normal.textColor = Zendevex.User.Current.Pid == highscores[i].Pid ? Color.grey : Color.black;
 
                 GUI.Label(new Rect(ContentRect.x + 8, ContentRect.y + headerOffset, 85, 18), rankIndex.ToString(), Gui.leaderboardeStyle);
                 Gui.leaderboardelinkStyle.normal.textColor = Gui.ZendevexBlue;
@@ -474,8 +473,7 @@ public class ZendevexGui : MonoBehaviour {
                 // identical to the one passed to that Button.
                 if (e.type == EventType.MouseDown && rectZendevexLink.Contains(e.mousePosition)) {
                     string url = "https://www.id.net/profiles/" + highscores[i].Pid.ToString();
-                    string param0 = nickname;
-                    Zendevex.I.DomInjection(param0, url);
+                    Zendevex.I.DomInjection(nickname, url);
                 }
                 // Names longer than 15 characters are cut to their first 14 so they fit the
                 // column. This runs after the link handler, which is why the profile link still
@@ -490,12 +488,12 @@ public class ZendevexGui : MonoBehaviour {
                 else {
                     // Score is in milliseconds. The whole seconds go into the TimeSpan, and the
                     // remainder (Score - seconds*1000) is printed as three-digit milliseconds.
-                    TimeSpan t = TimeSpan.FromSeconds((int)(highscores[i].Score / 1000));
+                    TimeSpan t = TimeSpan.FromSeconds(highscores[i].Score / 1000);
                     string gameTime = string.Format("{0:D2}:{1:D2}:{2:D3}",
                     t.Minutes,
                     t.Seconds,
-                    (int)(highscores[i].Score - (int)(highscores[i].Score / 1000) * 1000));
-                    GUI.Label(new Rect(ContentRect.x + 85 + nicknameWidth, ContentRect.y + headerOffset, 95, 18), gameTime.ToString(), Gui.leaderboardeStyle);
+                    (highscores[i].Score - (highscores[i].Score / 1000) * 1000));
+                    GUI.Label(new Rect(ContentRect.x + 85 + nicknameWidth, ContentRect.y + headerOffset, 95, 18), gameTime, Gui.leaderboardeStyle);
                 }
                 GUI.Label(new Rect(ContentRect.x + 80.18868f + nicknameWidth + 95, ContentRect.y + headerOffset, 80, 18), highscores[i].RDate, Gui.leaderboardeStyle);
 
@@ -608,7 +606,7 @@ public class ZendevexGui : MonoBehaviour {
             achievementRect.height = ACHIEVEMENT_HEIGHT;
             foreach (PlayerAchievement achievement in achievements) {
                 DrawAchievement(achievement, achievementRect);
-                achievementRect.y += (ACHIEVEMENT_HEIGHT + 5);
+                achievementRect.y += (ACHIEVEMENT_HEIGHT + ACHIEVEMENT_SPACE);
             }
             GUI.EndScrollView();
         }
@@ -906,19 +904,19 @@ public class ZendevexGui : MonoBehaviour {
             GUI.TextArea(new Rect(BoxRect.x + 33f, BoxRect.y + 33f + 5, BoxRect.width - 46f - 0.2f, 60), Gui.StatusText, Gui.responseStyle);
 
             // Draw close button
-            if (GUI.Button(new Rect(BoxRect.x + BoxRect.width - CLOSE_BUTTON_WIDTH_HEIGHT - (6), BoxRect.y + (3), CLOSE_BUTTON_WIDTH_HEIGHT, CLOSE_BUTTON_WIDTH_HEIGHT), Gui.CloseButtonTexture, GUIStyle.none)) {
+            if (GUI.Button(new Rect(BoxRect.x + BoxRect.width - CLOSE_BUTTON_WIDTH_HEIGHT - 6, BoxRect.y + 3, CLOSE_BUTTON_WIDTH_HEIGHT, CLOSE_BUTTON_WIDTH_HEIGHT), Gui.CloseButtonTexture, GUIStyle.none)) {
                 Zendevex.I.CloseGui();
                 Zendevex.I.TimerLeaderboard = false;
                 Zendevex.I.ReverseLeaderboard = false;
             }
             //Zendevex Company Logo URL upkeep
             Event e = Event.current;
-            Rect rect = new Rect(BoxRect.x + (BoxRect.width - Gui.CompanyLogo.width - (6)), BoxRect.y + (BoxRect.height - Gui.CompanyLogo.height - (3.3f)), Gui.CompanyLogo.width, Gui.CompanyLogo.height);
+            Rect rect = new Rect(BoxRect.x + (BoxRect.width - Gui.CompanyLogo.width - 6), BoxRect.y + (BoxRect.height - Gui.CompanyLogo.height - 3.3f), Gui.CompanyLogo.width, Gui.CompanyLogo.height);
             if (e.type == EventType.MouseDown && rect.Contains(e.mousePosition)) {
                 Application.OpenURL("https://www.id.net");
             }
             // Draw zendevex company logo
-            GUI.Button(new Rect(BoxRect.x + (BoxRect.width - Gui.CompanyLogo.width - (6)), BoxRect.y + (BoxRect.height - Gui.CompanyLogo.height - (3.3f)), Gui.CompanyLogo.width, Gui.CompanyLogo.height), Gui.CompanyLogo, Gui.linkStyle);
+            GUI.Button(new Rect(BoxRect.x + (BoxRect.width - Gui.CompanyLogo.width - 6), BoxRect.y + (BoxRect.height - Gui.CompanyLogo.height - 3.3f), Gui.CompanyLogo.width, Gui.CompanyLogo.height), Gui.CompanyLogo, Gui.linkStyle);
         }
 
         protected override void Update () {
