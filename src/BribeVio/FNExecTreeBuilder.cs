@@ -205,23 +205,23 @@ namespace BribeVio
 			}
 			
 			// Get the index of the first '>' or '<' symbol
-			int lgthan = -1;
+			int lessOrGreater = -1;
 			// A single '<' or '>' at index 0 is rejected, since it has no left side.
 			for (int i = 0; i < data.Length; ++i)
 			{
 				if (data[i] == '>' || data[i] == '<')
 				{
-					lgthan = i;
+					lessOrGreater = i;
 					break;
 				}
 			}
 			
 			// If it was found write the op/child data and return
-			if ((lgthan > 0) && (lgthan < data.Length))
+			if ((lessOrGreater > 0) && (lessOrGreater < data.Length))
 			{
-				opData = string.Empty + data[lgthan];
-				opChild1 = data.Substring(0, lgthan);
-				opChild2 = data.Substring(lgthan + 1, data.Length - lgthan - 1);
+				opData = string.Empty + data[lessOrGreater];
+				opChild1 = data.Substring(0, lessOrGreater);
+				opChild2 = data.Substring(lessOrGreater + 1, data.Length - lessOrGreater - 1);
 				return true;
 			}
 			
@@ -270,13 +270,13 @@ namespace BribeVio
 			
 			// The lowest score wins, and <= keeps the rightmost on ties, so equal operators group
 			// from the left: "10 - 4 - 3" is (10 - 4) - 3. Without an operator "-5" stays a leaf.
-			int maxScore = int.MaxValue;
+			int lowestScore = int.MaxValue;
 			int opIndex = -1;
 			for (int i = 0; i < data.Length; ++i)
 			{
-				if (operationScores[i] <= maxScore && operationScores[i] != int.MaxValue)
+				if (operationScores[i] <= lowestScore && operationScores[i] != int.MaxValue)
 				{
-					maxScore = operationScores[i];
+					lowestScore = operationScores[i];
 					opIndex = i;
 				}
 			}
@@ -326,19 +326,19 @@ namespace BribeVio
 				}
 			}
 
-			int maxScore = int.MaxValue;
+			int lowestScore = int.MaxValue;
 			int opIndex = -1;
 			for (int i = 0; i < data.Length; ++i)
 			{
-				if (operationScores[i] < maxScore)
+				if (operationScores[i] < lowestScore)
 				{
-					maxScore = operationScores[i];
+					lowestScore = operationScores[i];
 					opIndex = i;
 				}
 			}
 
 			// If it was found outside brackets write the op/child data and return
-			if ((opIndex > 0) && (opIndex < (data.Length - 1)) && (data[opIndex] == data[opIndex + 1]) && (maxScore < 10))
+			if ((opIndex > 0) && (opIndex < (data.Length - 1)) && (data[opIndex] == data[opIndex + 1]) && (lowestScore < 10))
 			{
 				// Reached only for a doubled symbol; a single '&' or '|' is not treated as
 				// logical.

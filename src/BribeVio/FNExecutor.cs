@@ -92,7 +92,7 @@ namespace BribeVio
 			for (int i = startLine; i <= endLine; ++i)
 			{
 				m_currentLine = i;
-				Instruction instructionTemp = null;
+				Instruction instruction = null;
 				FNExecTree tree = MakeTree(i);
 				if (tree == null)
 					continue;
@@ -102,9 +102,9 @@ namespace BribeVio
 				// been passed.
 				if (tree.m_opData.CompareTo("end") == 0)
 				{
-					instructionTemp = m_instructionsActive[m_instructionsActive.Count - 1];
-					if (instructionTemp.m_ID == InstructionID.FUNCTION)
-						m_parser.AddGlobalFunction(instructionTemp.m_name, instructionTemp.m_line, m_currentLine);
+					instruction = m_instructionsActive[m_instructionsActive.Count - 1];
+					if (instruction.m_ID == InstructionID.FUNCTION)
+						m_parser.AddGlobalFunction(instruction.m_name, instruction.m_line, m_currentLine);
 					m_instructionsActive.RemoveAt(m_instructionsActive.Count - 1);
 				}
 				// While the innermost block is false or is a function definition, lines are
@@ -117,13 +117,13 @@ namespace BribeVio
 					{
 						if (tree.m_opData.CompareTo("if") == 0 || tree.m_opData.CompareTo("function") == 0)
 						{
-							instructionTemp = new Instruction(InstructionID.IF, i);
-							m_instructionsActive.Add(instructionTemp);
+							instruction = new Instruction(InstructionID.IF, i);
+							m_instructionsActive.Add(instruction);
 						}
 						else if (tree.m_opData.CompareTo("while") == 0)
 						{
-							instructionTemp = new Instruction(InstructionID.WHILE, i);
-							m_instructionsActive.Add(instructionTemp);
+							instruction = new Instruction(InstructionID.WHILE, i);
+							m_instructionsActive.Add(instruction);
 						}
 						// Skipped lines, including an "end" that closed a skipped block, never
 						// reach the while jump-back below.
@@ -133,18 +133,18 @@ namespace BribeVio
 
 				if (tree.m_opData.CompareTo("function") == 0)
 				{
-					instructionTemp = new Instruction(InstructionID.FUNCTION, i);
-					m_instructionsActive.Add(instructionTemp);
+					instruction = new Instruction(InstructionID.FUNCTION, i);
+					m_instructionsActive.Add(instruction);
 				}
 				if (tree.m_opData.CompareTo("if") == 0)
 				{
-					instructionTemp = new Instruction(InstructionID.IF, i);
-					m_instructionsActive.Add(instructionTemp);
+					instruction = new Instruction(InstructionID.IF, i);
+					m_instructionsActive.Add(instruction);
 				}
 				else if (tree.m_opData.CompareTo("while") == 0)
 				{
-					instructionTemp = new Instruction(InstructionID.WHILE, i);
-					m_instructionsActive.Add(instructionTemp);
+					instruction = new Instruction(InstructionID.WHILE, i);
+					m_instructionsActive.Add(instruction);
 				}
 				else if (tree.m_opData.CompareTo("yield") == 0 && i > startLine)
 				{
@@ -164,21 +164,21 @@ namespace BribeVio
 					break;
 				}
 
-				// instructionTemp is set either by a newly pushed opener or by the "end" that just
+				// instruction is set either by a newly pushed opener or by the "end" that just
 				// popped a block.
-				if (instructionTemp != null)
+				if (instruction != null)
 				{
-					if (instructionTemp.m_ID == InstructionID.FUNCTION)
+					if (instruction.m_ID == InstructionID.FUNCTION)
 					{
-						instructionTemp.m_name = tree.m_result.GetString();
+						instruction.m_name = tree.m_result.GetString();
 					}
 					else if (tree.m_opData.CompareTo("end") != 0)
 					{
-						instructionTemp.m_result = tree.m_result.GetBool();
+						instruction.m_result = tree.m_result.GetBool();
 					}
-					else if (instructionTemp.m_ID == InstructionID.WHILE && instructionTemp.m_result)
+					else if (instruction.m_ID == InstructionID.WHILE && instruction.m_result)
 					{
-						i = instructionTemp.m_line - 1;
+						i = instruction.m_line - 1;
 						// Back in the loop, a yield on the first line stops the run again.
 						startLine = -1;
 					}
@@ -339,19 +339,19 @@ namespace BribeVio
 
 			if (obj == null)
 			{
-				int tempData;
+				int intValue;
 				// Int is tried before float, so "3" is INTEGER and "3.5" is FLOAT.
-				bool isInt = int.TryParse(data, out tempData);
+				bool isInt = int.TryParse(data, out intValue);
 				if (isInt)
-					obj = new FNObject(tempData);
+					obj = new FNObject(intValue);
 			}
 
 			if (obj == null)
 			{
-				float tempData;
-				bool isFloat = float.TryParse(data, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out tempData);
+				float floatValue;
+				bool isFloat = float.TryParse(data, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out floatValue);
 				if (isFloat)
-					obj = new FNObject(tempData);
+					obj = new FNObject(floatValue);
 			}
 
 			if (obj == null)
@@ -368,8 +368,8 @@ namespace BribeVio
 		{
 			if (tree != null)
 			{
-				bool leftTempResult = RunTree( tree.m_left );
-				bool rightTempResult = RunTree( tree.m_right );
+				bool leftFinished = RunTree( tree.m_left );
+				bool rightFinished = RunTree( tree.m_right );
 
 				switch (tree.m_operation)
 				{
@@ -410,9 +410,9 @@ namespace BribeVio
 								FNFunction function = m_parser.GetGlobalFunction(tree.m_opData);
 								if (function == null)
 								{
-									FNObject variableName = FindVariable(tree.m_opData);
-									if (variableName != null)
-										function = m_parser.GetGlobalFunction(variableName.GetString());
+									FNObject functionName = FindVariable(tree.m_opData);
+									if (functionName != null)
+										function = m_parser.GetGlobalFunction(functionName.GetString());
 								}
 									
 								if (function == null)
@@ -429,9 +429,9 @@ namespace BribeVio
 									List<FNObject> variables = new List<FNObject>();
 									if (param != null)
 									{
-										FNObject temp = new FNObject(param);
-										temp.m_name = "arg";
-										variables.Add(temp);
+										FNObject argument = new FNObject(param);
+										argument.m_name = "arg";
+										variables.Add(argument);
 									}
 									if (m_callee != null && m_callee.m_function == function)
 									{
@@ -503,36 +503,36 @@ namespace BribeVio
 					case FNExecTree.Operation.COMPARISON:
 						{
 							string opData = tree.m_opData;
-							FNObject leftTempResult2 = tree.m_left.m_result;
+							FNObject leftValue = tree.m_left.m_result;
 							// Comparison, arithmetic and logical nodes assume both children exist;
 							// if either result is null, m_result keeps its previous value.
-							FNObject rightTempResult2 = tree.m_right.m_result;						
-							if (leftTempResult2 != null && rightTempResult2 != null)
+							FNObject rightValue = tree.m_right.m_result;						
+							if (leftValue != null && rightValue != null)
 							{
 								bool cmpResult = false;
 								if (opData.CompareTo(">") == 0)
 								{
-									cmpResult = leftTempResult2 > rightTempResult2;
+									cmpResult = leftValue > rightValue;
 								}
 								else if (opData.CompareTo("<") == 0)
 								{
-									cmpResult = leftTempResult2 < rightTempResult2;
+									cmpResult = leftValue < rightValue;
 								}
 								else if (opData.CompareTo(">=") == 0)
 								{
-									cmpResult = leftTempResult2 >= rightTempResult2;
+									cmpResult = leftValue >= rightValue;
 								}
 								else if (opData.CompareTo("<=") == 0)
 								{
-									cmpResult = leftTempResult2 <= rightTempResult2;
+									cmpResult = leftValue <= rightValue;
 								}
 								else if (opData.CompareTo("==") == 0)
 								{
-									cmpResult = FNObject.CheckEqual(leftTempResult2, rightTempResult2);
+									cmpResult = FNObject.CheckEqual(leftValue, rightValue);
 								}
 								else if (opData.CompareTo("!=") == 0)
 								{
-									cmpResult = !FNObject.CheckEqual(leftTempResult2, rightTempResult2);
+									cmpResult = !FNObject.CheckEqual(leftValue, rightValue);
 								}
 								
 								tree.m_result = new FNObject(cmpResult);
@@ -543,32 +543,32 @@ namespace BribeVio
 					case FNExecTree.Operation.ARITHMETIC:
 						{
 							string opData = tree.m_opData;
-							FNObject leftTempResult2 = tree.m_left.m_result;
-							FNObject rightTempResult2 = tree.m_right.m_result;
-							if (leftTempResult2 != null && rightTempResult2 != null)
+							FNObject leftValue = tree.m_left.m_result;
+							FNObject rightValue = tree.m_right.m_result;
+							if (leftValue != null && rightValue != null)
 							{
 								FNObject arithmeticResult = null;
 								// Unsupported type/operator pairs yield a null result, e.g.
 								// subtracting strings.
 								if (opData.CompareTo("+") == 0)
 								{
-									arithmeticResult = leftTempResult2 + rightTempResult2;
+									arithmeticResult = leftValue + rightValue;
 								}
 								else if (opData.CompareTo("-") == 0)
 								{
-									arithmeticResult = leftTempResult2 - rightTempResult2;
+									arithmeticResult = leftValue - rightValue;
 								}
 								else if (opData.CompareTo("*") == 0)
 								{
-									arithmeticResult = leftTempResult2 * rightTempResult2;
+									arithmeticResult = leftValue * rightValue;
 								}
 								else if (opData.CompareTo("/") == 0)
 								{
-									arithmeticResult = leftTempResult2 / rightTempResult2;
+									arithmeticResult = leftValue / rightValue;
 								}
 								else if (opData.CompareTo("%") == 0)
 								{
-									arithmeticResult = leftTempResult2 % rightTempResult2;
+									arithmeticResult = leftValue % rightValue;
 								}
 								
 								tree.m_result = arithmeticResult;
@@ -579,19 +579,19 @@ namespace BribeVio
 					case FNExecTree.Operation.LOGICAL:
 						{
 							string opData = tree.m_opData;
-							FNObject leftTempResult2 = tree.m_left.m_result;
-							FNObject rightTempResult2 = tree.m_right.m_result;
+							FNObject leftValue = tree.m_left.m_result;
+							FNObject rightValue = tree.m_right.m_result;
 							
-							if (leftTempResult2 != null && rightTempResult2 != null)
+							if (leftValue != null && rightValue != null)
 							{
 								bool logicResult = false;
 								if (opData.CompareTo("&&") == 0)
 								{
-									logicResult = leftTempResult2.GetBool() && rightTempResult2.GetBool();
+									logicResult = leftValue.GetBool() && rightValue.GetBool();
 								}
 								else if (opData.CompareTo("||") == 0)
 								{
-									logicResult = leftTempResult2.GetBool() || rightTempResult2.GetBool();
+									logicResult = leftValue.GetBool() || rightValue.GetBool();
 								}
 								
 								tree.m_result = new FNObject(logicResult);
@@ -601,14 +601,13 @@ namespace BribeVio
 						
 					case FNExecTree.Operation.NONE:
 						{
-							FNObject newResult = GetFNObjectFromData(tree.m_data);
-							tree.m_result = newResult;
+							tree.m_result = GetFNObjectFromData(tree.m_data);
 						}
 						break;
 				}
 
 				tree.m_complete = true;
-				return leftTempResult && rightTempResult;
+				return leftFinished && rightFinished;
 			}
 
 			return true;
@@ -643,26 +642,26 @@ namespace BribeVio
 		{
 			FNObject obj = null;
 			string variableName = null;
-			int subTablePos = -1;
-			string restData = string.Empty;
+			int indexStart = -1;
+			string indexData = string.Empty;
 
 			for( int i = 0; i < name.Length; ++i )
 			{
 				// An index part is only recognised when the whole name ends with ']'.
 				if( name[i] == '[' && name[name.Length - 1] == ']' )
 				{
-					subTablePos = i;
+					indexStart = i;
 					break;
 				}
 			}
-			if( subTablePos == -1 )
+			if( indexStart == -1 )
 			{
 				variableName = name;
 			}
 			else
 			{
-				variableName = name.Substring( 0, subTablePos );
-				restData = name.Substring( subTablePos, name.Length - variableName.Length );//[0][1]
+				variableName = name.Substring( 0, indexStart );
+				indexData = name.Substring( indexStart, name.Length - variableName.Length );//[0][1]
 			}
 
 			obj = GetLocalVariable( variableName );
@@ -672,24 +671,24 @@ namespace BribeVio
 			}
 			// Indexing stops as soon as a value is not an array; remaining brackets are ignored
 			// and that value is returned.
-			while( obj != null && obj.IsArray() && restData.Length > 0 )
+			while( obj != null && obj.IsArray() && indexData.Length > 0 )
 			{
-				int pos = -1;
-				StringBuilder subStr = new StringBuilder();
-				for( int i = 0; i < restData.Length; ++i )
+				int index = -1;
+				StringBuilder indexText = new StringBuilder();
+				for( int i = 0; i < indexData.Length; ++i )
 				{
-					subStr.Append( restData[i] );
-					if( restData[i] == ']' )
+					indexText.Append( indexData[i] );
+					if( indexData[i] == ']' )
 					{
 						break;
 					}
 				}
-				restData = restData.Substring( subStr.ToString().Length, restData.Length - subStr.ToString().Length );
-				subStr.Remove( subStr.Length - 1, 1 );
-				subStr.Remove( 0, 1 );
+				indexData = indexData.Substring( indexText.ToString().Length, indexData.Length - indexText.ToString().Length );
+				indexText.Remove( indexText.Length - 1, 1 );
+				indexText.Remove( 0, 1 );
 				// Only integer literals work as indexes; "a[i]" throws in int.Parse.
-				pos = int.Parse( subStr.ToString() );
-				obj = obj.GetArrayValue( pos );
+				index = int.Parse( indexText.ToString() );
+				obj = obj.GetArrayValue( index );
 			}
 			return obj;
 		}

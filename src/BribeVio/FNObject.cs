@@ -93,8 +93,8 @@ namespace BribeVio
 					}
 					else if (object.ReferenceEquals(obj.m_data[i].GetType(), typeof(FNObject)))
 					{
-						FNObject cpObj = (FNObject)obj.m_data[i];
-						m_data[i] = new FNObject(cpObj);
+						FNObject item = (FNObject)obj.m_data[i];
+						m_data[i] = new FNObject(item);
 					}
 				}
 			}
@@ -135,13 +135,11 @@ namespace BribeVio
 		{
 			if (m_type == ObjType.STRING)
 			{
-				string temp = m_data[0].ToString();
-				return int.Parse(temp);
+				return int.Parse(m_data[0].ToString());
 			}
 			else if (m_type == ObjType.FLOAT)
 			{
-				float temp = (float)m_data[0];
-				return (int)temp;
+				return (int)(float)m_data[0];
 			}
 			return (int)m_data[0];
 		}
@@ -157,13 +155,11 @@ namespace BribeVio
 		{
 			if (m_type == ObjType.STRING)
 			{
-				string temp = m_data[0].ToString();
-				return float.Parse(temp);
+				return float.Parse(m_data[0].ToString());
 			}
 			else if (m_type == ObjType.INTEGER)
 			{
-				int temp = (int)m_data[0];
-				return (float)temp;
+				return (int)m_data[0];
 			}
 			return (float)m_data[0];
 		}
@@ -274,24 +270,24 @@ namespace BribeVio
 		/// Mixed int/float equality depends on the left type: 2 == 2.5 converts 2.5 to int and is
 		/// true, while 2.5 == 2 compares as floats and is false.
 		/// </summary>
-		public static bool CheckEqual(FNObject obj1, FNObject obj2)
+		public static bool CheckEqual(FNObject left, FNObject right)
 		{
 			bool result = false;
-			if (obj1.m_type == ObjType.STRING && obj2.m_type == ObjType.STRING)
+			if (left.m_type == ObjType.STRING && right.m_type == ObjType.STRING)
 			{
-				result = obj1.GetString().CompareTo(obj2.GetString()) == 0;
+				result = left.GetString().CompareTo(right.GetString()) == 0;
 			}
-			else if ((obj1.m_type == ObjType.FLOAT && (obj2.m_type == ObjType.FLOAT || obj2.m_type == ObjType.INTEGER)))
+			else if ((left.m_type == ObjType.FLOAT && (right.m_type == ObjType.FLOAT || right.m_type == ObjType.INTEGER)))
 			{
-				result = obj1.GetFloat() == obj2.GetFloat();
+				result = left.GetFloat() == right.GetFloat();
 			}
-			else if (obj1.m_type == ObjType.INTEGER && (obj2.m_type == ObjType.FLOAT || obj2.m_type == ObjType.INTEGER))
+			else if (left.m_type == ObjType.INTEGER && (right.m_type == ObjType.FLOAT || right.m_type == ObjType.INTEGER))
 			{
-				result = obj1.GetInt() == obj2.GetInt();
+				result = left.GetInt() == right.GetInt();
 			}
-			else if (obj1.m_type == ObjType.LOGIC)
+			else if (left.m_type == ObjType.LOGIC)
 			{
-				result = (obj1.GetBool() == obj2.GetBool());
+				result = (left.GetBool() == right.GetBool());
 			}
 			return result;
 		}
@@ -311,74 +307,74 @@ namespace BribeVio
 		/// <summary>
 		/// These comparisons return false for any type pair not listed, including bools and arrays.
 		/// </summary>
-		public static bool operator > (FNObject obj1, FNObject obj2)
+		public static bool operator > (FNObject left, FNObject right)
 		{
 			bool result = false;
-			if (obj1.m_type == ObjType.STRING && obj2.m_type == ObjType.STRING)
+			if (left.m_type == ObjType.STRING && right.m_type == ObjType.STRING)
 			{
-				result = obj1.GetString().CompareTo(obj2.GetString()) > 0;
+				result = left.GetString().CompareTo(right.GetString()) > 0;
 			}
-			else if ((obj1.m_type == ObjType.FLOAT && (obj2.m_type == ObjType.FLOAT || obj2.m_type == ObjType.INTEGER)))
+			else if ((left.m_type == ObjType.FLOAT && (right.m_type == ObjType.FLOAT || right.m_type == ObjType.INTEGER)))
 			{
-				result = obj1.GetFloat() > obj2.GetFloat();
+				result = left.GetFloat() > right.GetFloat();
 			}
-			else if (obj1.m_type == ObjType.INTEGER && (obj2.m_type == ObjType.FLOAT || obj2.m_type == ObjType.INTEGER))
+			else if (left.m_type == ObjType.INTEGER && (right.m_type == ObjType.FLOAT || right.m_type == ObjType.INTEGER))
 			{
-				result = obj1.GetInt() > obj2.GetInt();
+				result = left.GetInt() > right.GetInt();
 			}
 			return result;
 		}
 
-		public static bool operator >= (FNObject obj1, FNObject obj2)
+		public static bool operator >= (FNObject left, FNObject right)
 		{
 			bool result = false;
-			if (obj1.m_type == ObjType.STRING && obj2.m_type == ObjType.STRING)
+			if (left.m_type == ObjType.STRING && right.m_type == ObjType.STRING)
 			{
-				result = obj1.GetString().CompareTo(obj2.GetString()) >= 0;
+				result = left.GetString().CompareTo(right.GetString()) >= 0;
 			}
-			else if ((obj1.m_type == ObjType.FLOAT && (obj2.m_type == ObjType.FLOAT || obj2.m_type == ObjType.INTEGER)))
+			else if ((left.m_type == ObjType.FLOAT && (right.m_type == ObjType.FLOAT || right.m_type == ObjType.INTEGER)))
 			{
-				result = obj1.GetFloat() >= obj2.GetFloat();
+				result = left.GetFloat() >= right.GetFloat();
 			}
-			else if (obj1.m_type == ObjType.INTEGER && (obj2.m_type == ObjType.FLOAT || obj2.m_type == ObjType.INTEGER))
+			else if (left.m_type == ObjType.INTEGER && (right.m_type == ObjType.FLOAT || right.m_type == ObjType.INTEGER))
 			{
-				result = obj1.GetInt() >= obj2.GetInt();
+				result = left.GetInt() >= right.GetInt();
 			}
 			return result;
 		}
 
-		public static bool operator < (FNObject obj1, FNObject obj2)
+		public static bool operator < (FNObject left, FNObject right)
 		{
 			bool result = false;
-			if (obj1.m_type == ObjType.STRING && obj2.m_type == ObjType.STRING)
+			if (left.m_type == ObjType.STRING && right.m_type == ObjType.STRING)
 			{
-				result = obj1.GetString().CompareTo(obj2.GetString()) < 0;
+				result = left.GetString().CompareTo(right.GetString()) < 0;
 			}
-			else if ((obj1.m_type == ObjType.FLOAT && (obj2.m_type == ObjType.FLOAT || obj2.m_type == ObjType.INTEGER)))
+			else if ((left.m_type == ObjType.FLOAT && (right.m_type == ObjType.FLOAT || right.m_type == ObjType.INTEGER)))
 			{
-				result = obj1.GetFloat() < obj2.GetFloat();
+				result = left.GetFloat() < right.GetFloat();
 			}
-			else if (obj1.m_type == ObjType.INTEGER && (obj2.m_type == ObjType.FLOAT || obj2.m_type == ObjType.INTEGER))
+			else if (left.m_type == ObjType.INTEGER && (right.m_type == ObjType.FLOAT || right.m_type == ObjType.INTEGER))
 			{
-				result = obj1.GetInt() < obj2.GetInt();
+				result = left.GetInt() < right.GetInt();
 			}
 			return result;
 		}
 
-		public static bool operator <= (FNObject obj1, FNObject obj2)
+		public static bool operator <= (FNObject left, FNObject right)
 		{
 			bool result = false;
-			if (obj1.m_type == ObjType.STRING && obj2.m_type == ObjType.STRING)
+			if (left.m_type == ObjType.STRING && right.m_type == ObjType.STRING)
 			{
-				result = obj1.GetString().CompareTo(obj2.GetString()) <= 0;
+				result = left.GetString().CompareTo(right.GetString()) <= 0;
 			}
-			else if ((obj1.m_type == ObjType.FLOAT && (obj2.m_type == ObjType.FLOAT || obj2.m_type == ObjType.INTEGER)))
+			else if ((left.m_type == ObjType.FLOAT && (right.m_type == ObjType.FLOAT || right.m_type == ObjType.INTEGER)))
 			{
-				result = obj1.GetFloat() <= obj2.GetFloat();
+				result = left.GetFloat() <= right.GetFloat();
 			}
-			else if (obj1.m_type == ObjType.INTEGER && (obj2.m_type == ObjType.FLOAT || obj2.m_type == ObjType.INTEGER))
+			else if (left.m_type == ObjType.INTEGER && (right.m_type == ObjType.FLOAT || right.m_type == ObjType.INTEGER))
 			{
-				result = obj1.GetInt() <= obj2.GetInt();
+				result = left.GetInt() <= right.GetInt();
 			}
 			return result;
 		}
@@ -387,72 +383,63 @@ namespace BribeVio
 		/// The left operand decides the type: a string on the left concatenates, e.g. 'a' + 1 gives
 		/// "a1", while 1 + 'a' tries to parse "a" as an int.
 		/// </summary>
-		public static FNObject operator + (FNObject obj1, FNObject obj2)
+		public static FNObject operator + (FNObject left, FNObject right)
 		{
 			FNObject result = null;
-			if (obj1.m_type == ObjType.STRING)
+			if (left.m_type == ObjType.STRING)
 			{
-				string temp = obj1.GetString() + obj2.GetString();
-				result = new FNObject(temp);
+				result = new FNObject(left.GetString() + right.GetString());
 			}
-			else if (obj1.m_type == ObjType.FLOAT)
+			else if (left.m_type == ObjType.FLOAT)
 			{
-				float temp = obj1.GetFloat() + obj2.GetFloat();
-				result = new FNObject(temp);
+				result = new FNObject(left.GetFloat() + right.GetFloat());
 			}
-			else if (obj1.m_type == ObjType.INTEGER)
+			else if (left.m_type == ObjType.INTEGER)
 			{
-				int temp = obj1.GetInt() + obj2.GetInt();
-				result = new FNObject(temp);
+				result = new FNObject(left.GetInt() + right.GetInt());
 			}
 			return result;
 		}
 
-		public static FNObject operator - (FNObject obj1, FNObject obj2)
+		public static FNObject operator - (FNObject left, FNObject right)
 		{
 			FNObject result = null;			
-			if (obj1.m_type == ObjType.FLOAT)
+			if (left.m_type == ObjType.FLOAT)
 			{
-				float temp = obj1.GetFloat() - obj2.GetFloat();
-				result = new FNObject(temp);
+				result = new FNObject(left.GetFloat() - right.GetFloat());
 			}
-			else if (obj1.m_type == ObjType.INTEGER)
+			else if (left.m_type == ObjType.INTEGER)
 			{
-				int temp = obj1.GetInt() - obj2.GetInt();
-				result = new FNObject(temp);
+				result = new FNObject(left.GetInt() - right.GetInt());
 			}
 			return result;
 		}
 
-		public static FNObject operator * (FNObject obj1, FNObject obj2)
+		public static FNObject operator * (FNObject left, FNObject right)
 		{
 			FNObject result = null;			
-			if (obj1.m_type == ObjType.FLOAT)
+			if (left.m_type == ObjType.FLOAT)
 			{
-				float temp = obj1.GetFloat()*obj2.GetFloat();
-				result = new FNObject(temp);
+				result = new FNObject(left.GetFloat()*right.GetFloat());
 			}
-			else if (obj1.m_type == ObjType.INTEGER)
+			else if (left.m_type == ObjType.INTEGER)
 			{
-				int temp = obj1.GetInt()*obj2.GetInt();
-				result = new FNObject(temp);
+				result = new FNObject(left.GetInt()*right.GetInt());
 			}
 			return result;
 		}
 
-		public static FNObject operator / (FNObject obj1, FNObject obj2)
+		public static FNObject operator / (FNObject left, FNObject right)
 		{
 			FNObject result = null;			
-			if (obj1.m_type == ObjType.FLOAT)
+			if (left.m_type == ObjType.FLOAT)
 			{
-				float temp = obj1.GetFloat()/obj2.GetFloat();
-				result = new FNObject(temp);
+				result = new FNObject(left.GetFloat()/right.GetFloat());
 			}
-			else if (obj1.m_type == ObjType.INTEGER)
+			else if (left.m_type == ObjType.INTEGER)
 			{
 				// Integer division truncates, e.g. 7 / 2 gives 3; dividing by int zero throws.
-				int temp = obj1.GetInt()/obj2.GetInt();
-				result = new FNObject(temp);
+				result = new FNObject(left.GetInt()/right.GetInt());
 			}
 			return result;
 		}
@@ -460,13 +447,12 @@ namespace BribeVio
 		/// <summary>
 		/// Only integers on the left support modulo; other types give null.
 		/// </summary>
-		public static FNObject operator % (FNObject obj1, FNObject obj2)
+		public static FNObject operator % (FNObject left, FNObject right)
 		{
 			FNObject result = null;			
-			if (obj1.m_type == ObjType.INTEGER)
+			if (left.m_type == ObjType.INTEGER)
 			{
-				int temp = obj1.GetInt() % obj2.GetInt();
-				result = new FNObject(temp);
+				result = new FNObject(left.GetInt() % right.GetInt());
 			}
 			return result;
 		}

@@ -30,17 +30,17 @@ namespace BribeVio
 			m_globalVariables.Clear();			
 			m_globalFunctions.Clear();
 			//Built-in functions
-			m_globalFunctions.Add(new FNFunction("MakeArray", new FNFunction.FNFunctionDelegate(FNUtils.MakeArray)));
-			m_globalFunctions.Add(new FNFunction("SetArray", new FNFunction.FNFunctionDelegate(FNUtils.SetArray)));
-			m_globalFunctions.Add(new FNFunction("ArraySize", new FNFunction.FNFunctionDelegate(FNUtils.ArraySize)));
-			m_globalFunctions.Add(new FNFunction("print", new FNFunction.FNFunctionDelegate(FNUtils.Print)));
-			m_globalFunctions.Add(new FNFunction("GetTime", new FNFunction.FNFunctionDelegate(FNUtils.GetTime)));
-			m_globalFunctions.Add(new FNFunction("ToString", new FNFunction.FNFunctionDelegate(FNUtils.ToString)));
-			m_globalFunctions.Add(new FNFunction("FindObject", new FNFunction.FNFunctionDelegate(FNUtils.FindObject)));
-			m_globalFunctions.Add(new FNFunction("IsObject", new FNFunction.FNFunctionDelegate(FNUtils.IsObject)));
-			m_globalFunctions.Add(new FNFunction("IsNull", new FNFunction.FNFunctionDelegate(FNUtils.IsNull)));
-			m_globalFunctions.Add(new FNFunction("GetCurrentLine", new FNFunction.FNFunctionDelegate(FNUtils.GetCurrentLine)));
-			m_globalFunctions.Add(new FNFunction("GetCurrentFunction", new FNFunction.FNFunctionDelegate(FNUtils.GetCurrentFunction)));
+			m_globalFunctions.Add(new FNFunction("MakeArray", FNUtils.MakeArray));
+			m_globalFunctions.Add(new FNFunction("SetArray", FNUtils.SetArray));
+			m_globalFunctions.Add(new FNFunction("ArraySize", FNUtils.ArraySize));
+			m_globalFunctions.Add(new FNFunction("print", FNUtils.Print));
+			m_globalFunctions.Add(new FNFunction("GetTime", FNUtils.GetTime));
+			m_globalFunctions.Add(new FNFunction("ToString", FNUtils.ToString));
+			m_globalFunctions.Add(new FNFunction("FindObject", FNUtils.FindObject));
+			m_globalFunctions.Add(new FNFunction("IsObject", FNUtils.IsObject));
+			m_globalFunctions.Add(new FNFunction("IsNull", FNUtils.IsNull));
+			m_globalFunctions.Add(new FNFunction("GetCurrentLine", FNUtils.GetCurrentLine));
+			m_globalFunctions.Add(new FNFunction("GetCurrentFunction", FNUtils.GetCurrentFunction));
 		}
 
 		public void Load(string input)

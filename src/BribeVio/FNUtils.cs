@@ -95,8 +95,7 @@ namespace BribeVio
 
 		public static FNObject GetTime(FNExecutor executor, FNObject obj)
 		{
-			FNObject time = new FNObject(Time.time);
-			return time;
+			return new FNObject(Time.time);
 		}
 
 		public static FNObject ToString(FNExecutor executor, FNObject obj)
@@ -106,17 +105,17 @@ namespace BribeVio
 		
 		public static FNObject FindObject(FNExecutor executor, FNObject obj)
 		{
-			FNObject name = null;
+			FNObject variable = null;
 			if (obj.m_type == FNObject.ObjType.STRING)
 			{
-				name = executor.FindVariable(obj.GetString());
+				variable = executor.FindVariable(obj.GetString());
 			}
 			else
 			{
-				name = new FNObject();
+				variable = new FNObject();
 			}
 			
-			return name;
+			return variable;
 		}
 
 		/// <summary>
@@ -124,20 +123,17 @@ namespace BribeVio
 		/// </summary>
 		public static FNObject IsObject(FNExecutor executor, FNObject obj)
 		{
-			FNObject result = new FNObject(obj != null);
-			return result;
+			return new FNObject(obj != null);
 		}
 
 		public static FNObject IsNull(FNExecutor executor, FNObject obj)
 		{
-			FNObject result = new FNObject(obj.IsNull());
-			return result;
+			return new FNObject(obj.IsNull());
 		}
 
 		public static FNObject GetCurrentLine(FNExecutor executor, FNObject obj)
 		{
-			FNObject line = new FNObject(executor.m_currentLine);
-			return line;
+			return new FNObject(executor.m_currentLine);
 		}
 
 		/// <summary>
@@ -145,8 +141,7 @@ namespace BribeVio
 		/// </summary>
 		public static FNObject GetCurrentFunction(FNExecutor executor, FNObject obj)
 		{
-			FNObject functionName = new FNObject(executor.m_function.m_name);
-			return functionName;
+			return new FNObject(executor.m_function.m_name);
 		}
 
 		#endregion
