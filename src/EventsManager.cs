@@ -4,7 +4,7 @@ using System;
 
 public class GameEventArgs : EventArgs {
 	// event type
-	public eEventType nType = 0;
+	public eEventType nType = eEventType.NONE;
 	// event sender - GameObjects
 	public GameObject obj1 = null;
 	public GameObject obj2 = null;

@@ -86,7 +86,7 @@ public class ScriptDialogList
 
     public void AddEntry(ScriptDialogEntry entry)
     {
-        list.Add(entry as ScriptDialogEntry);
+        list.Add(entry);
     }
 }
 
@@ -224,21 +224,21 @@ public class ScriptFunctions : MonoBehaviour
         // array as input parameter
         if (obj.IsArray())
         {
-            int numParam = obj.GetArraySize();
-            for (int i = 0; i < numParam; i++)
+            int pageCount = obj.GetArraySize();
+            for (int i = 0; i < pageCount; i++)
             {                
-                FNObject dialogPages = obj.GetArrayValue(i);
-                if (dialogPages.IsArray())
+                FNObject dialogPage = obj.GetArrayValue(i);
+                if (dialogPage.IsArray())
                 {
                     ScriptDialogEntry entry = new ScriptDialogEntry();                
-                    for (int j = 0; j < dialogPages.GetArraySize(); j++) {
-                        FNObject dialogEntry = dialogPages.GetArrayValue(j);
+                    for (int j = 0; j < dialogPage.GetArraySize(); j++) {
+                        FNObject pageValue = dialogPage.GetArrayValue(j);
                         switch (j)
                         {
-                            case 0: entry.text = dialogEntry.GetString(); break;
-                            case 1: entry.title = dialogEntry.GetString(); break;
-                            case 2: entry.time = dialogEntry.GetFloat(); break;
-                            case 3: entry.icon = dialogEntry.GetString(); break;
+                            case 0: entry.text = pageValue.GetString(); break;
+                            case 1: entry.title = pageValue.GetString(); break;
+                            case 2: entry.time = pageValue.GetFloat(); break;
+                            case 3: entry.icon = pageValue.GetString(); break;
                         }
                     }
                     dialog.AddEntry(entry);
@@ -259,18 +259,18 @@ public class ScriptFunctions : MonoBehaviour
         ScriptResources resources = FindObjectOfType<ScriptResources>();
 
         // A single prefab instance holds all pages, one DialogScreen component per entry.
-        GameObject src = Instantiate(resources.DialogPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject dialogObject = Instantiate(resources.DialogPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 
         for (int i = 0; i < dialog.list.Count; i ++)
         {
-            ScriptDialogEntry entry = dialog.list[i] as ScriptDialogEntry;
+            ScriptDialogEntry entry = dialog.list[i];
             
             
             // Screen ids start at 1, and each screen points to the next id.
             int id = i + 1;
 
             // one dialog screen per entry
-            DialogScreen screen = src.AddComponent<DialogScreen>();
+            DialogScreen screen = dialogObject.AddComponent<DialogScreen>();
             screen.dialogID = id;
             // An empty icon name gives no portrait instead of a texture lookup.
             screen.screen.portrait = entry.icon.Length > 0 ? resources.GetTextureByName(entry.icon) : null;
@@ -327,39 +327,39 @@ public class ScriptFunctions : MonoBehaviour
 
         GameObject root = GameObject.Find("UI Root (2D)");
         GameObject obj = Utils.FindGameObjectChildrenRecursively(root, "TowerButtons");
-        string tobj = string.Empty;
+        string buttonName = string.Empty;
 
         // Both spellings map to the same child; the buttons are named by slot index. An
-        // unrecognised name leaves tobj empty, so no listed button matches.
+        // unrecognised name leaves buttonName empty, so no listed button matches.
         if (towerType == "Arrow Tower" || towerType == "ArrowTower")
         {
-            tobj = "0";
+            buttonName = "0";
         }
         else if (towerType == "Multi Tower" || towerType == "MultiTower")
         {
-            tobj = "1";
+            buttonName = "1";
         }
         else if (towerType == "Cannon Tower" || towerType == "CannonTower")
         {
-            tobj = "2";
+            buttonName = "2";
         }
         else if (towerType == "Ballista Tower" || towerType == "BallistaTower")
         {
-            tobj = "3";
+            buttonName = "3";
         }
         else if (towerType == "Frost Tower" || towerType == "FrostTower")
         {
-            tobj = "4";
+            buttonName = "4";
         }
         else if (towerType == "Flame Tower" || towerType == "FlameTower")
         {
-            tobj = "5";
+            buttonName = "5";
         }
 
         int childcount = obj.transform.childCount;
         for (int i = 0; i < childcount; i++)
         {
-            if (obj.transform.GetChild(i).gameObject.name == tobj)
+            if (obj.transform.GetChild(i).gameObject.name == buttonName)
             {
                 NGUITools.SetActive(obj.transform.GetChild(i).gameObject, enable);
                 // Closing the gap: each later sibling takes the position of the one before it.
@@ -407,12 +407,12 @@ public class ScriptFunctions : MonoBehaviour
             return;
         }
 
-        GUILogic guil = FindObjectOfType<GUILogic>();
-        if (guil != null)
+        GUILogic guiLogic = FindObjectOfType<GUILogic>();
+        if (guiLogic != null)
         {
             // The script level is passed as level minus one, so a limit of 3 is sent as 2 and a
             // limit of 0 as -1.
-            guil.AddTowerLimit(towerName, limitLvl - 1);
+            guiLogic.AddTowerLimit(towerName, limitLvl - 1);
         }     
     }
 
@@ -491,11 +491,11 @@ public class ScriptFunctions : MonoBehaviour
 
     public static void PlayBackgroundMusicIndex(int idx)
     {
-        WaveManager wm = FindObjectOfType<WaveManager>();
-        if (wm != null)
+        WaveManager waveManager = FindObjectOfType<WaveManager>();
+        if (waveManager != null)
         {
             // Only stores the index on WaveManager; nothing here starts playback.
-            wm.backgroundMusic = idx;
+            waveManager.backgroundMusic = idx;
         }
     }
 

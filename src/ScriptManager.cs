@@ -128,9 +128,9 @@ public class ScriptManager : MonoBehaviour
                 List<FNObject> parameters = new List<FNObject>();
                 // scriptId is the script's position in the list at this moment, so it shifts when
                 // earlier scripts are removed.
-                FNObject param = new FNObject(scriptIndex);
-                param.m_name = "scriptId";
-                parameters.Add (param);
+                FNObject scriptId = new FNObject(scriptIndex);
+                scriptId.m_name = "scriptId";
+                parameters.Add (scriptId);
                 script.fnExecutor.RunFunction (fn, parameters);
             }
         }
@@ -168,30 +168,30 @@ public class ScriptManager : MonoBehaviour
                     if (fnFunction != null)
                     {
                         List<FNObject> parameters = new List<FNObject>();
-                        FNObject param = new FNObject(i);
-                        param.m_name = "scriptId";
-                        parameters.Add (param);
-                        FNObject param2 = new FNObject(strEvent);
-                        param2.m_name = "eventName";
-                        parameters.Add (param2);
-                        FNObject param3 = new FNObject(_event.strParam);
-                        param3.m_name = "strParam";
-                        parameters.Add (param3);
-                        FNObject param4 = new FNObject(_event.nParam1);
-                        param4.m_name = "nParam1";
-                        parameters.Add (param4);
-                        FNObject param5 = new FNObject(_event.nParam2);
-                        param5.m_name = "nParam2";
-                        parameters.Add (param5);
-                        FNObject param6 = new FNObject(_event.nParam3);
-                        param6.m_name = "nParam3";
-                        parameters.Add (param6);
-                        FNObject param7 = new FNObject(_event.fParam1);
-                        param7.m_name = "fParam1";
-                        parameters.Add (param7);
-                        FNObject param8 = new FNObject(_event.fParam2);
-                        param8.m_name = "fParam2";
-                        parameters.Add (param8);
+                        FNObject scriptId = new FNObject(i);
+                        scriptId.m_name = "scriptId";
+                        parameters.Add (scriptId);
+                        FNObject eventName = new FNObject(strEvent);
+                        eventName.m_name = "eventName";
+                        parameters.Add (eventName);
+                        FNObject strParam = new FNObject(_event.strParam);
+                        strParam.m_name = "strParam";
+                        parameters.Add (strParam);
+                        FNObject nParam1 = new FNObject(_event.nParam1);
+                        nParam1.m_name = "nParam1";
+                        parameters.Add (nParam1);
+                        FNObject nParam2 = new FNObject(_event.nParam2);
+                        nParam2.m_name = "nParam2";
+                        parameters.Add (nParam2);
+                        FNObject nParam3 = new FNObject(_event.nParam3);
+                        nParam3.m_name = "nParam3";
+                        parameters.Add (nParam3);
+                        FNObject fParam1 = new FNObject(_event.fParam1);
+                        fParam1.m_name = "fParam1";
+                        parameters.Add (fParam1);
+                        FNObject fParam2 = new FNObject(_event.fParam2);
+                        fParam2.m_name = "fParam2";
+                        parameters.Add (fParam2);
                         // The handler runs on a new executor over the same parser, not on the
                         // script's main executor.
                         FNExecutor fnExecutor = new FNExecutor(arrScripts[i].fnParser);

@@ -18,15 +18,15 @@ public class ScriptResources : MonoBehaviour
     /// </summary>
     public Texture2D GetTextureByName (string name)
     {
-        Texture2D tResult = null;
-        foreach (TextureEntry texEnt in textures)
+        Texture2D result = null;
+        foreach (TextureEntry entry in textures)
         {
-            if (texEnt.name.CompareTo (name) == 0)
+            if (entry.name.CompareTo (name) == 0)
             {
-                tResult = texEnt.texture;
+                result = entry.texture;
                 break;
             }
         }
-        return tResult;
+        return result;
     }
 }
