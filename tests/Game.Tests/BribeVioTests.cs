@@ -5,7 +5,7 @@ using System.Linq;
 using BribeVio;
 using Xunit;
 
-// G8's language rules: BribeVio scripts loaded, given built-ins and run the way ScriptManager does it.
+// The level-script language's rules: BribeVio scripts loaded, given built-ins and run the way ScriptManager does it.
 public class BribeVioTests {
 	readonly FNParser parser = new FNParser();
 	readonly List<FNObject> logged = new List<FNObject>();

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// E1 editor start, E3 objects, E4 level tab, E5 help, E6 a saved level plays in the game.
+// The level editor: its start, objects, level tab and help, and a saved level that plays in the game.
 public class EditorTests : Player {
 	// Screen points (y up from the bottom) of the text fields that have no text of their own, for the default LE_Config on 1280x720.
 	const string NameField = "mouse 1195 237";

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// M5 play a level from the menu, G1 level loading, G2 waves, G3 enemies, G5 level end, G7 camera; LE_SaveLoad's format.
+// A level played from the menu, level loading, waves, enemies, the level end and the camera; LE_SaveLoad's format.
 public class GameSceneTests : Player {
 	const string Root = "UI Root (2D)/";
 

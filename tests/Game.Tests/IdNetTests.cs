@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Z1–Z8 the id.net overlay, M2 login and register through it, P2 the online profile.
+// The id.net overlay, login and register through it, and the online profile.
 public class IdNetTests : Player {
 	const string Root = "UI Root (2D)/";
 

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// P3: Items.xml loads into ItemsDataBase when it starts; lookups, random picks, descriptions and worth.
+// Items.xml loads into ItemsDataBase when it starts; lookups, random picks, descriptions and worth.
 public class ItemsTests : Player {
 	ItemsDataBase StartDataBase() {
 		GameObject go = new GameObject("GlobalManager");

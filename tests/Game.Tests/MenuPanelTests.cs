@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// M3-M12 the main menu's panels and buttons, P5 the achievements, driven through the host's commands.
+// The main menu's panels and buttons, and the achievements, driven through the host's commands.
 public class MenuPanelTests : Player {
 	const string Root = "UI Root (2D)/";
 	const string Icon = Root + "InventoryPanel/Items/ItemIcon(Clone)";
@@ -37,7 +37,7 @@ public class MenuPanelTests : Player {
 		return Run(FormattableString.Invariant($"drag {path} {to.x} {to.y} {to.z}"));
 	}
 
-	// The scene is still loading, or the scene it asked for is not written yet.
+	// The scene is still loading, or the scene it asked for is not registered.
 	static void AssertLoads(string output, string scene) {
 		Assert.True(Engine.LoadedScene == scene || output.Contains("Scene '" + scene + "' is not registered"), output);
 	}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// M1 start, M2 guest login and Escape, M3 the main panel's buttons.
+// The menu's start, guest login and Escape, and the main panel's buttons.
 public class MenuStartTests : Player {
 	const string Root = "UI Root (2D)/";
 

@@ -2,7 +2,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-// P1 the local profile, P4 the tower table and the equipped items' abilities, on the global
+// The local profile, the tower table and the equipped items' abilities, on the global
 // manager that the main menu creates.
 public class ProfileTests : Player {
 	[Fact]

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// G8 level scripts: the shipped script in play, ScriptManager's scheduling and events, the game commands and mistakes.
+// Level scripts: the shipped script in play, ScriptManager's scheduling and events, the game commands and mistakes.
 public class ScriptTests : Player {
 	const string Root = "UI Root (2D)/";
 

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// E2 terrain tools, E6 a terrain level plays in the game.
+// The editor's terrain tools, and a terrain level that plays in the game.
 public class TerrainTests : Player {
 	const string Hill = "hold 490 360 1";
 

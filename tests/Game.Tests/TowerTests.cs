@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// G4 towers, G6 passive power-ups, P4 item bonuses in play, P5 kills and builds move achievements.
+// Towers, passive power-ups, item bonuses in play, and kills and builds that move achievements.
 public class TowerTests : Player {
 	const string Root = "UI Root (2D)/";
 
