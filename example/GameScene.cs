@@ -135,10 +135,10 @@ public static partial class Scenes {
 		go.transform.localScale = scale;
 		go.AddComponent<Renderer>();
 		if (collider) go.AddComponent<BoxCollider>();
-		LE_Object obj = go.AddComponent<LE_Object>();
-		obj.RemoveCollider = removeCollider;
+		LE_Object levelObject = go.AddComponent<LE_Object>();
+		levelObject.RemoveCollider = removeCollider;
 		Engine.RegisterPrefab(path, go);
-		return obj;
+		return levelObject;
 	}
 
 	static readonly Dictionary<string, GameObject> s_effects = new Dictionary<string, GameObject>();

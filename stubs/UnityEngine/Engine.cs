@@ -56,9 +56,9 @@ namespace UnityEngine {
 			return new Scope(() => { if (--s_deferDepth == 0) WakeDeferred(); });
 		}
 		static void WakeDeferred() {
-			List<Component> list = s_deferredAwake.ToList();
+			List<Component> waking = s_deferredAwake.ToList();
 			s_deferredAwake.Clear();
-			foreach (Component c in list)
+			foreach (Component c in waking)
 				if (c is MonoBehaviour mb && !mb.m_destroyed && mb.gameObject.activeInHierarchy) Activate(mb);
 		}
 
@@ -155,14 +155,14 @@ namespace UnityEngine {
 				Finish(c);
 				return;
 			}
-			object y = c.m_routine.Current;
+			object yielded = c.m_routine.Current;
 			c.m_waitFor = null;
 			c.m_resumeAt = 0;
 			c.m_resumeFrame = Time.frameCount + 1;
-			if (y is WaitForSeconds w) c.m_resumeAt = Time.time + w.m_seconds;
-			else if (y is WaitForEndOfFrame) { c.m_waitFor = EndOfFrameMark; c.m_resumeFrame = s_inEndOfFrame ? Time.frameCount + 1 : Time.frameCount; }
-			else if (y is Coroutine inner) c.m_waitFor = inner;
-			else if (y is IEnumerator nested) c.m_waitFor = StartCoroutine(c.m_owner, nested);
+			if (yielded is WaitForSeconds w) c.m_resumeAt = Time.time + w.m_seconds;
+			else if (yielded is WaitForEndOfFrame) { c.m_waitFor = EndOfFrameMark; c.m_resumeFrame = s_inEndOfFrame ? Time.frameCount + 1 : Time.frameCount; }
+			else if (yielded is Coroutine inner) c.m_waitFor = inner;
+			else if (yielded is IEnumerator nested) c.m_waitFor = StartCoroutine(c.m_owner, nested);
 		}
 
 		static void Finish(Coroutine c) { c.m_done = true; s_coroutines.Remove(c); }

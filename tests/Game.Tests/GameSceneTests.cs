@@ -328,12 +328,12 @@ public class GameSceneTests : Player {
 		Object.DestroyImmediate(grid);
 
 		LE_SaveLoad.LoadedLevel loaded = LE_SaveLoad.LoadLevelDataFromByteArray(level, config.TERRAIN_TEXTURES, config.TERRAIN_TEXTURE_SIZES, config.TERRAIN_TEXTURE_OFFSETS);
-		LE_Object obj = Assert.Single(loaded.LevelObjects);
-		Assert.Equal(Scenes.GridPath, obj.name);
-		Assert.Equal(("Tile", "data\nwith lines"), (obj.ObjName, obj.CustomData));
-		Assert.Equal(new Vector3(1, 2, 3), obj.transform.position);
-		Assert.Equal(new Vector3(2, 1, 2), obj.transform.localScale);
-		Assert.Equal(Color.red, obj.GetComponent<Renderer>().material.color);
+		LE_Object levelObject = Assert.Single(loaded.LevelObjects);
+		Assert.Equal(Scenes.GridPath, levelObject.name);
+		Assert.Equal(("Tile", "data\nwith lines"), (levelObject.ObjName, levelObject.CustomData));
+		Assert.Equal(new Vector3(1, 2, 3), levelObject.transform.position);
+		Assert.Equal(new Vector3(2, 1, 2), levelObject.transform.localScale);
+		Assert.Equal(Color.red, levelObject.GetComponent<Renderer>().material.color);
 		Terrain terrain = Terrain.activeTerrain;
 		Assert.Equal("Terrain", terrain.name);
 		Assert.Equal(new Vector3(-16, 0, -16), terrain.transform.position);

@@ -249,10 +249,10 @@ public class MenuPanelTests : Player {
 		GlobalManager.Instance.AddKill("Mage");
 		GlobalManager.Instance.AddKill("Mage");
 		GlobalManager.Instance.BuildTower("Arrow Tower");
-		AchievementsManager.Achievement[] list = AchievementsManager.Instance.achievementItems;
-		Assert.Equal(2, list[0].progress);
-		Assert.Equal(2, list[4].progress);
-		Assert.Equal(1, list[6].progress);
+		AchievementsManager.Achievement[] achievements = AchievementsManager.Instance.achievementItems;
+		Assert.Equal(2, achievements[0].progress);
+		Assert.Equal(2, achievements[4].progress);
+		Assert.Equal(1, achievements[6].progress);
 		Assert.Equal(100, PlayerProfile.Instance.Crystals);
 
 		Restart();

@@ -110,10 +110,10 @@ public class TowerTests : Player {
 		Properties enemy = Enemy("Mage", new Vector3(3, 0, 0));
 		enemy.health = 5;
 		Run("wait 1");
-		AchievementsManager.Achievement[] list = AchievementsManager.Instance.achievementItems;
-		Assert.Equal(1, list[0].progress);
-		Assert.Equal(1, list[4].progress);
-		Assert.Equal(1, list[6].progress);
+		AchievementsManager.Achievement[] achievements = AchievementsManager.Instance.achievementItems;
+		Assert.Equal(1, achievements[0].progress);
+		Assert.Equal(1, achievements[4].progress);
+		Assert.Equal(1, achievements[6].progress);
 		Assert.Equal(100, PlayerProfile.Instance.Crystals);
 	}
 
