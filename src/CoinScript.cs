@@ -56,14 +56,14 @@ public class CoinScript : MonoBehaviour {
 
 	void Update () {
 
-		Vector3 vv = transform.localRotation.eulerAngles;
-		vv.y += rotateSpeed * Time.deltaTime;
-		if (vv.y > 180.0f)
-			vv.y -= 360.0f;
+		Vector3 angles = transform.localRotation.eulerAngles;
+		angles.y += rotateSpeed * Time.deltaTime;
+		if (angles.y > 180.0f)
+			angles.y -= 360.0f;
 
-		Quaternion _q = new Quaternion();
-		_q.eulerAngles = vv;
-		transform.localRotation = _q;
+		Quaternion rotation = new Quaternion();
+		rotation.eulerAngles = angles;
+		transform.localRotation = rotation;
 
 		float showTime = 5.5f;
 		if (timer >= showTime) {

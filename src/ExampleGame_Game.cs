@@ -70,13 +70,13 @@ public class ExampleGame_Game : MonoBehaviour
 						// The original object name is captured before the ObjName rename below, so
 						// all the type checks that follow match the saved name, not the custom
 						// one.
-						string n = obj.gameObject.name;
+						string savedName = obj.gameObject.name;
 						if (obj.ObjName.Length > 0)
 						{
 							obj.gameObject.name = obj.ObjName;
 						}
 						
-						if (n.Contains("Grid"))
+						if (savedName.Contains("Grid"))
 						{
 							obj.gameObject.transform.parent = gridManager.transform;
 
@@ -84,14 +84,14 @@ public class ExampleGame_Game : MonoBehaviour
                             grids++;
                             // Grid tiles get the saved name plus a running count, e.g. "Grid1",
                             // "Grid2", so each tile has its own name.
-                            obj.gameObject.name = n + grids.ToString();
+                            obj.gameObject.name = savedName + grids.ToString();
 						}
 
 
-						if (n.Contains("Waypoint") && n.Contains("Path"))
+						if (savedName.Contains("Waypoint") && savedName.Contains("Path"))
 						{
 						    obj.gameObject.GetComponent<Renderer>().enabled = false;
-							if (n.Contains("Start"))
+							if (savedName.Contains("Start"))
 							{
 								pathStarts.Add(new WaypointLink(obj.gameObject, obj.CustomData));
 							}
@@ -101,7 +101,7 @@ public class ExampleGame_Game : MonoBehaviour
 							}
 						}
 
-						if (n.Contains("CameraBound"))
+						if (savedName.Contains("CameraBound"))
 						{
 						    obj.gameObject.GetComponent<Renderer>().enabled = false;
 							if (Camera.main)
@@ -114,7 +114,7 @@ public class ExampleGame_Game : MonoBehaviour
 							}
 						}
 
-						if (n.Contains("Element"))
+						if (savedName.Contains("Element"))
 						{
 							obj.gameObject.GetComponent<Renderer>().enabled = false;
 						}
@@ -239,8 +239,8 @@ public class ExampleGame_Game : MonoBehaviour
 							for (int j = 0; j < elen; j++)
 							{
 								LE_SaveLoad.GameWaveData data = current[j];
-								GameObject eobj = waveManager.GetEnemyPrefabFromName(data.enemyName);
-								if (!eobj)
+								GameObject enemyPrefab = waveManager.GetEnemyPrefabFromName(data.enemyName);
+								if (!enemyPrefab)
 								{
 									Debug.Log("Warning! enemy prefab not found");
 									continue;
@@ -262,7 +262,7 @@ public class ExampleGame_Game : MonoBehaviour
 								{
 									continue;
 								}
-								wo.enemyPrefab.Add(eobj);
+								wo.enemyPrefab.Add(enemyPrefab);
 								wo.enemyHP.Add(data.health);
 								wo.enemySH.Add(data.shield);
 								wo.enemySpeed.Add(data.speed);
@@ -277,27 +277,27 @@ public class ExampleGame_Game : MonoBehaviour
 						if (metaData.MetaData.ContainsKey("waveModeMeta"))
 						{
 							string wm = metaData.MetaData["waveModeMeta"];
-							WaveManager.WaveMode _wm = WaveManager.WaveMode.normal;
+							WaveManager.WaveMode mode = WaveManager.WaveMode.normal;
 							// Any value other than "endless" gives normal mode.
 							if (wm == "endless")
 							{
-								_wm = WaveManager.WaveMode.endless;
+								mode = WaveManager.WaveMode.endless;
 							}
 
-							waveManager.waveMode = _wm;
+							waveManager.waveMode = mode;
 						}
 						
 						if (metaData.MetaData.ContainsKey("waveStartOptionMeta"))
 						{
 							string wso = metaData.MetaData["waveStartOptionMeta"];
-							WaveManager.WaveStartOption _wso = WaveManager.WaveStartOption.waveCleared;
+							WaveManager.WaveStartOption startOption = WaveManager.WaveStartOption.waveCleared;
 							// Any value other than "interval" gives waveCleared.
 							if (wso == "interval")
 							{
-								_wso = WaveManager.WaveStartOption.interval;
+								startOption = WaveManager.WaveStartOption.interval;
 							}
 							
-							waveManager.waveStartOption = _wso;
+							waveManager.waveStartOption = startOption;
 						}
 						
 						if (metaData.MetaData.ContainsKey("secBetweenWavesMeta"))

@@ -23,8 +23,8 @@ public class GameInput : MonoBehaviour {
 		if ((Application.platform==RuntimePlatform.Android) || (Application.platform==RuntimePlatform.IPhonePlayer)) {
 			float width =  (Screen.width / Screen.dpi); // should be the actual screen width in inches
 			float height = (Screen.height / Screen.dpi); // should be the actual screen height in inches
-			double sqr = Mathf.Sqrt (Mathf.Pow (width, 2) + Mathf.Pow (height, 2));    // use the Pythagorean theorem to riddle out the diagonal screen size
-			screenFactor = (float)sqr / 10f;
+			double diagonal = Mathf.Sqrt (Mathf.Pow (width, 2) + Mathf.Pow (height, 2));    // use the Pythagorean theorem to riddle out the diagonal screen size
+			screenFactor = (float)diagonal / 10f;
 			
 			if (screenFactor > 1f) {
 				screenFactor *= screenFactor;

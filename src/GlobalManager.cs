@@ -82,7 +82,7 @@ public class GlobalManager : MonoBehaviour {
 			return;
 		}
 
-		char[] delimeteters={'\t'};
+		char[] delimiters={'\t'};
 		using (FastStringReader reader = new FastStringReader(xmlAsset.text))
 		{
 			bool done=false;
@@ -95,30 +95,30 @@ public class GlobalManager : MonoBehaviour {
 					break;
 				}
 
-				string[] strArr = line.Split(delimeteters);
+				string[] columns = line.Split(delimiters);
 				// Blank lines and rows with an empty first column are skipped.
-				if ((strArr.Length==0) || (strArr[0].Length==0))
+				if ((columns.Length==0) || (columns[0].Length==0))
 					continue;
 				
 				// Header row.
-				if (strArr[0]=="Name")
+				if (columns[0]=="Name")
 					continue;
 				
 				// Rows with fewer than nine columns are dropped; extra columns are ignored.
-				if (strArr.Length<9)
+				if (columns.Length<9)
 					continue;
 				TowerDataEntry entry = new TowerDataEntry ();
-				entry.name = strArr[0];
-				entry.prefab = strArr[1];
+				entry.name = columns[0];
+				entry.prefab = columns[1];
 				// Parse throws on bad text, which ends the load while keeping the rows already
 				// added. Decimals are read with a point, whatever the current culture.
-				entry.level = int.Parse (strArr[2]);
-				entry.price = int.Parse (strArr[3]);
-				entry.radius = float.Parse (strArr[4], CultureInfo.InvariantCulture);
-				entry.dmg = float.Parse (strArr[5], CultureInfo.InvariantCulture);
-				entry.delay = float.Parse (strArr[6], CultureInfo.InvariantCulture);
-				entry.targets = int.Parse (strArr[7]);
-				entry.dps = float.Parse (strArr[8], CultureInfo.InvariantCulture);
+				entry.level = int.Parse (columns[2]);
+				entry.price = int.Parse (columns[3]);
+				entry.radius = float.Parse (columns[4], CultureInfo.InvariantCulture);
+				entry.dmg = float.Parse (columns[5], CultureInfo.InvariantCulture);
+				entry.delay = float.Parse (columns[6], CultureInfo.InvariantCulture);
+				entry.targets = int.Parse (columns[7]);
+				entry.dps = float.Parse (columns[8], CultureInfo.InvariantCulture);
 				towersDataBase.Add(entry);
 			}
 		}
