@@ -46,9 +46,9 @@ public class CoinScript : MonoBehaviour {
 
 	void OnDespawn () {
 
-		foreach (var child in transform) {
-			if(((Transform)child).name.Contains("(Clone)")) {
-				PoolManager.Pools["Particles"].Despawn(((Transform)child).gameObject);
+		foreach (Transform child in transform) {
+			if(child.name.Contains("(Clone)")) {
+				PoolManager.Pools["Particles"].Despawn(child.gameObject);
 			}
 		}
 

@@ -152,7 +152,7 @@ public class ExampleGame_Game : MonoBehaviour
 					for (int p = 0; p < pathStarts.Count; p++)
 					{
 						WaypointLink link = pathStarts[p];
-						GameObject pathManager = (GameObject)Instantiate(pathManagerPrefab);
+						GameObject pathManager = Instantiate(pathManagerPrefab);
 						pathManager.transform.parent = this.waypointManager.transform;
 						PathManager pm = pathManager.GetComponent<PathManager>();
 						pathManagers.Add(pm);

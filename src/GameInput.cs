@@ -23,8 +23,8 @@ public class GameInput : MonoBehaviour {
 		if ((Application.platform==RuntimePlatform.Android) || (Application.platform==RuntimePlatform.IPhonePlayer)) {
 			float width =  (Screen.width / Screen.dpi); // should be the actual screen width in inches
 			float height = (Screen.height / Screen.dpi); // should be the actual screen height in inches
-			double diagonal = Mathf.Sqrt (Mathf.Pow (width, 2) + Mathf.Pow (height, 2));    // use the Pythagorean theorem to riddle out the diagonal screen size
-			screenFactor = (float)diagonal / 10f;
+			float diagonal = Mathf.Sqrt (Mathf.Pow (width, 2) + Mathf.Pow (height, 2));    // use the Pythagorean theorem to riddle out the diagonal screen size
+			screenFactor = diagonal / 10f;
 			
 			if (screenFactor > 1f) {
 				screenFactor *= screenFactor;
@@ -34,7 +34,7 @@ public class GameInput : MonoBehaviour {
 			screenFactor *= 0.45f;
 		} else {
 			// Elsewhere it follows average pixel size: 1920x1080 gives 1500 * 0.0002 = 0.3.
-			screenFactor = (((float)Screen.width + (float)Screen.height) * 0.5f) * 0.0002f;
+			screenFactor = ((Screen.width + Screen.height) * 0.5f) * 0.0002f;
 		}
 		
 	}
@@ -150,7 +150,7 @@ public class GameInput : MonoBehaviour {
 	/// Pinch in adds and pinch out subtracts; GetZoom flips the sign of the total.
 	/// </summary>
 	void On_PinchIn( Gesture gesture){
-		pinchCumul += gesture.deltaPinch * sensitivityFactor * screenFactor;;
+		pinchCumul += gesture.deltaPinch * sensitivityFactor * screenFactor;
 	}	
 	void On_PinchOut( Gesture gesture){
 		pinchCumul -= gesture.deltaPinch * sensitivityFactor * screenFactor;

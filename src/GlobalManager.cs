@@ -74,16 +74,14 @@ public class GlobalManager : MonoBehaviour {
 		towersDataBase.Clear ();
 		towersData.Clear ();
 		
-		TextAsset xmlAsset = towersDataResourceAsset;
-		
 		// With no asset both lists stay empty, so every lookup returns null.
-		if (xmlAsset == null) {
+		if (towersDataResourceAsset == null) {
 			Debug.Log("[GlobalManager] towers data is null!");
 			return;
 		}
 
 		char[] delimiters={'\t'};
-		using (FastStringReader reader = new FastStringReader(xmlAsset.text))
+		using (FastStringReader reader = new FastStringReader(towersDataResourceAsset.text))
 		{
 			bool done=false;
 			while (!done)
@@ -307,7 +305,7 @@ public class GlobalManager : MonoBehaviour {
 	{
 		Debug.Log ("Abilities: \n");
 		foreach (KeyValuePair<string, int> a in abilities) {
-			Debug.Log(string.Empty + a.Key + " = " + a.Value + "\n");
+			Debug.Log(a.Key + " = " + a.Value + "\n");
 		}
 	}
 	
