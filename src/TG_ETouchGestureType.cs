@@ -1,5 +1,5 @@
 /// <summary>
-/// The enum name differs from the file name; the PRESS values run from 2 to 5.
+/// The PRESS values run from 2 to 5.
 /// </summary>
 public enum TG_ETouchGestureType {
 	TAP,
