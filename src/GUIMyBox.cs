@@ -59,14 +59,14 @@ public class GUIMyBox : GUIMyElement
     		}
     		else
     		{
-                UnityEngine.GUI.Box(rect, text, (UnityEngine.GUIStyle)this.style);
+                UnityEngine.GUI.Box(rect, text, this.style);
             }
         }
 
         // Drawn after the body, so the headline lies on top of it.
         if (this.isWithHeadline)
         {
-            UnityEngine.GUI.Box(this.headLineRect, string.Empty, (UnityEngine.GUIStyle)this.headLineStyle);
+            UnityEngine.GUI.Box(this.headLineRect, string.Empty, this.headLineStyle);
         }
     }
 

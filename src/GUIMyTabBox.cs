@@ -33,19 +33,18 @@ public class GUIMyTabBox : GUIMyElement
 		{
 			// The lambda must capture a copy. Capturing the loop variable would make every button
 			// select pTabNames.Length.
-			int tempI = i;
+			int tabIndex = i;
 			
 			this.mButtons[i] = new GUIMyButton(btnRect, pTabNames[i], () => 
             {
 				int previousTab = mSelectedTab;
-				mSelectedTab = tempI;
+				mSelectedTab = tabIndex;
 				
 				// Raised only on an actual change. TrySelectTab never raises it.
 				if (previousTab != mSelectedTab && mOnTabChanged != null)
 				{
 					mOnTabChanged(this, System.EventArgs.Empty);
 				}
-                return;
             });
 			
 			btnRect.x += btnRect.width;

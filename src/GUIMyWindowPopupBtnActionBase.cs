@@ -50,7 +50,7 @@ public abstract class GUIMyWindowPopupBtnActionBase : GUIMyWindowPopupBase
             //action:
             System.Action action = null;
             // Close comes first, so functions added later run after Close.
-            action += new System.Action(Close); //by default
+            action += Close; //by default
 
             // A duplicate button name throws here.
             m_btnActions.Add(p_buttonNames[i], action);
@@ -66,7 +66,6 @@ public abstract class GUIMyWindowPopupBtnActionBase : GUIMyWindowPopupBase
                                                      {
                                                          doAction();
                                                      }
-                                                     return;
                                                  });
 
             m_btns.Add(p_buttonNames[i], button);
@@ -90,11 +89,10 @@ public abstract class GUIMyWindowPopupBtnActionBase : GUIMyWindowPopupBase
     public void AddOnButtonFunction(string buttonName, GUIMyButton.ButtonFunction function)
     {
         System.Action action = m_btnActions[buttonName];
-        action += new System.Action(() => 
+        action += () => 
         {
             function();
-            return;
-        });
+        };
         m_btnActions[buttonName] = action;
     }
 
