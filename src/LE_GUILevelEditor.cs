@@ -71,7 +71,7 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 
 	Vector2 scrollPosition = Vector2.zero;
 	Vector2 scrollWaveEditorPosition = Vector2.zero;
-	List<LE_Object> m_arrObjects = new List<LE_Object>(); 
+	List<LE_Object> m_listedObjects = new List<LE_Object>(); 
 	bool showTextEditor = false;
 	LE_Object textEditorTargetObj = null;
 	#endregion
@@ -128,7 +128,7 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 	void LE_IInputHandler.MoveCamera(Vector3 p_fromScreenCoords, Vector3 p_toScreenCoords)
 	{
 		//Try to find a rough approximation of an average distance to the terrain in the screen rectangle:
-		float avgDistToScreen = 0;
+		float hitCount = 0;
 		Vector3 terrainPoints = Vector3.zero;
 		for(float x = 0; x < 2; x++)
 		{
@@ -138,7 +138,7 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 				RaycastHit rHit;
 				if (Physics.Raycast(testRay, out rHit))
 				{
-					avgDistToScreen++;
+					hitCount++;
 					terrainPoints += rHit.point;
 				}
 				
@@ -147,9 +147,9 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 		// Fallback distance used when none of the four rays hits a collider, for example when the
 		// camera looks at the sky.
 		float distToTerrain = 300;
-		if(avgDistToScreen > 0)
+		if(hitCount > 0)
 		{
-			terrainPoints /= avgDistToScreen;
+			terrainPoints /= hitCount;
 			distToTerrain = (terrainPoints - Camera.main.transform.position).magnitude;
 		}
 		
@@ -254,7 +254,7 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 		// and the input callbacks depend on this array being filled.
 		m_GUI3d = new LE_GUI3dBase[2];
 		
-		LE_GUI3dTerrain gui3dTerrain = gameObject.AddComponent<LE_GUI3dTerrain>() as LE_GUI3dTerrain;
+		LE_GUI3dTerrain gui3dTerrain = gameObject.AddComponent<LE_GUI3dTerrain>();
 		gui3dTerrain.BrushProjector = BRUSH_PROJECTOR;
 		if(BRUSHES.Length > 0)
 			gui3dTerrain.BrushAlphaTexture = BRUSHES[0];
@@ -266,7 +266,7 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 			
 		m_GUI3d[0] = gui3dTerrain;
 		
-		LE_GUI3dObject gui3dObject = gameObject.AddComponent<LE_GUI3dObject>() as LE_GUI3dObject;
+		LE_GUI3dObject gui3dObject = gameObject.AddComponent<LE_GUI3dObject>();
 		m_GUI3d[1] = gui3dObject;
 		
 		if(ROOT_OBJECT_MAP == null)
@@ -380,12 +380,11 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 	/// </summary>
 	private void OnCollectMetaDataBeforeSave(object p_sender, LE_CollectMetaDataEvent p_args)
 	{
-		List<LE_SaveLoad.GameWaveData> wavesData = wavesMetaData;
-		int wavesCount = wavesData.Count;
+		int wavesCount = wavesMetaData.Count;
 		p_args.LevelMetaData.Add("wavesDataCount", wavesCount.ToString());
 		for(int i = 0; i < wavesCount; i++)
 		{
-			LE_SaveLoad.GameWaveData waveData = wavesData[i];
+			LE_SaveLoad.GameWaveData waveData = wavesMetaData[i];
 			
 			// The prefix holds the list position, not waveIndex, so the keys stay unique even when
 			// waveIndex values repeat.
@@ -446,22 +445,22 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 				UpdateObjectsList();
 			}
 
-			if (showObjectsList && m_arrObjects.Count > 0)
+			if (showObjectsList && m_listedObjects.Count > 0)
 			{
 				GUI.Box(new Rect(0, Screen.height * 0.1f, Screen.width * 0.62f, Screen.height * 0.7f), string.Empty);
-				int l = m_arrObjects.Count;
+				int objectCount = m_listedObjects.Count;
 				// Each row is 10% of the screen height tall, so the scroll content grows with the
 				// object count; with 12 objects it is 1.2 screens tall.
 				scrollPosition = GUI.BeginScrollView(new Rect(0, Screen.height * 0.1f, Screen.width * 0.62f, Screen.height * 0.7f), scrollPosition,
-					new Rect(0, 0, Screen.width * 0.6f, Screen.height * 0.1f * l));
-				for (int i = 0; i < l; i++)
+					new Rect(0, 0, Screen.width * 0.6f, Screen.height * 0.1f * objectCount));
+				for (int i = 0; i < objectCount; i++)
 				{
-					LE_Object obj = m_arrObjects[i];
+					LE_Object obj = m_listedObjects[i];
 					if (obj != null)
 					{
 						// Only the last part of a slash-separated object name is shown.
-						string[] str = obj.name.Split('/');
-						GUI.Label(new Rect(Screen.width * 0.02f, Screen.height * 0.1f * i, Screen.width * 0.16f, Screen.height * 0.10f), str[str.Length - 1]);
+						string[] nameParts = obj.name.Split('/');
+						GUI.Label(new Rect(Screen.width * 0.02f, Screen.height * 0.1f * i, Screen.width * 0.16f, Screen.height * 0.10f), nameParts[nameParts.Length - 1]);
 						GUI.Label(new Rect(Screen.width * 0.2f, Screen.height * 0.1f * i, Screen.width * 0.18f, Screen.height * 0.10f), obj.ObjName);
 						if (GUI.Button(new Rect(Screen.width * 0.4f, Screen.height * 0.1f * i + Screen.height * 0.01f, Screen.width * 0.18f, Screen.height * 0.08f), "Select"))
 						{
@@ -599,10 +598,10 @@ public class LE_GUILevelEditor : MonoBehaviour, GUIMyISoundHandler, LE_IInputHan
 	
 	private void UpdateObjectsList()
 	{
-		LE_Object[] arrObjects = GameObject.FindObjectsOfType(typeof(LE_Object)) as LE_Object[];
-		m_arrObjects.Clear();
-		foreach (var obj in arrObjects)
-			m_arrObjects.Add(obj);
+		LE_Object[] foundObjects = GameObject.FindObjectsOfType(typeof(LE_Object)) as LE_Object[];
+		m_listedObjects.Clear();
+		foreach (var obj in foundObjects)
+			m_listedObjects.Add(obj);
 	}
 	
 	void OnLevelWasLoaded(int level)
