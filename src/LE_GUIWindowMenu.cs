@@ -71,10 +71,10 @@ public class LE_GUIWindowMenu : GUIMyWindowBase
         tempButtonRect.height=m_conf.ButtonHeight;
         for (int i = 0; i < m_buttonNames.Length; i++)
         {
-            int indxCopy=i;
+            int indexCopy=i;
             // The click reports the button's name and this window, so handlers tell buttons apart
             // by name.
-            m_menu.Add(new GUIMyButton(tempButtonRect, m_buttonNames[i], () => { LE_EventInterface.OnAdditionalLeftMenuButtonClick(m_buttonNames[indxCopy], this);}));
+            m_menu.Add(new GUIMyButton(tempButtonRect, m_buttonNames[i], () => { LE_EventInterface.OnAdditionalLeftMenuButtonClick(m_buttonNames[indexCopy], this);}));
             tempButtonRect.y+=tempButtonRect.height+m_conf.Padding;
         }
         m_GUIRect=new Rect(iconRect);

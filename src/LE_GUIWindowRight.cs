@@ -250,8 +250,8 @@ public class LE_GUIWindowRight : GUIMyWindowBase
                 // Page content starts below the topic headline and the row of page tab buttons.
                 tabBoxRect.yMin += 2 * m_conf.ButtonHeight;
 
-                string[] pageTopics = new string[p_helpMenu.Topics[i].Pages.Length];
-                LE_GUIHelpRenderer[] pageConts = new LE_GUIHelpRenderer[pageTopics.Length];
+                string[] pageTitles = new string[p_helpMenu.Topics[i].Pages.Length];
+                LE_GUIHelpRenderer[] pageRenderers = new LE_GUIHelpRenderer[pageTitles.Length];
                 for (int j = 0; j < p_helpMenu.Topics[i].Pages.Length; j++)
                 {
                     // error checking
@@ -262,25 +262,25 @@ public class LE_GUIWindowRight : GUIMyWindowBase
                     }
 
                     // set page title
-                    pageTopics[j] = p_helpMenu.Topics[i].Pages[j].PageTitle;
+                    pageTitles[j] = p_helpMenu.Topics[i].Pages[j].PageTitle;
 
                     // create page
                     LE_GUIHelpPageBase page = Object.Instantiate<LE_GUIHelpPageBase>(p_helpMenu.Topics[i].Pages[j]);
-                    pageConts[j] = new LE_GUIHelpRenderer(page);
+                    pageRenderers[j] = new LE_GUIHelpRenderer(page);
                     page.Init(tabBoxRect);
                 }
-                GUIMyTabBox tb = new GUIMyTabBox(contentRect, m_conf.ButtonHeight, pageTopics, pageConts, m_conf.TabButtonSelectedColor, m_conf.TabButtonNotSelectedFactor);
-                topicContainers[i].Add(tb);
+                GUIMyTabBox pageTabBox = new GUIMyTabBox(contentRect, m_conf.ButtonHeight, pageTitles, pageRenderers, m_conf.TabButtonSelectedColor, m_conf.TabButtonNotSelectedFactor);
+                topicContainers[i].Add(pageTabBox);
             }
         }
-        GUIMyTabBox pageTabBox = new GUIMyTabBox(p_tabRect, m_conf.ButtonHeight, topicNames, topicContainers, m_conf.TabButtonSelectedColor, m_conf.TabButtonNotSelectedFactor);
+        GUIMyTabBox topicTabBox = new GUIMyTabBox(p_tabRect, m_conf.ButtonHeight, topicNames, topicContainers, m_conf.TabButtonSelectedColor, m_conf.TabButtonNotSelectedFactor);
         for (int i = 0; i < p_helpMenu.Topics.Length; i++)
         {
-            pageTabBox.SetTabButtonRect(i, buttonRect);
+            topicTabBox.SetTabButtonRect(i, buttonRect);
             // Topic buttons are stacked vertically, one padded button row apart.
             buttonRect.y = buttonRect.y + m_conf.Padding + buttonRect.height;
         }
-        p_container.Add(pageTabBox);
+        p_container.Add(topicTabBox);
     }
 
     public LE_LoadEvent GetLoadEvent()
@@ -347,9 +347,8 @@ public class LE_GUIWindowRight : GUIMyWindowBase
             }
 
             // set waves meta data
-            LE_GUILevelEditor waveLevelEditor = GameObject.FindObjectOfType<LE_GUILevelEditor>() as LE_GUILevelEditor;
-            var p_wavesData = waveLevelEditor.wavesMetaData;
-            metaData.ReadWavesData(p_wavesData);
+            LE_GUILevelEditor waveLevelEditor = GameObject.FindObjectOfType<LE_GUILevelEditor>();
+            metaData.ReadWavesData(waveLevelEditor.wavesMetaData);
 
             // mode meta data
             if (metaData.MetaData.ContainsKey("waveModeMeta"))
@@ -430,8 +429,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
         Rect inputBoxRect = new Rect(buttonRect);
         AddStringInputField(p_container, inputBoxRect, "File name", ExampleGame_LoadSave.m_fileName, 1, delegate(GUIMyInputBox p_inputBox)
         {
-            string fileNameFiltered = p_inputBox.mInputText;
-            ExampleGame_LoadSave.m_fileName = fileNameFiltered;
+            ExampleGame_LoadSave.m_fileName = p_inputBox.mInputText;
         });
         if (m_isIconRendering && m_levelIcon == null)
         {
@@ -509,12 +507,12 @@ public class LE_GUIWindowRight : GUIMyWindowBase
 
             // render texture
             Rect previousCamRect = Camera.main.pixelRect;
-            Rect randerRect = new Rect(0, 0, m_iconWidth, m_iconHeight);
+            Rect renderRect = new Rect(0, 0, m_iconWidth, m_iconHeight);
             // The main camera is limited to an icon-sized viewport at the screen origin, and
             // ReadPixels copies that same rectangle. The previous viewport is restored afterwards.
-            Camera.main.pixelRect = randerRect;
+            Camera.main.pixelRect = renderRect;
             Camera.main.Render();
-            m_levelIcon.texture.ReadPixels(randerRect, 0, 0);
+            m_levelIcon.texture.ReadPixels(renderRect, 0, 0);
             m_levelIcon.texture.Apply(false);
             Camera.main.pixelRect = previousCamRect;
             CorrectLevelIconScale();
@@ -527,9 +525,9 @@ public class LE_GUIWindowRight : GUIMyWindowBase
         if (m_levelIcon != null && m_levelIcon.texture != null)
         {
             // verify scale relation
-            float guiMyIconSize = m_levelIcon.rect.width / m_levelIcon.rect.height;
+            float iconAspectRatio = m_levelIcon.rect.width / m_levelIcon.rect.height;
             float aspectRatioScreenshot = ((float)m_levelIcon.texture.width / (float)m_levelIcon.texture.height);
-            if (Mathf.Abs(guiMyIconSize - aspectRatioScreenshot) > 0.01f)
+            if (Mathf.Abs(iconAspectRatio - aspectRatioScreenshot) > 0.01f)
             {
                 // correct GUI Element size
                 m_levelIcon.rect.yMin = m_levelIcon.rect.yMax - m_levelIcon.rect.width / aspectRatioScreenshot;
@@ -554,19 +552,19 @@ public class LE_GUIWindowRight : GUIMyWindowBase
 			innerTabRect.yMin = innerTabRect.yMin + m_conf.Padding;
 
 			// determine sub object map names
-			string[] renderingOrder = new string[p_objectMap.SubObjectMaps.Length];
-			for (int i = 0; i < renderingOrder.Length; i++)
+			string[] subObjectMapNames = new string[p_objectMap.SubObjectMaps.Length];
+			for (int i = 0; i < subObjectMapNames.Length; i++)
 			{
 				string subObjMapName = p_objectMap.SubObjectMaps[i].name;
 				if (subObjMapName.Contains("_"))
 				{
 					// The tab title is the asset name up to its first underscore, so
 					// "Trees_Forest" is shown as "Trees".
-					renderingOrder[i] = subObjMapName.Substring(0, subObjMapName.IndexOf("_"));
+					subObjectMapNames[i] = subObjMapName.Substring(0, subObjMapName.IndexOf("_"));
 				}
 				else
 				{
-					renderingOrder[i] = subObjMapName;
+					subObjectMapNames[i] = subObjMapName;
 				}
 			}
 
@@ -575,7 +573,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
 			contentRect.yMin = contentRect.yMin + m_conf.ButtonHeight;
 
 			// create content containers
-			GUIMyContainer[] containers = new GUIMyContainer[renderingOrder.Length];
+			GUIMyContainer[] containers = new GUIMyContainer[subObjectMapNames.Length];
 			for (int i = 0; i < containers.Length; i++)
 			{
 				containers[i] = new GUIMyContainer();
@@ -584,7 +582,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
 			}
 
 			// create new tab box
-			GUIMyTabBox tabBox = new GUIMyTabBox(innerTabRect, m_conf.ButtonHeight, renderingOrder, containers, m_conf.TabButtonSelectedColor, m_conf.TabButtonNotSelectedFactor);
+			GUIMyTabBox tabBox = new GUIMyTabBox(innerTabRect, m_conf.ButtonHeight, subObjectMapNames, containers, m_conf.TabButtonSelectedColor, m_conf.TabButtonNotSelectedFactor);
             // -1 starts with no sub object map tab selected.
             tabBox.mSelectedTab = -1;
 			p_container.Add(tabBox);
@@ -710,7 +708,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
         {
 			// The current edit mode is kept so that either popup answer restores it after editing
 			// was disabled for the popup.
-			LE_EObjectEditMode editModeBK = m_GUI3dObject.ObjectEditMode;
+			LE_EObjectEditMode editModeBackup = m_GUI3dObject.ObjectEditMode;
             m_GUI3dObject.ObjectEditMode = LE_EObjectEditMode.NO_EDIT; // disable editing when delete popup
 			LE_GUIWindowPopupSimple popup = new LE_GUIWindowPopupSimple(
                 null,
@@ -722,12 +720,12 @@ public class LE_GUIWindowRight : GUIMyWindowBase
 			popup.AddOnButtonFunction("Yes", delegate()
 			{
 				m_GUI3dObject.Delete();
-				m_GUI3dObject.ObjectEditMode = editModeBK;
+				m_GUI3dObject.ObjectEditMode = editModeBackup;
 			}
 			);
 			popup.AddOnButtonFunction("No", delegate()
 			{
-				m_GUI3dObject.ObjectEditMode = editModeBK;
+				m_GUI3dObject.ObjectEditMode = editModeBackup;
             }
 			);
 			SetPopup(popup);
@@ -912,7 +910,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
             m_GUI3dTerrain.Size = p_newValue;
 
             // mouse cursor correction
-            ((LE_IInputHandler)m_GUI3dTerrain).SetCursorPosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+            m_GUI3dTerrain.SetCursorPosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
         }, Mathf.Sqrt(m_GUI3dTerrain.Size));
     }
 
@@ -975,7 +973,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
             m_GUI3dTerrain.BrushAlphaTexture = m_brushes[m_selectedBrushIndex];
 
             // mouse cursor correction
-            ((LE_IInputHandler)m_GUI3dTerrain).SetCursorPosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+            m_GUI3dTerrain.SetCursorPosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
         }, m_selectedBrushIndex);
     }
 
@@ -996,7 +994,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
             directedElementsContainer.isActive = m_GUI3dTerrain.IsDirectedSmooth;
 
             // mouse cursor correction
-            ((LE_IInputHandler)m_GUI3dTerrain).SetCursorPosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+            m_GUI3dTerrain.SetCursorPosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
         }, m_GUI3dTerrain.IsDirectedSmooth));
 
         Rect angleSliderRect = new Rect(p_tabRect);
@@ -1007,7 +1005,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
             m_GUI3dTerrain.DirectedSmoothAngle = p_newValue * 360;
 
             // mouse cursor correction
-            ((LE_IInputHandler)m_GUI3dTerrain).SetCursorPosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+            m_GUI3dTerrain.SetCursorPosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
         }, m_GUI3dTerrain.DirectedSmoothAngle / 360);
     }
 
@@ -1041,7 +1039,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
             {
                 // determine non used textures
                 SplatPrototype[] splatTexturesOld = m_GUI3dTerrain.TerrainManager.TerrainData.splatPrototypes;
-                System.Collections.Generic.List<Texture2D> tempList = new System.Collections.Generic.List<Texture2D>();
+                System.Collections.Generic.List<Texture2D> unusedTextures = new System.Collections.Generic.List<Texture2D>();
                 for(int i = 0; i < m_textures.Length; i++)
                 {
                     bool isUsed = false;
@@ -1056,10 +1054,10 @@ public class LE_GUIWindowRight : GUIMyWindowBase
                     }
                     if(!isUsed)
                     {
-                        tempList.Add(m_textures[i]);
+                        unusedTextures.Add(m_textures[i]);
                     }
                 }
-                Texture2D[] selectableTextures = tempList.ToArray();
+                Texture2D[] selectableTextures = unusedTextures.ToArray();
 
                 // display popup
                 Vector2 popupAnchor;
@@ -1209,7 +1207,7 @@ public class LE_GUIWindowRight : GUIMyWindowBase
 
         // set heightmap resolution by desired size
         float maxSize = Mathf.Max(newSize.x, newSize.z);
-        int terrrainHeightmapResolution = m_conf.TerrainHeightmapResolutions[0];
+        int terrainHeightmapResolution = m_conf.TerrainHeightmapResolutions[0];
         // Picks the resolution of the last threshold that maxSize reaches. With sizes {100, 500}
         // and resolutions {129, 257, 513}, a maxSize of 300 passes 100, fails 500 and gives 257.
         // The loop reads resolutions[i] for every i in sizes, so the resolutions array needs at
@@ -1218,31 +1216,31 @@ public class LE_GUIWindowRight : GUIMyWindowBase
         {
             if (maxSize >= m_conf.TerrainHeightmapResolutionSizes[i - 1])
             {
-                terrrainHeightmapResolution = m_conf.TerrainHeightmapResolutions[i];
+                terrainHeightmapResolution = m_conf.TerrainHeightmapResolutions[i];
             }
             else
             {
                 break;
             }
         }
-        m_terrainDataToCreate.heightmapResolution = terrrainHeightmapResolution;
+        m_terrainDataToCreate.heightmapResolution = terrainHeightmapResolution;
 
         // set alphamap resolution by desired size
-        int terrrainAlphamapResolution = m_conf.TerrainAlphamapResolutions[0];
+        int terrainAlphamapResolution = m_conf.TerrainAlphamapResolutions[0];
         // Uses the same threshold rule as the heightmap lookup above, driven by its own pair of
         // arrays.
         for (int i = 1; i < m_conf.TerrainAlphamapResolutionSizes.Length; i++)
         {
             if (maxSize >= m_conf.TerrainAlphamapResolutionSizes[i - 1])
             {
-                terrrainAlphamapResolution = m_conf.TerrainAlphamapResolutions[i];
+                terrainAlphamapResolution = m_conf.TerrainAlphamapResolutions[i];
             }
             else
             {
                 break;
             }
         }
-        m_terrainDataToCreate.alphamapResolution = terrrainAlphamapResolution;
+        m_terrainDataToCreate.alphamapResolution = terrainAlphamapResolution;
 
         // Reapplied because the resolution assignments above can rescale the size.
         m_terrainDataToCreate.size = newSize;
@@ -1326,10 +1324,10 @@ public class LE_GUIWindowRight : GUIMyWindowBase
         // Tab 0 is terrain, tab 1 is objects, and the level and help tabs map to NONE.
         switch (m_tabBox.mSelectedTab)
         {
-            case 0:
+            case (int)LE_EGUIWindowRightTabs.TERRAIN:
                 m_editMode = LE_EEditMode.TERRAIN;
                 break;
-            case 1:
+            case (int)LE_EGUIWindowRightTabs.OBJECTS:
                 m_editMode = LE_EEditMode.OBJECT;
                 break;
             default:
@@ -1478,9 +1476,9 @@ public class LE_GUIWindowRight : GUIMyWindowBase
     {
         if (m_GUI3dObject.SelectedObject != null)
         {
-			LE_EObjectEditMode tempEditMode = m_GUI3dObject.ObjectEditMode;
+			LE_EObjectEditMode editModeBackup = m_GUI3dObject.ObjectEditMode;
             m_GUI3dObject.Delete();
-			m_GUI3dObject.ObjectEditMode = tempEditMode;
+			m_GUI3dObject.ObjectEditMode = editModeBackup;
         }
     }
 
@@ -1750,8 +1748,8 @@ public class LE_GUIWindowRight : GUIMyWindowBase
 				float objectHeightLimit = p_tabRect.yMax - 3 * p_conf.Padding - 2 * p_conf.ButtonHeight;
 				if (bigIconRect.yMax > objectHeightLimit)
 				{
-					float desiredHeightIncrease = bigIconRect.yMax - objectHeightLimit;
-					bigIconRect.yMax -= desiredHeightIncrease;
+					float heightOverLimit = bigIconRect.yMax - objectHeightLimit;
+					bigIconRect.yMax -= heightOverLimit;
 					bigIconRect.width = bigIconRect.height;
 				}
 
