@@ -63,8 +63,8 @@ public class Item
             // Placeholders are "[0]", "[1]" and so on, by property index. A placeholder with no
             // matching property stays in the text unchanged.
             string key = "[" + i + "]";
-            string t = string.Empty + GetValue(level, i);
-            desc = desc.Replace(key, t);
+            string value = string.Empty + GetValue(level, i);
+            desc = desc.Replace(key, value);
         }
         return desc;
     }

@@ -84,7 +84,7 @@ public class MainMenu : MonoBehaviour {
 	public AudioClip campaignClickSound;
 	
 	private bool connectingProfile = false;
-	private UIWindow tmpPanel;
+	private UIWindow panelUnderOverlay;
 
 	/// <summary>
 	/// The global manager is created once per process. The static field survives scene reloads, and
@@ -149,19 +149,19 @@ public class MainMenu : MonoBehaviour {
 
 	/// <summary>
 	/// Maps SelectedCampaign 0, 1 or 2 to its panel. Any other value returns whatever
-	/// tmpLevelSelectPanel already held, which may be null. SetPanel then falls back to mainPanel.
+	/// lastLevelSelectPanel already held, which may be null. SetPanel then falls back to mainPanel.
 	/// </summary>
 	UIWindow GetLastLevelSelectPanel(){
 		if(PlayerProfile.Instance.SelectedCampaign==0){
-			tmpLevelSelectPanel = campaignOnePanel;
+			lastLevelSelectPanel = campaignOnePanel;
 		}
 		else if(PlayerProfile.Instance.SelectedCampaign==1){
-			tmpLevelSelectPanel = campaignTwoPanel;
+			lastLevelSelectPanel = campaignTwoPanel;
 		}
 		else if(PlayerProfile.Instance.SelectedCampaign==2){
-			tmpLevelSelectPanel = campaignThreePanel;
+			lastLevelSelectPanel = campaignThreePanel;
 		}
-		return tmpLevelSelectPanel;
+		return lastLevelSelectPanel;
 	}
 
 	/// <summary>
@@ -237,31 +237,31 @@ public class MainMenu : MonoBehaviour {
             }
 		}
 		
-		int qualityNormal = 0;
+		int qualityLow = 0;
 		int qualityMedium = QualityNames.Length/2;
 		int qualityHigh = QualityNames.Length-1;
-		NGUITools.SetActive(optionsLowQualityButton.transform.GetChild(0).gameObject, qualityNormal==QualitySettings.GetQualityLevel());
+		NGUITools.SetActive(optionsLowQualityButton.transform.GetChild(0).gameObject, qualityLow==QualitySettings.GetQualityLevel());
 		NGUITools.SetActive(optionsMediumQualityButton.transform.GetChild(0).gameObject, qualityMedium==QualitySettings.GetQualityLevel());
 		NGUITools.SetActive(optionsHighQualityButton.transform.GetChild(0).gameObject, qualityHigh==QualitySettings.GetQualityLevel());
 	}
 	
 	void Update () {
 		// While the id.net overlay shows a titled state, the menu switches to zendeVexPanel and
-		// remembers the panel underneath in tmpPanel. When the overlay closes, or Escape is
+		// remembers the panel underneath in panelUnderOverlay. When the overlay closes, or Escape is
 		// pressed on it, the remembered panel is restored.
 		if (Zendevex.I.Gui.Cfsm != null && Zendevex.I.Gui.Cfsm.ActiveState != null &&
 		    Zendevex.I.Gui.Cfsm.ActiveState.Title.Length > 0 && Zendevex.I.Gui.useGUILayout) {
 			if (!settingPanelBusy && currentPanel != zendeVexPanel) {
-				tmpPanel = currentPanel;
+				panelUnderOverlay = currentPanel;
 				StartCoroutine(SetPanel(zendeVexPanel, currentPanel, false));
 			}
 			else if (!settingPanelBusy && currentPanel == zendeVexPanel && Input.GetKeyDown(KeyCode.Escape)) {
                 Zendevex.I.Gui.Cfsm.SetState<ZendevexGui.ClosingState>();
-				StartCoroutine(SetPanel(tmpPanel, currentPanel, false));
+				StartCoroutine(SetPanel(panelUnderOverlay, currentPanel, false));
             }
         }
 		else if (!settingPanelBusy && currentPanel == zendeVexPanel) {
-			StartCoroutine(SetPanel(tmpPanel, currentPanel, false));
+			StartCoroutine(SetPanel(panelUnderOverlay, currentPanel, false));
 		}
 
 		if(Input.GetKeyDown(KeyCode.Escape) && currentPanel!=null && !settingPanelBusy){
@@ -287,14 +287,14 @@ public class MainMenu : MonoBehaviour {
 
 		// connectingProfile is set by TryRegisterOrLogin. The first frame after GlobalManager
 		// reports logged in, profile data is loaded and the main panel is opened. If the id.net
-		// overlay is up, mainPanel is only queued in tmpPanel, so it appears when the overlay
+		// overlay is up, mainPanel is only queued in panelUnderOverlay, so it appears when the overlay
 		// closes.
 		if(connectingProfile && GlobalManager.Instance.isLoggedIn){
 			connectingProfile = false;
 			string playerName = GlobalManager.Instance.PlayerName;
 			
 			GlobalManager.Instance.LoadData();
-			if (currentPanel == zendeVexPanel) tmpPanel = mainPanel;
+			if (currentPanel == zendeVexPanel) panelUnderOverlay = mainPanel;
 			else StartCoroutine(SetPanel (mainPanel, currentPanel, true));
 			
 			if(Zendevex.User.LoggedIn()){
@@ -325,10 +325,10 @@ public class MainMenu : MonoBehaviour {
 	/// </summary>
 	public void OnClick (){
 
-		GameObject UIB = UIButton.current.gameObject;
+		GameObject clickedButton = UIButton.current.gameObject;
 		GameObject parent = UIButton.current.transform.parent.gameObject;
 
-		string buttonName = UIB.name;
+		string buttonName = clickedButton.name;
 		string parentName = parent.name;
 
 		// -------- ZENDEVEX
@@ -476,10 +476,10 @@ public class MainMenu : MonoBehaviour {
 	/// campaign two is finished on that same difficulty.
 	/// </summary>
 	void UpdateCampaignSelectButtons () {
-		GameObject UIRoot = GameObject.Find("UI Root (2D)");
-		GameObject buttonC1 = Utils.FindGameObjectChildrenRecursively (UIRoot, "CampaignOneButton");
-		GameObject buttonC2 = Utils.FindGameObjectChildrenRecursively (UIRoot, "CampaignTwoButton");
-		GameObject buttonC3 = Utils.FindGameObjectChildrenRecursively (UIRoot, "CampaignThreeButton");
+		GameObject uiRoot = GameObject.Find("UI Root (2D)");
+		GameObject buttonC1 = Utils.FindGameObjectChildrenRecursively (uiRoot, "CampaignOneButton");
+		GameObject buttonC2 = Utils.FindGameObjectChildrenRecursively (uiRoot, "CampaignTwoButton");
+		GameObject buttonC3 = Utils.FindGameObjectChildrenRecursively (uiRoot, "CampaignThreeButton");
 		
 		int difficulty = PlayerProfile.Instance.SelectedDifficulty;
 		if(difficulty==0){
@@ -853,35 +853,35 @@ public class MainMenu : MonoBehaviour {
 	/// 0.316 units. With that result, OnDragDropRelease snaps the item back to its own slot.
 	/// </summary>
 	private int GetItemDragSlotId (Transform itemTransf) {
-		int equippedSlotId = -1;
-		GameObject equippedSlotObj = null;
-		float equippedSlotDistSqr = 0f;
+		int nearestSlotId = -1;
+		GameObject nearestSlotObj = null;
+		float nearestDistSqr = 0f;
 		for(int i=0; i<inventoryEquippedSlots.Length; i++){
-			float idDistSqr = (itemTransf.position - inventoryEquippedSlots[i].transform.position).sqrMagnitude;
+			float distSqr = (itemTransf.position - inventoryEquippedSlots[i].transform.position).sqrMagnitude;
 			// The first slot seen always becomes the candidate. After that, a later slot replaces
 			// it only if it is strictly closer, so on a tie the earlier slot, and therefore an
 			// equipped slot, wins.
-			if(equippedSlotId==-1 || idDistSqr<equippedSlotDistSqr){
-				equippedSlotObj = inventoryEquippedSlots[i];
-				equippedSlotId = i;
-				equippedSlotDistSqr = idDistSqr;
+			if(nearestSlotId==-1 || distSqr<nearestDistSqr){
+				nearestSlotObj = inventoryEquippedSlots[i];
+				nearestSlotId = i;
+				nearestDistSqr = distSqr;
 			}
 		}
 		
 		for(int i=0; i<inventoryUnequippedSlots.Length; i++){
-			float idDistSqr = (itemTransf.position - inventoryUnequippedSlots[i].transform.position).sqrMagnitude;
-			if(equippedSlotId==-1 || idDistSqr<equippedSlotDistSqr){
-				equippedSlotObj = inventoryUnequippedSlots[i];
-				equippedSlotId = inventoryEquippedSlots.Length + i;
-				equippedSlotDistSqr = idDistSqr;
+			float distSqr = (itemTransf.position - inventoryUnequippedSlots[i].transform.position).sqrMagnitude;
+			if(nearestSlotId==-1 || distSqr<nearestDistSqr){
+				nearestSlotObj = inventoryUnequippedSlots[i];
+				nearestSlotId = inventoryEquippedSlots.Length + i;
+				nearestDistSqr = distSqr;
 			}
 		}
 
-		if(equippedSlotDistSqr>0.1f){
-			equippedSlotId = -1;
+		if(nearestDistSqr>0.1f){
+			nearestSlotId = -1;
 		}
 
-		return equippedSlotId;
+		return nearestSlotId;
 	}
 
 	/// <summary>
@@ -1115,7 +1115,7 @@ public class MainMenu : MonoBehaviour {
 			// Returning from the inventory to the shop would loop between the two panels, so in
 			// that case Back goes to the last campaign panel instead.
 			if(previousPanel==shopPanel){
-				previousPanel = tmpLevelSelectPanel;
+				previousPanel = lastLevelSelectPanel;
 			}
 			StartCoroutine(SetPanel(previousPanel, currentPanel, false));
 		}
@@ -1140,14 +1140,14 @@ public class MainMenu : MonoBehaviour {
 			if(!equippedSlot){
 				int slotIdx = GetRealSlotIndex(slotId);
 				string result = PlayerProfile.Instance.EquipItemFromInventory(slotIdx);
-				int equipSlotId = -1;
+				int equippedSlotIdx = -1;
 				// EquipItemFromInventory and UnEquipItem return either the destination slot index
 				// as a string or a message to display. Only a string that parses as an integer
 				// counts as success.
-				if(int.TryParse(result, out equipSlotId)){
-					SetMenuItem(selItem, true, equipSlotId);
+				if(int.TryParse(result, out equippedSlotIdx)){
+					SetMenuItem(selItem, true, equippedSlotIdx);
 					SetMenuItem(null, false, slotIdx);
-					SetMenuItemPositionOnSlot(selItem, true, equipSlotId);
+					SetMenuItemPositionOnSlot(selItem, true, equippedSlotIdx);
 					selItem.SetSelected(false);
 					
 					// Save profile
@@ -1171,11 +1171,11 @@ public class MainMenu : MonoBehaviour {
 			if(equippedSlot){
 				int slotIdx = GetRealSlotIndex(slotId);
 				string result = PlayerProfile.Instance.UnEquipItem(slotIdx);
-				int equipSlotId = -1;
-				if(int.TryParse(result, out equipSlotId)){
-					SetMenuItem(selItem, false, equipSlotId);
+				int inventorySlotIdx = -1;
+				if(int.TryParse(result, out inventorySlotIdx)){
+					SetMenuItem(selItem, false, inventorySlotIdx);
 					SetMenuItem(null, true, slotIdx);
-					SetMenuItemPositionOnSlot(selItem, false, equipSlotId);
+					SetMenuItemPositionOnSlot(selItem, false, inventorySlotIdx);
 					selItem.SetSelected(false);
 					
 					// Save profile
@@ -1584,10 +1584,10 @@ public class MainMenu : MonoBehaviour {
 			qualityChanged = true;
 		}
 		if(qualityChanged){
-			int qualityNormal = 0;
+			int qualityLow = 0;
 			int qualityMedium = QualityNames.Length/2;
 			int qualityHigh = QualityNames.Length-1;
-			NGUITools.SetActive(optionsLowQualityButton.transform.GetChild(0).gameObject, qualityNormal==QualitySettings.GetQualityLevel());
+			NGUITools.SetActive(optionsLowQualityButton.transform.GetChild(0).gameObject, qualityLow==QualitySettings.GetQualityLevel());
 			NGUITools.SetActive(optionsMediumQualityButton.transform.GetChild(0).gameObject, qualityMedium==QualitySettings.GetQualityLevel());
 			NGUITools.SetActive(optionsHighQualityButton.transform.GetChild(0).gameObject, qualityHigh==QualitySettings.GetQualityLevel());
 		}
@@ -1766,12 +1766,12 @@ public class MainMenu : MonoBehaviour {
 		LoadLevel.Load("LE_TDGame");
 	}
 	
-	private UIWindow tmpLevelSelectPanel;
+	private UIWindow lastLevelSelectPanel;
 	private bool settingPanelBusy= false;
 	/// <summary>
 	/// Switches the visible panel and runs that panel's refresh. While it runs, settingPanelBusy is
 	/// true, and Update ignores Escape and id.net panel changes until it clears. A null target
-	/// falls back to mainPanel. Opening a campaign panel also records it in tmpLevelSelectPanel, so
+	/// falls back to mainPanel. Opening a campaign panel also records it in lastLevelSelectPanel, so
 	/// later Back and resume paths return to the last campaign the player viewed.
 	/// </summary>
 	private IEnumerator SetPanel (UIWindow panel, UIWindow oldPanel=null, bool instant=false, bool waitForFade=true, bool instantHide=false, float delay=0f) {
@@ -1780,13 +1780,13 @@ public class MainMenu : MonoBehaviour {
 		}
 
 		if(panel==campaignOnePanel){
-			tmpLevelSelectPanel = campaignOnePanel;
+			lastLevelSelectPanel = campaignOnePanel;
 		}
 		else if(panel==campaignTwoPanel){
-			tmpLevelSelectPanel = campaignTwoPanel;
+			lastLevelSelectPanel = campaignTwoPanel;
 		}
 		else if(panel==campaignThreePanel){
-			tmpLevelSelectPanel = campaignThreePanel;
+			lastLevelSelectPanel = campaignThreePanel;
 		}
 
 		// Set before any yield so input handled in the same frame already sees the transition as

@@ -539,37 +539,37 @@ public class PlayerProfile : MonoBehaviour {
 	
 	public int GetSelectedCampaignProgress(){
 
-		int campaignType = 0;
+		int progress = 0;
 
 		if(SelectedDifficulty == 0){
 			if(SelectedCampaign == 0){
-				campaignType = CampaignOneProgressD1;
+				progress = CampaignOneProgressD1;
 			}else if(SelectedCampaign == 1){
-				campaignType = CampaignTwoProgressD1;
+				progress = CampaignTwoProgressD1;
 			}else if(SelectedCampaign == 2){
-				campaignType = CampaignThreeProgressD1;
+				progress = CampaignThreeProgressD1;
 			}
 		}else if(SelectedDifficulty == 1){
 			if(SelectedCampaign == 0){
-				campaignType = CampaignOneProgressD2;
+				progress = CampaignOneProgressD2;
 			}else if(SelectedCampaign == 1){
-				campaignType = CampaignTwoProgressD2;
+				progress = CampaignTwoProgressD2;
 			}else if(SelectedCampaign == 2){
-				campaignType = CampaignThreeProgressD2;
+				progress = CampaignThreeProgressD2;
 			}
 		}else if(SelectedDifficulty == 2){
 			if(SelectedCampaign == 0){
-				campaignType = CampaignOneProgressD3;
+				progress = CampaignOneProgressD3;
 			}else if(SelectedCampaign == 1){
-				campaignType = CampaignTwoProgressD3;
+				progress = CampaignTwoProgressD3;
 			}else if(SelectedCampaign == 2){
-				campaignType = CampaignThreeProgressD3;
+				progress = CampaignThreeProgressD3;
 			}
 		}
 
 
 		// Returns 0 when the selected difficulty or campaign is outside 0 to 2.
-		return campaignType;
+		return progress;
 	}
 
 	public static int GetMaxLevelsFromCampaignType(int campaignType){

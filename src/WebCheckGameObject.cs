@@ -39,8 +39,8 @@ public class WebCheckGameObject : MonoBehaviour
         Scale = new List<GameObject>();
 
         // Rebuilds Scale from every tagged UIButtonScale under the UIRoot, inactive ones included.
-        UIRoot pCanvas = FindObjectOfType(typeof (UIRoot)) as UIRoot;
-        UIButtonScale[] kids = pCanvas.GetComponentsInChildren<UIButtonScale>(true);
+        UIRoot uiRoot = FindObjectOfType(typeof (UIRoot)) as UIRoot;
+        UIButtonScale[] kids = uiRoot.GetComponentsInChildren<UIButtonScale>(true);
         foreach (UIButtonScale kid in kids)
         {
             if (kid.CompareTag("Y8Scale"))
