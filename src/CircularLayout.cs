@@ -20,7 +20,7 @@ public class CircularLayout : MonoBehaviour {
 		for (int i = 0; i < count; i++) {
 			// Angle 0 points up and angles run clockwise: 4 children sit at 0, 90, 180 and 270
 			// degrees. With no children the loop never divides.
-			float angle = (float)i / ((float)count) * 360.0f;
+			float angle = (float)i / count * 360.0f;
 			transform.GetChild (i).position = GetCirclePos (angle);
 		}
 	}

@@ -18,7 +18,7 @@ public class ItemProperties
     /// </summary>
     public int GetValueByLevel(int level, int levelMin, int levelMax)
     {
-        return UnityEngine.Mathf.FloorToInt(UtilsMath.LinearFunc((float)levelMin, (float)levelMax, (float)ValueMin, (float)ValueMax, (float)level));
+        return UnityEngine.Mathf.FloorToInt(UtilsMath.LinearFunc(levelMin, levelMax, ValueMin, ValueMax, level));
     }
 }
 

@@ -129,7 +129,7 @@ public class MainMenu : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		WebCheckGameObject webChecker = FindObjectOfType<WebCheckGameObject>() as WebCheckGameObject;
+		WebCheckGameObject webChecker = FindObjectOfType<WebCheckGameObject>();
 		if(webChecker!=null){
 			webChecker.CheckDomains();
 		}
@@ -291,7 +291,6 @@ public class MainMenu : MonoBehaviour {
 		// closes.
 		if(connectingProfile && GlobalManager.Instance.isLoggedIn){
 			connectingProfile = false;
-			string playerName = GlobalManager.Instance.PlayerName;
 			
 			GlobalManager.Instance.LoadData();
 			if (currentPanel == zendeVexPanel) panelUnderOverlay = mainPanel;
@@ -854,7 +853,6 @@ public class MainMenu : MonoBehaviour {
 	/// </summary>
 	private int GetItemDragSlotId (Transform itemTransf) {
 		int nearestSlotId = -1;
-		GameObject nearestSlotObj = null;
 		float nearestDistSqr = 0f;
 		for(int i=0; i<inventoryEquippedSlots.Length; i++){
 			float distSqr = (itemTransf.position - inventoryEquippedSlots[i].transform.position).sqrMagnitude;
@@ -862,7 +860,6 @@ public class MainMenu : MonoBehaviour {
 			// it only if it is strictly closer, so on a tie the earlier slot, and therefore an
 			// equipped slot, wins.
 			if(nearestSlotId==-1 || distSqr<nearestDistSqr){
-				nearestSlotObj = inventoryEquippedSlots[i];
 				nearestSlotId = i;
 				nearestDistSqr = distSqr;
 			}
@@ -871,7 +868,6 @@ public class MainMenu : MonoBehaviour {
 		for(int i=0; i<inventoryUnequippedSlots.Length; i++){
 			float distSqr = (itemTransf.position - inventoryUnequippedSlots[i].transform.position).sqrMagnitude;
 			if(nearestSlotId==-1 || distSqr<nearestDistSqr){
-				nearestSlotObj = inventoryUnequippedSlots[i];
 				nearestSlotId = inventoryEquippedSlots.Length + i;
 				nearestDistSqr = distSqr;
 			}
@@ -1158,9 +1154,8 @@ public class MainMenu : MonoBehaviour {
 					AudioSource.PlayClipAtPoint(equipSound, Camera.main.transform.position, 0.6f);
 				}
 				else{
-					string popupText = result;
 					popupBoxState = "message";
-					ShowPopupBox(popupText, false);
+					ShowPopupBox(result, false);
 				}
 			}
 		}
@@ -1186,9 +1181,8 @@ public class MainMenu : MonoBehaviour {
 					AudioSource.PlayClipAtPoint(equipSound, Camera.main.transform.position, 0.6f);
 				}
 				else{
-					string popupText = result;
 					popupBoxState = "message";
-					ShowPopupBox(popupText, false);
+					ShowPopupBox(result, false);
 				}
 			}
 		}
@@ -1550,13 +1544,11 @@ public class MainMenu : MonoBehaviour {
 	/// RefreshPlayerSettings reads on the next start.
 	/// </summary>
 	public void OnVolumeSliderValueChange () {
-		float newValue = Mathf.Clamp(optionsVolumeSlider.value, 0f, 1f);
 		AudioListener.volume = optionsVolumeSlider.value;
 		PlayerPrefs.SetFloat("Volume", optionsVolumeSlider.value);
 	}
 	
 	public void OnSensitivitySliderValueChange () {
-		float newValue = Mathf.Clamp(optionsSensitivitySlider.value, 0f, 1f);
 		PlayerPrefs.SetFloat("Sensitivity", optionsSensitivitySlider.value);
 	}
 	
